@@ -1,0 +1,946 @@
+internal partial class MainCanvas : Canvas
+{
+    public int checkCursorKeyM(int ms)
+    {
+        int a, b, c, d, f, g, h, i, l;
+        long m, n, o, p;
+        if (this.m_sba[5] < 3)
+        {
+            if ((m_sbaKey[0] & 1) == 1)
+            {
+                if (this.m_swa[4] + 1 < this.m_swa[0])
+                {
+                    this.m_swa[4] = (short)(this.m_swa[4] + 1);
+                    if (getCursorY(this.m_swa[4]) >= getHeight() - getFontSize() - this.m_iBlockSize)
+                    {
+                        this.m_sdwa[15] = this.m_sdwa[15] + 100;
+                    }
+                }
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if ((m_sbaKey[1] & 1) == 1)
+            {
+                if (this.m_swa[4] > 0)
+                {
+                    this.m_swa[4] = (short)(this.m_swa[4] - 1);
+                    i = this.m_sba[4] & 3;
+                    i = i * (getFontSize() * 2);
+                    if (getCursorY(this.m_swa[4]) < i + getFontSize())
+                    {
+                        this.m_sdwa[15] = this.m_sdwa[15] - 100;
+                    }
+                }
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if ((m_sbaKey[2] & 1) == 1)
+            {
+                if (this.m_swa[5] > 0)
+                {
+                    this.m_swa[5] = (short)(this.m_swa[5] - 1);
+                    if (getCursorX(this.m_swa[5]) < this.m_iBlockSize)
+                    {
+                        this.m_sdwa[16] = this.m_sdwa[16] - 100;
+                    }
+                }
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if ((m_sbaKey[3] & 1) == 1)
+            {
+                if (this.m_swa[5] + 1 < this.m_swa[1])
+                {
+                    this.m_swa[5] = (short)(this.m_swa[5] + 1);
+                    if (getCursorX(this.m_swa[5]) > getWidth() - this.m_iBlockSize * 2)
+                    {
+                        this.m_sdwa[16] = this.m_sdwa[16] + 100;
+                    }
+                }
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if (this.m_bMouseMove != 0) {
+                if (this.m_sba[5] < 2)
+                {
+                    this.m_bMouseMove = 0;
+                    this.m_swa[4] = (short)getMYfromSY(getHeight() - this.m_iMouseY - 1);
+                    this.m_swa[5] = (short)getMXfromSX(this.m_iMouseX);
+                    short r, s;
+                    int t, v;
+                    if (this.m_swa[4] > 0)
+                    {
+                        v = this.m_swa[4];
+                    }
+                    else
+                    {
+                        v = 0;
+                    }
+                    this.m_swa[4] = (short)v;
+                    if (this.m_swa[5] > 0)
+                    {
+                        t = this.m_swa[5];
+                    }
+                    else
+                    {
+                        t = 0;
+                    }
+                    this.m_swa[5] = (short)t;
+                    if (this.m_swa[4] < (short)Map.m_my)
+                    {
+                        s = this.m_swa[4];
+                    }
+                    else
+                    {
+                        s = (short)Map.m_my;
+                    }
+                    this.m_swa[4] = s;
+                    if (this.m_swa[5] < (short)Map.m_mx)
+                    {
+                        r = this.m_swa[5];
+                    }
+                    else
+                    {
+                        r = (short)Map.m_mx;
+                    }
+                    this.m_swa[5] = r;
+                }
+                repaint();
+            }
+            if (this.m_sba[5] < 2)
+            {
+                this.m_la[11] = (long)this.m_swa[4] * (long)this.m_swMeshSize * 1000L;
+                this.m_la[12] = (long)this.m_swa[5] * (long)this.m_swMeshSize * 1000L;
+            }
+            this.m_sdwa[13] = this.m_swa[4] * this.m_swMeshSize;
+            this.m_sdwa[14] = this.m_swa[5] * this.m_swMeshSize;
+        }
+        else
+        {
+            b = 0;
+            a = 0;
+            if (m_sbaKey[0] > 0)
+            {
+                b = b - (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
+                a = a - (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if (m_sbaKey[1] > 0)
+            {
+                b = b + (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
+                a = a + (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if (m_sbaKey[2] > 0)
+            {
+                b = b - (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
+                a = a + (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if (m_sbaKey[3] > 0)
+            {
+                b = b + (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
+                a = a - (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if (b != 0 || a != 0)
+            {
+                this.m_la[11] = this.m_la[11] + b;
+                this.m_la[12] = this.m_la[12] + a;
+                this.m_iMsgWait = 0;
+                if (0L > this.m_la[11])
+                {
+                    p = 0L;
+                }
+                else
+                {
+                    p = this.m_la[11];
+                }
+                this.m_la[11] = p;
+                if (0L > this.m_la[12])
+                {
+                    o = 0L;
+                }
+                else
+                {
+                    o = this.m_la[12];
+                }
+                this.m_la[12] = o;
+                if ((long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L < this.m_la[11])
+                {
+                    n = (long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L;
+                }
+                else
+                {
+                    n = this.m_la[11];
+                }
+                this.m_la[11] = n;
+                if ((long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L < this.m_la[12])
+                {
+                    m = (long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L;
+                }
+                else
+                {
+                    m = this.m_la[12];
+                }
+                this.m_la[12] = m;
+                this.m_la[13] = this.m_la[11];
+                this.m_la[14] = this.m_la[12];
+                this.m_sdwa[15] = (int)(this.m_la[11] / 1000L);
+                this.m_sdwa[16] = (int)(this.m_la[12] / 1000L);
+                this.m_sdwa[13] = this.m_sdwa[15];
+                this.m_sdwa[14] = this.m_sdwa[16];
+                this.m_swa[4] = (short)(this.m_la[11] / this.m_swMeshSize / 1000L);
+                this.m_swa[5] = (short)(this.m_la[12] / this.m_swMeshSize / 1000L);
+                repaint();
+            }
+            if (this.m_bMouseMove != 0)
+            {
+                repaint();
+            }
+        }
+        if (this.m_iMouseL > 1 && this.m_bCursorMap != 0 && this.m_sba[5] < 2)
+        {
+            if (Module1.GetKeyState(16) < 0)
+            {
+                h = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 5 * 100 / this.m_iBlockSize;
+                g = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 5 * 100 / this.m_iBlockSize;
+            }
+            else
+            {
+                h = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 100 / this.m_iBlockSize;
+                g = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 100 / this.m_iBlockSize;
+            }
+            if (this.m_sdwa[15] != h || this.m_sdwa[16] != g)
+            {
+                this.m_sdwa[15] = h;
+                this.m_sdwa[16] = g;
+                repaint();
+            }
+        }
+        while (this.m_iMouseWheel > 0 && Module1.GetKeyState(16) >= 0)
+        {
+            this.m_iMouseWheel--;
+            while (this.m_swa[2] > 1 && renewBlockSize(-(this.m_swa[2] / 8 + 1)) == 0 && this.m_sba[5] < 2) ;
+            repaint();
+        }
+        while (this.m_iMouseWheel < 0 && Module1.GetKeyState(16) >= 0)
+        {
+            this.m_iMouseWheel++;
+            while (renewBlockSize(this.m_swa[2] / 8 + 1) == 0 && this.m_sba[5] < 2) ;
+            repaint();
+        }
+        if (this.m_bRailTyp != 0)
+        {
+            f = 19;
+            d = 11;
+            if (isPlugin(7) != 0)
+            {
+                f = 100;
+                d = 3;
+            }
+            if ((m_sbaKey[6] & 1) == 1)
+            {
+                this.m_iRailTyp--;
+                if (this.m_iRailTyp < d)
+                {
+                    this.m_iRailTyp = f;
+                }
+                repaint();
+            }
+            if ((m_sbaKey[7] & 1) == 1)
+            {
+                this.m_iRailTyp++;
+                if (this.m_iRailTyp > f)
+                {
+                    this.m_iRailTyp = d;
+                }
+                repaint();
+            }
+            if (isMouseClickL() != 0)
+            {
+                l = TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
+                if (l == 0)
+                {
+                    this.m_iRailTyp--;
+                    if (this.m_iRailTyp < d)
+                    {
+                        this.m_iRailTyp = f;
+                    }
+                    repaint();
+                    return 0;
+                }
+                if (l == 1)
+                {
+                    this.m_iRailTyp++;
+                    if (this.m_iRailTyp > f)
+                    {
+                        this.m_iRailTyp = d;
+                    }
+                    repaint();
+                    return 0;
+                }
+            }
+        }
+        if (m_sbaKey[4] == 1 || isMouseClickL() != 0)
+        {
+            this.m_iMsgWait = 0;
+            c = 1;
+        }
+        else if (m_sbaKey[5] == 1 || this.m_iMouseR == 1)
+        {
+            this.m_iMsgWait = 0;
+            c = -1;
+        }
+        else
+        {
+            checkFunctionKey(ms);
+            c = 0;
+        }
+        return c;
+    }
+    public int checkCursorKeyR(int ms)
+    {
+        int a, b, c, d, f, g, h, i, l, m, n;
+        long o, p, r, s, t, v, w, x;
+        if (this.m_sba[5] < 3)
+        {
+            m = 0;
+            l = 0;
+            if ((m_sbaKey[0] & 1) == 1)
+            {
+                if (this.m_sdwa[13] + this.m_swMeshSize <= Map.getRYMax())
+                {
+                    this.m_sdwa[13] = this.m_sdwa[13] + this.m_swMeshSize;
+                    m = this.m_swMeshSize;
+                    if (getSYfromRY(this.m_sdwa[13]) >= getHeight() - getFontSize() - this.m_iBlockSize)
+                    {
+                        this.m_sdwa[15] = this.m_sdwa[15] + this.m_swMeshSize;
+                    }
+                }
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if ((m_sbaKey[1] & 1) == 1)
+            {
+                if (this.m_sdwa[13] > 0)
+                {
+                    this.m_sdwa[13] = this.m_sdwa[13] - this.m_swMeshSize;
+                    m = -this.m_swMeshSize;
+                    g = this.m_sba[4] & 3;
+                    g = g * (getFontSize() * 2 * 13);
+                    g = g / 12;
+                    if (getSYfromRY(this.m_sdwa[13]) < g + getFontSize())
+                    {
+                        this.m_sdwa[15] = this.m_sdwa[15] - this.m_swMeshSize;
+                    }
+                }
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if ((m_sbaKey[2] & 1) == 1)
+            {
+                if (this.m_sdwa[14] > 0)
+                {
+                    this.m_sdwa[14] = this.m_sdwa[14] - this.m_swMeshSize;
+                    l = -this.m_swMeshSize;
+                    if (getSXfromRX(this.m_sdwa[14]) < this.m_iBlockSize)
+                    {
+                        this.m_sdwa[16] = this.m_sdwa[16] - this.m_swMeshSize;
+                    }
+                }
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if ((m_sbaKey[3] & 1) == 1)
+            {
+                if (this.m_sdwa[14] + this.m_swMeshSize / 2 < Map.getRXMax())
+                {
+                    this.m_sdwa[14] = this.m_sdwa[14] + this.m_swMeshSize;
+                    l = this.m_swMeshSize;
+                    if (getSXfromRX(this.m_sdwa[14]) > getWidth() - this.m_iBlockSize * 2)
+                    {
+                        this.m_sdwa[16] = this.m_sdwa[16] + this.m_swMeshSize;
+                    }
+                }
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if (this.m_bMouseMove != 0) {
+                if (this.m_sba[5] < 2)
+                {
+                    this.m_bMouseMove = 0;
+                    int y, z, am, an, ao;
+                    int bc = getRYfromSY(getHeight() - this.m_iMouseY - 1);
+                    ao = getRXfromSX(this.m_iMouseX);
+                    this.m_sdwa[13] = (bc + this.m_swMeshSize / 2) / this.m_swMeshSize * this.m_swMeshSize;
+                    this.m_sdwa[14] = (ao + this.m_swMeshSize / 2) / this.m_swMeshSize * this.m_swMeshSize;
+                    if (this.m_sdwa[13] > 0)
+                    {
+                        an = this.m_sdwa[13];
+                    }
+                    else
+                    {
+                        an = 0;
+                    }
+                    this.m_sdwa[13] = an;
+                    if (this.m_sdwa[14] > 0)
+                    {
+                        am = this.m_sdwa[14];
+                    }
+                    else
+                    {
+                        am = 0;
+                    }
+                    this.m_sdwa[14] = am;
+                    if (this.m_sdwa[13] < Map.getRYMax())
+                    {
+                        z = this.m_sdwa[13];
+                    }
+                    else
+                    {
+                        z = Map.getRYMax();
+                    }
+                    this.m_sdwa[13] = z;
+                    if (this.m_sdwa[14] < Map.getRXMax())
+                    {
+                        y = this.m_sdwa[14];
+                    }
+                    else
+                    {
+                        y = Map.getRXMax();
+                    }
+                    this.m_sdwa[14] = y;
+                }
+                repaint();
+            }
+            this.m_swa[4] = (short)(this.m_sdwa[13] / this.m_swMeshSize);
+            this.m_swa[5] = (short)(this.m_sdwa[14] / this.m_swMeshSize);
+            if (m != 0 || l != 0)
+            {
+                this.m_la[11] = (long)this.m_swa[4] * (long)this.m_swMeshSize * 1000L;
+                this.m_la[12] = (long)this.m_swa[5] * (long)this.m_swMeshSize * 1000L;
+            }
+        }
+        else
+        {
+            b = 0;
+            a = 0;
+            if (m_sbaKey[0] > 0)
+            {
+                b = (int)(b + (float)(-this.m_swa[2] * ms) * (double)get3DVY() * 100d);
+                a = (int)(a + (float)(-this.m_swa[2] * ms) * (double)get3DVX() * 100d);
+            }
+            if (m_sbaKey[1] > 0)
+            {
+                b = (int)(b + (float)(this.m_swa[2] * ms) * (double)get3DVY() * 100d);
+                a = (int)(a + (float)(this.m_swa[2] * ms) * (double)get3DVX() * 100d);
+            }
+            if (m_sbaKey[2] > 0)
+            {
+                b = (int)(b + (float)(-this.m_swa[2] * ms) * (double)get3DVX() * 100d);
+                a = (int)(a + (float)(this.m_swa[2] * ms) * (double)get3DVY() * 100d);
+            }
+            if (m_sbaKey[3] > 0)
+            {
+                b = (int)(b + (float)(this.m_swa[2] * ms) * (double)get3DVX() * 100d);
+                a = (int)(a + (float)(-this.m_swa[2] * ms) * (double)get3DVY() * 100d);
+            }
+            if (b != 0 || a != 0)
+            {
+                this.m_la[13] = this.m_la[13] + b;
+                this.m_la[14] = this.m_la[14] + a;
+                if (this.m_la[13] < Map.m_my * 100 * this.m_swMeshSize * 10)
+                {
+                    x = this.m_la[13];
+                }
+                else
+                {
+                    x = Map.m_my * 100 * this.m_swMeshSize * 10;
+                }
+                this.m_la[13] = x;
+                if (this.m_la[14] < Map.m_mx * 100 * this.m_swMeshSize * 10)
+                {
+                    w = this.m_la[14];
+                }
+                else
+                {
+                    w = Map.m_mx * 100 * this.m_swMeshSize * 10;
+                }
+                this.m_la[14] = w;
+                if (this.m_la[13] > 0L)
+                {
+                    v = this.m_la[13];
+                }
+                else
+                {
+                    v = 0L;
+                }
+                this.m_la[13] = v;
+                if (this.m_la[14] > 0L)
+                {
+                    t = this.m_la[14];
+                }
+                else
+                {
+                    t = 0L;
+                }
+                this.m_la[14] = t;
+                this.m_la[11] = this.m_la[13];
+                this.m_la[12] = this.m_la[14];
+                this.m_sdwa[15] = (int)(this.m_la[11] / 1000L);
+                this.m_sdwa[16] = (int)(this.m_la[12] / 1000L);
+                this.m_swa[4] = (short)(this.m_la[11] / this.m_swMeshSize / 1000L);
+                this.m_swa[5] = (short)(this.m_la[12] / this.m_swMeshSize / 1000L);
+                this.m_sdwa[13] = (int)((this.m_la[11] / 10L / this.m_swMeshSize + 50L) / 100L * 100L);
+                this.m_sdwa[14] = (int)((this.m_la[12] / 10L / this.m_swMeshSize + 50L) / 100L * 100L);
+                this.m_lMCZ = Map.getZ(this.m_swa[4], this.m_swa[5]) * this.m_swMeshSize * 10;
+                this.m_iMsgWait = 0;
+                repaint();
+            }
+            if (this.m_bMouseMove != 0)
+            {
+                repaint();
+            }
+            if (this.m_sba[5] < 2)
+            {
+                if (0L > this.m_la[11])
+                {
+                    s = 0L;
+                }
+                else
+                {
+                    s = this.m_la[11];
+                }
+                this.m_la[11] = s;
+                if (0L > this.m_la[12])
+                {
+                    r = 0L;
+                }
+                else
+                {
+                    r = this.m_la[12];
+                }
+                this.m_la[12] = r;
+                if ((long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L < this.m_la[11])
+                {
+                    p = (long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L;
+                }
+                else
+                {
+                    p = this.m_la[11];
+                }
+                this.m_la[11] = p;
+                if ((long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L < this.m_la[12])
+                {
+                    o = (long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L;
+                }
+                else
+                {
+                    o = this.m_la[12];
+                }
+                this.m_la[12] = o;
+                this.m_swa[4] = (short)(this.m_la[11] / this.m_swMeshSize / 1000L);
+                this.m_swa[5] = (short)(this.m_la[12] / this.m_swMeshSize / 1000L);
+                this.m_sdwa[13] = (int)((this.m_la[11] / 10L / this.m_swMeshSize + 50L) / 100L * 100L);
+                this.m_sdwa[14] = (int)((this.m_la[12] / 10L / this.m_swMeshSize + 50L) / 100L * 100L);
+            }
+        }
+        if (this.m_iMouseL > 1 && this.m_bCursorMap != 0 && this.m_sba[5] < 2)
+        {
+            if (Module1.GetKeyState(16) < 0)
+            {
+                i = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 5 * 100 / this.m_iBlockSize;
+                h = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 5 * 100 / this.m_iBlockSize;
+            }
+            else
+            {
+                i = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 100 / this.m_iBlockSize;
+                h = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 100 / this.m_iBlockSize;
+            }
+            if (this.m_sdwa[15] != i || this.m_sdwa[16] != h)
+            {
+                this.m_sdwa[15] = i;
+                this.m_sdwa[16] = h;
+                repaint();
+            }
+        }
+        while (this.m_iMouseWheel > 0 && Module1.GetKeyState(16) >= 0)
+        {
+            this.m_iMouseWheel--;
+            while (this.m_swa[2] > 1 && renewBlockSize(-(this.m_swa[2] / 8 + 1)) == 0 && this.m_sba[5] < 2) ;
+            repaint();
+        }
+        while (this.m_iMouseWheel < 0 && Module1.GetKeyState(16) >= 0)
+        {
+            this.m_iMouseWheel++;
+            while (renewBlockSize(this.m_swa[2] / 8 + 1) == 0 && this.m_sba[5] < 2) ;
+            repaint();
+        }
+        this.m_sdwa[12] = Map.getZ(this.m_swa[4], this.m_swa[5]);
+        if (this.m_bRailTyp != 0)
+        {
+            f = 19;
+            d = 11;
+            if (isPlugin(7) != 0)
+            {
+                f = 100;
+                d = 3;
+            }
+            if ((m_sbaKey[6] & 1) == 1)
+            {
+                this.m_iRailTyp--;
+                if (this.m_iRailTyp < d)
+                {
+                    this.m_iRailTyp = f;
+                }
+                repaint();
+            }
+            if ((m_sbaKey[7] & 1) == 1)
+            {
+                this.m_iRailTyp++;
+                if (this.m_iRailTyp > f)
+                {
+                    this.m_iRailTyp = d;
+                }
+                repaint();
+            }
+            if (isMouseClickL() != 0)
+            {
+                n = TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
+                if (n == 0)
+                {
+                    this.m_iRailTyp--;
+                    if (this.m_iRailTyp < d)
+                    {
+                        this.m_iRailTyp = f;
+                    }
+                    repaint();
+                    return 0;
+                }
+                if (n == 1)
+                {
+                    this.m_iRailTyp++;
+                    if (this.m_iRailTyp > f)
+                    {
+                        this.m_iRailTyp = d;
+                    }
+                    repaint();
+                    return 0;
+                }
+            }
+        }
+        if (m_sbaKey[4] == 1 || isMouseClickL() != 0)
+        {
+            this.m_iMsgWait = 0;
+            c = 1;
+        }
+        else if (m_sbaKey[5] == 1 || this.m_iMouseR == 1)
+        {
+            this.m_iMsgWait = 0;
+            c = -1;
+        }
+        else
+        {
+            checkFunctionKey(ms);
+            c = 0;
+        }
+        return c;
+    }
+    public void checkFunctionKey(int ms)
+    {
+        if (m_sbaKey[11] == 1)
+        {
+            changeStop();
+        }
+        if (this.m_iMouseM > 0 && Module1.GetKeyState(16) < 0)
+        {
+            this.m_iMouseM = 0;
+            changeStop();
+        }
+        if (m_sbaKey[12] == 1)
+        {
+            downSpeed();
+        }
+        if (m_sbaKey[13] == 1)
+        {
+            upSpeed();
+        }
+        while (Module1.GetKeyState(16) < 0 && this.m_iMouseWheel > 0)
+        {
+            this.m_iMouseWheel--;
+            downSpeed();
+        }
+        while (Module1.GetKeyState(16) < 0 && this.m_iMouseWheel < 0)
+        {
+            this.m_iMouseWheel++;
+            upSpeed();
+        }
+        if ((m_sbaKey[14] & 1) == 1)
+        {
+            while (this.m_swa[2] > 1 && renewBlockSize(-1) == 0 && this.m_sba[5] < 2) ;
+            repaint();
+        }
+        if ((m_sbaKey[15] & 1) == 1)
+        {
+            if (this.m_swa[2] < 115)
+            {
+                while (renewBlockSize(1) == 0 && this.m_sba[5] < 2) ;
+            }
+            repaint();
+        }
+        while (this.m_iMouseWheel > 0 && Module1.GetKeyState(16) >= 0)
+        {
+            this.m_iMouseWheel--;
+            while (this.m_swa[2] > 1 && renewBlockSize(-(this.m_swa[2] / 8 + 1)) == 0 && this.m_sba[5] < 2) ;
+            repaint();
+        }
+        while (this.m_iMouseWheel < 0 && Module1.GetKeyState(16) >= 0)
+        {
+            this.m_iMouseWheel++;
+            while (renewBlockSize(this.m_swa[2] / 8 + 1) == 0 && this.m_sba[5] < 2) ;
+            repaint();
+        }
+        if (this.m_bTrainView != 0 || this.m_bTravelerView != 0 || this.m_bCarView != 0)
+        {
+            if ((m_sbaKey[0] & 1) == 1)
+            {
+                this.m_iVV++;
+                repaint();
+            }
+            if ((m_sbaKey[1] & 1) == 1)
+            {
+                this.m_iVV--;
+                repaint();
+            }
+            if ((m_sbaKey[2] & 1) == 1)
+            {
+                this.m_iVH--;
+                repaint();
+            }
+            if ((m_sbaKey[3] & 1) == 1)
+            {
+                this.m_iVH++;
+                repaint();
+            }
+        }
+        if (this.m_bDrive != 0)
+        {
+            int a = pow_2(this.m_sba[17] - 1);
+            int b, c, d, f, g;
+            int h = pow_2(this.m_sba[3] - 1);
+            ms *= h;
+            if ((m_sbaKey[0] & 1) == 1)
+            {
+                this.m_iDriveMaxSpeed += ms * 2;
+                repaint();
+            }
+            if ((m_sbaKey[1] & 1) == 1)
+            {
+                this.m_iDriveMaxSpeed -= ms * 2;
+                if (this.m_iDriveMaxSpeed < 0)
+                {
+                    this.m_iDriveMaxSpeed = 0;
+                }
+                repaint();
+            }
+            if (m_sbaKey[2] > 0)
+            {
+                this.m_iDriveHandle += ms * 2;
+                if (this.m_iDriveHandle < a * 2000)
+                {
+                    f = this.m_iDriveHandle;
+                }
+                else
+                {
+                    f = a * 2000;
+                }
+                this.m_iDriveHandle = f;
+            }
+            else if (m_sbaKey[3] > 0)
+            {
+                this.m_iDriveHandle -= ms * 2;
+                if (this.m_iDriveHandle > a * -2000)
+                {
+                    d = this.m_iDriveHandle;
+                }
+                else
+                {
+                    d = a * -2000;
+                }
+                this.m_iDriveHandle = d;
+            }
+            else
+            {
+                int i;
+                if (ms < abs(this.m_iDriveHandle))
+                {
+                    i = ms;
+                }
+                else
+                {
+                    i = abs(this.m_iDriveHandle);
+                }
+                g = i;
+                this.m_iDriveHandle -= g * getSign(this.m_iDriveHandle);
+            }
+            if (abs(this.m_iDriveHandle) == a * 2000 && this.m_iDriveSpeed > a * 100)
+            {
+                this.m_iDriveSpeed -= ms;
+                if (this.m_iDriveSpeed > a * 100)
+                {
+                    c = this.m_iDriveSpeed;
+                }
+                else
+                {
+                    c = a * 100;
+                }
+                this.m_iDriveSpeed = c;
+            }
+            if (m_sbaKey[4] > 0)
+            {
+                this.m_iDriveSpeed -= ms * 4;
+                if (this.m_iDriveSpeed > 0)
+                {
+                    b = this.m_iDriveSpeed;
+                }
+                else
+                {
+                    b = 0;
+                }
+                this.m_iDriveSpeed = b;
+            }
+        }
+        else
+        {
+            if ((m_sbaKey[18] & 1) == 1)
+            {
+                short l = this.m_swa[3];
+                this.m_swa[3] = (short)(this.m_swa[3] + 1);
+                if (l >= 360)
+                {
+                    this.m_swa[3] = 0;
+                }
+                repaint();
+            }
+            if ((m_sbaKey[19] & 1) == 1)
+            {
+                short m = this.m_swa[3];
+                this.m_swa[3] = (short)(this.m_swa[3] - 1);
+                if (m == 0)
+                {
+                    this.m_swa[3] = (short)(this.m_swa[3] - 360);
+                }
+                repaint();
+            }
+            if (m_sbaKey[16] == 1)
+            {
+                change3D();
+            }
+            if (this.m_iMouseM > 0 && Module1.GetKeyState(16) >= 0)
+            {
+                this.m_iMouseM = 0;
+                change3D();
+            }
+        }
+    }
+    public int checkTrainListKey()
+    {
+        int a, b, c;
+        int d = Train.m_max;
+        if ((m_sbaKey[0] & 1) == 1)
+        {
+            TUW_Text.swapColor(TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC));
+            int g = this.m_iTrainC;
+            this.m_iTrainC--;
+            if (g == 0)
+            {
+                this.m_iTrainC = 0;
+                if (this.m_iTrainS > 0)
+                {
+                    this.m_iTrainS--;
+                    putTrainList();
+                }
+            }
+            TUWnd.swapTextColor(this.m_iWndTrainList, this.m_iTrainC);
+            repaint();
+        }
+        if ((m_sbaKey[1] & 1) == 1)
+        {
+            TUW_Text.swapColor(TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC));
+            this.m_iTrainC++;
+            if (TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC) == -1)
+            {
+                this.m_iTrainC--;
+                if (this.m_iTrainS + this.m_iTrainC < d - 1)
+                {
+                    this.m_iTrainS++;
+                    putTrainList();
+                }
+            }
+            TUWnd.swapTextColor(this.m_iWndTrainList, this.m_iTrainC);
+            repaint();
+        }
+        if ((m_sbaKey[2] & 1) == 1)
+        {
+            repaint();
+        }
+        if ((m_sbaKey[3] & 1) == 1)
+        {
+            repaint();
+        }
+        if (m_sbaKey[4] == 1 || isMouseClickL() != 0)
+        {
+            a = 1;
+        }
+        else if (m_sbaKey[5] == 1 || this.m_iMouseR == 1)
+        {
+            a = -1;
+        }
+        else
+        {
+            if (this.m_bMouseMove != 0)
+            {
+                int f = TUWnd.m_iaY[this.m_iWndTrainList];
+                c = TUWnd.m_iaX[this.m_iWndTrainList];
+                if (c < this.m_iMouseX && this.m_iMouseX < c + getFontSize() * 58 / 6)
+                {
+                    b = (this.m_iMouseY - f - getFontSize() / 6) / (getFontSize() * 13 / 12);
+                    if (TUWnd.getText(this.m_iWndTrainList, b) != -1)
+                    {
+                        TUW_Text.swapColor(TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC));
+                        this.m_iTrainC = b;
+                        TUW_Text.swapColor(TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC));
+                        repaint();
+                    }
+                }
+            }
+            while (this.m_iMouseWheel > 0)
+            {
+                this.m_iMouseWheel--;
+                if (this.m_iTrainS > 0)
+                {
+                    this.m_iTrainS--;
+                    putTrainList();
+                }
+                repaint();
+            }
+            while (this.m_iMouseWheel < 0)
+            {
+                this.m_iMouseWheel++;
+                if (this.m_iTrainS < d - 6)
+                {
+                    this.m_iTrainS++;
+                    putTrainList();
+                }
+                repaint();
+            }
+            a = 0;
+        }
+        return a;
+    }
+}
