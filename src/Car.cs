@@ -95,7 +95,7 @@ class Car
                         if (nextRoute(n) != 0) continue;
                         else
                         {
-                            ia = QUABEREXLib.arrayadd(ia, n);
+                            ia = TUJLib.arrayadd(ia, n);
                             m_RP[n] = 0;
                             break;
                         }
@@ -150,7 +150,7 @@ class Car
 
     public static float getAngle(int n)
     {
-        float r = QUABEREXLib.getAngle(getVY(n), getVX(n));
+        float r = TUJLib.getAngle(getVY(n), getVX(n));
         return r;
     }
 
@@ -201,13 +201,13 @@ class Car
 
     public static int getVYS(int n)
     {
-        int r = QUABEREXLib.getSign(getVY(n));
+        int r = TUJLib.getSign(getVY(n));
         return r;
     }
 
     public static int getVXS(int n)
     {
-        int r = QUABEREXLib.getSign(getVX(n));
+        int r = TUJLib.getSign(getVX(n));
         return r;
     }
 
@@ -232,7 +232,7 @@ class Car
         int r;
         ia = getRouteTYX(n);
         if (ia == null) r = -1;
-        else r = QUABEREXLib.abs(ia[0] - getMY(n)) + QUABEREXLib.abs(ia[1] - getMX(n));
+        else r = TUJLib.abs(ia[0] - getMY(n)) + TUJLib.abs(ia[1] - getMX(n));
         return r;
     }
 
@@ -336,16 +336,16 @@ class Car
 
     public static void resize(int n)
     {
-        m_swDI = QUABEREXLib.arrayresize(m_swDI, n);
-        m_sbDTI = QUABEREXLib.arrayresize(m_sbDTI, n);
-        m_sbTRI = QUABEREXLib.arrayresize(m_sbTRI, n);
-        m_swNP = QUABEREXLib.arrayresize(m_swNP, n);
-        m_fy = QUABEREXLib.acd(m_fy, n);
-        m_fx = QUABEREXLib.acd(m_fx, n);
-        m_ty = QUABEREXLib.acd(m_ty, n);
-        m_tx = QUABEREXLib.acd(m_tx, n);
-        m_SP = QUABEREXLib.acd(m_SP, n);
-        m_RP = QUABEREXLib.arrayresize(m_RP, n);
+        m_swDI = TUJLib.arrayresize(m_swDI, n);
+        m_sbDTI = TUJLib.arrayresize(m_sbDTI, n);
+        m_sbTRI = TUJLib.arrayresize(m_sbTRI, n);
+        m_swNP = TUJLib.arrayresize(m_swNP, n);
+        m_fy = TUJLib.acd(m_fy, n);
+        m_fx = TUJLib.acd(m_fx, n);
+        m_ty = TUJLib.acd(m_ty, n);
+        m_tx = TUJLib.acd(m_tx, n);
+        m_SP = TUJLib.acd(m_SP, n);
+        m_RP = TUJLib.arrayresize(m_RP, n);
     }
 
     public static int[] searchIndex(int y, int x, int s)
@@ -360,7 +360,7 @@ class Car
             if (ya == null) continue;
             if (ya[0] >= y - s && ya[0] <= y + s && ya[1] >= x - s && ya[1] <= x + s)
             {
-                ir = QUABEREXLib.arrayadd(ir, n);
+                ir = TUJLib.arrayadd(ir, n);
             }
         }
         return ir;

@@ -383,7 +383,7 @@ partial class MainCanvas:Canvas
             i4 = Station.m_x[i];
             if(RND_get(32) == 0)
             {
-                if(getMapVal_myx(i3, i4) < Math.sqrt(Station.m_PLM[i] >> 5))
+                if(getMapVal_myx(i3, i4) < TUJLib.sqrt_sqw(Station.m_PLM[i] >> 5))
                 {
                     addMapVal_myx(i3, i4, 3);
                 }
@@ -411,7 +411,7 @@ partial class MainCanvas:Canvas
                  {
                      j1 = 2386092;
                  }
-                 j8 = Math.sqrt(Math.sqrt(RND_get(j1 * 500) + (j1 * 400))) / ((abs(i11) + abs(k1))*l3/i10+5) - k9;
+                 j8 = TUJLib.sqrt_sqw(TUJLib.sqrt_sqw(RND_get(j1 * 500) + (j1 * 400))) / ((abs(i11) + abs(k1))*l3/i10+5) - k9;
                  if(j8 >= 1 && ((j8 >= k9) || (getMapTyp(i2, i1) == 5)))
                  {
                      if(j8 >= 12)
@@ -476,7 +476,7 @@ partial class MainCanvas:Canvas
                  {
                      j1 = 2386092;
                  }
-                  j9 = Math.sqrt(Math.sqrt(RND_get(j1 * 500) + (j1 * 400))) / ((abs(i6) + abs(k2))*l3/i10+5) - j2 + j;
+                  j9 = TUJLib.sqrt_sqw(TUJLib.sqrt_sqw(RND_get(j1 * 500) + (j1 * 400))) / ((abs(i6) + abs(k2))*l3/i10+5) - j2 + j;
                  if(j9 >= 1 && ((j9 >= j2) || (getMapTyp(j4, j5) == 5)))
                  {
                      if(j9 >= 12)

@@ -124,9 +124,9 @@ internal partial class MainCanvas
 				Transfer.removeRoute(routes);
 				return null;
 			}
-			routes=QUABEREXLib.arrayadd(routes, routeId);
+			routes=TUJLib.arrayadd(routes, routeId);
 		}
-		routes=QUABEREXLib.arrayadd(routes, -1);
+		routes=TUJLib.arrayadd(routes, -1);
 		transferId=Transfer.add(typ, fy, fx, ty, tx, routes);
 		if(transferId < 0){
 			Transfer.removeRoute(routes);
@@ -213,17 +213,17 @@ internal partial class MainCanvas
 		centerX=x*100+50;
 		createRoad(y, x);
 		ia2=createMap_extendRoadN(centerY, centerX+50, 0, 1);
-		ia2=QUABEREXLib.arrayadd(ia2, createMap_extendRoadN(centerY+50, centerX, 1, 0));
-		ia2=QUABEREXLib.arrayadd(ia2, createMap_extendRoadN(centerY, centerX-50, 0, -1));
-		ia2=QUABEREXLib.arrayadd(ia2, createMap_extendRoadN(centerY-50, centerX, -1, 0));
+		ia2=TUJLib.arrayadd(ia2, createMap_extendRoadN(centerY+50, centerX, 1, 0));
+		ia2=TUJLib.arrayadd(ia2, createMap_extendRoadN(centerY, centerX-50, 0, -1));
+		ia2=TUJLib.arrayadd(ia2, createMap_extendRoadN(centerY-50, centerX, -1, 0));
 		s1A=createMap_extendRoadP(ia2, 0);
-		s1A=QUABEREXLib.arrayadd(s1A, createMap_extendRoadP(ia2, 4));
-		s1A=QUABEREXLib.arrayadd(s1A, createMap_extendRoadP(ia2, 8));
-		s1A=QUABEREXLib.arrayadd(s1A, createMap_extendRoadP(ia2, 12));
-		s1A=QUABEREXLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, m_swa[0]/8, m_swa[1]/4, m_swa[1]/8));
-		s1A=QUABEREXLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, 5*m_swa[0]/8, m_swa[1]/4, m_swa[1]/8));
-		s1A=QUABEREXLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, m_swa[0]/8, m_swa[1]/4, 5*m_swa[1]/8));
-		s1A=QUABEREXLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, 5*m_swa[0]/8, m_swa[1]/4, 5*m_swa[1]/8));
+		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadP(ia2, 4));
+		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadP(ia2, 8));
+		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadP(ia2, 12));
+		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, m_swa[0]/8, m_swa[1]/4, m_swa[1]/8));
+		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, 5*m_swa[0]/8, m_swa[1]/4, m_swa[1]/8));
+		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, m_swa[0]/8, m_swa[1]/4, 5*m_swa[1]/8));
+		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, 5*m_swa[0]/8, m_swa[1]/4, 5*m_swa[1]/8));
 		m_iIdx=0;
 		Building.resize(288);
 		createMap_building(y, x);
@@ -343,10 +343,10 @@ internal partial class MainCanvas
 			}
 		}
 		n=new int[0];
-		n=QUABEREXLib.arrayadd(n, h);
-		n=QUABEREXLib.arrayadd(n, x);
-		n=QUABEREXLib.arrayadd(n, v);
-		n=QUABEREXLib.arrayadd(n, u);
+		n=TUJLib.arrayadd(n, h);
+		n=TUJLib.arrayadd(n, x);
+		n=TUJLib.arrayadd(n, v);
+		n=TUJLib.arrayadd(n, u);
 		return n;
 	}
 	public int[] createMap_extendRoadP(int[] p, int idx){
@@ -499,10 +499,10 @@ internal partial class MainCanvas
 		n=new int[4];
 		n[0]=p[idx]-p[idx+2]*50;
 		n[1]=p[idx+1]-p[idx+3]*50;
-		int t=QUABEREXLib.getAngleYX360(p[idx+2], p[idx+3]);
+		int t=TUJLib.getAngleYX360(p[idx+2], p[idx+3]);
 		int h=(t+360+an)%360;
-		n[2]=QUABEREXLib.getSign(FastMath.sin(h));
-		n[3]=QUABEREXLib.getSign(FastMath.cos(h));
+		n[2]=TUJLib.getSign(FastMath.sin(h));
+		n[3]=TUJLib.getSign(FastMath.cos(h));
 		n[0]=n[0]+n[2]*50;
 		n[1]=n[1]+n[3]*50;
 		return n;
@@ -679,10 +679,10 @@ internal partial class MainCanvas
 		return 0;
 	}
 	public int getVY8(int d8){
-		return QUABEREXLib.getSign(FastMath.sin(d8*45));
+		return TUJLib.getSign(FastMath.sin(d8*45));
 	}
 	public int getVX8(int d8){
-		return QUABEREXLib.getSign(FastMath.cos(d8*45));
+		return TUJLib.getSign(FastMath.cos(d8*45));
 	}
 	public void createModel_main(Model m, int[] po, int[] co, int[] li)
 	{

@@ -549,6 +549,7 @@ internal partial class MainCanvas : Canvas {
         m_texture = new Object3D[48];
         m_texPlugin = new Object3D[1024];
         m_swMeshSize = 100;
+        m_iaGroundID = new int[2401];
     }
 
     public unsafe void getPostHed(

@@ -858,7 +858,7 @@ internal partial class MainCanvas : Canvas {
         this.m_sdwa[17] = 0;
         this.m_la[2] = 0;
     }
-    public void startGame_main2() {
+    public unsafe void startGame_main2() {
         Route.m_timesc = 32000 / pow_2(this.m_sba[17] - 1);
         Traveler.m_timesc = Route.m_timesc;
         Car.m_timesc = Traveler.m_timesc;

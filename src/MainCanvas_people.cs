@@ -1,0 +1,5 @@
+// 乗客の降車
+partial class MainCanvas : Canvas
+{
+    public void trainGetOff(int t, int si) { throw new System.NotImplementedException(); }
+}

@@ -1,0 +1,17 @@
+// 信号の表示 (0 赤, 5 青)
+class Signal
+{
+    public static sbyte[] m_st = null;
+
+    public static void resize(int n)
+    {
+        m_st = TUJLib.arrayresize(m_st, n, (sbyte)-1);
+    }
+
+    public static int size() { return m_st.Length; }
+
+    public static byte isValid(int n)
+    {
+        return (n >= 0 && n < size() && m_st[n] >= 0) ? (byte)1 : (byte)0;
+    }
+}
