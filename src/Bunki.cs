@@ -31,9 +31,88 @@ class Bunki
         return (n >= 0 && n < size() && m_y[n] >= 0) ? (byte)1 : (byte)0;
     }
 
-    public static int add(int z, int y, int x, int d) { throw new System.NotImplementedException(); }
-    public static int addIndex() { throw new System.NotImplementedException(); }
-    public static byte isSet(int z, int y, int x, int d, int ty, int tx) { throw new System.NotImplementedException(); }
-    public static byte isStraight(int[] zyx, int dia) { throw new System.NotImplementedException(); }
-    public static void removeM(int my, int mx, byte be) { throw new System.NotImplementedException(); }
+    // 空いている番号。無ければ -1
+    public static int addIndex()
+    {
+        for (int i = 0; i < size(); i++)
+        {
+            if (isValid(i) == 0)
+                return i;
+        }
+        return -1;
+    }
+
+    public static int searchIndex(int z, int y, int x)
+    {
+        for (int i = 0; i < size(); i++)
+        {
+            if (isValid(i) != 0 && m_z[i] == z && m_y[i] == y && m_x[i] == x)
+                return i;
+        }
+        return -1;
+    }
+
+    // 分岐を置く (ダイヤは全部直進)。既にあればその番号
+    public static int add(int z, int y, int x, int d)
+    {
+        int i = searchIndex(z, y, x);
+        if (i >= 0)
+            return i;
+        i = addIndex();
+        if (i < 0)
+            return -1;
+        m_z[i] = (short)z;
+        m_y[i] = y;
+        m_x[i] = x;
+        m_my[i] = (short)(y / 100);
+        m_mx[i] = (short)(x / 100);
+        for (int k = 0; k < 18; k++)
+            m_sbaDia[i * 18 + k] = 0;
+        return i;
+    }
+
+    // (z, y, x) から角度 d に線路を出すと分岐になるか:
+    // そこに線路の端が 2 つ (途中を通る線路も 2 つと数える) あり、
+    // d がそのどちらかの出る向きと 90 度未満で、どれとも重ならない
+    public static byte isSet(int z, int y, int x, int d, int ty, int tx)
+    {
+        int[] a = Rail.getAll_RZYX(z, y, x);
+        int[] v = new int[0];
+        if (a == null)
+            return 0;
+        for (int i = 0; i < a.Length; i++)
+        {
+            int[] e = Rail.getZYX(a[i], 0);
+            if (e[1] != y || e[2] != x)
+                v = TUJLib.arrayadd(v, Rail.getAngleYX360(a[i] | 16384));
+            e = Rail.getZYX(a[i], 1);
+            if (e[1] != y || e[2] != x)
+                v = TUJLib.arrayadd(v, Rail.getAngleYX360(a[i]));
+        }
+        if (v.Length != 2 || TUJLib.diffAngle360(d, v[0]) == 0 || TUJLib.diffAngle360(d, v[1]) == 0)
+            return 0;
+        return (TUJLib.diffAngle360(d, v[0]) < 90 || TUJLib.diffAngle360(d, v[1]) < 90) ? (byte)1 : (byte)0;
+    }
+
+    // 分岐 (zyx) が時間帯 dia (10 分ごと 0..143) に直進か。ダイヤの bit が 0 で直進、1 で分岐
+    public static byte isStraight(int[] zyx, int dia)
+    {
+        int i = searchIndex(zyx[0], zyx[1], zyx[2]);
+        if (i < 0)
+            return 1;
+        dia %= 144;
+        return (m_sbaDia[i * 18 + dia / 8] >> (dia % 8) & 1) == 0 ? (byte)1 : (byte)0;
+    }
+
+    // メッシュ (my, mx) に接する分岐を消す。be = 0 は地上 (z = 0)、それ以外は高架 (z > 0)
+    public static void removeM(int my, int mx, byte be)
+    {
+        for (int i = 0; i < size(); i++)
+        {
+            if (isValid(i) == 0 || (be != 0 ? m_z[i] <= 0 : m_z[i] != 0))
+                continue;
+            if (TUJLib.abs(m_y[i] - my * 100 - 50) <= 50 && TUJLib.abs(m_x[i] - mx * 100 - 50) <= 50)
+                m_y[i] = -1;
+        }
+    }
 }

@@ -28,6 +28,24 @@ class Station
         return (n >= 0 && n < size() && m_y[n] >= 0) ? (byte)1 : (byte)0;
     }
 
+    // 最小版 (レールの作業用。街の作業のものに置き換わる): 空きに駅を作る。満杯なら -1
+    public static int add(int my, int mx, byte yard)
+    {
+        int i;
+        for (i = 0; i < size(); i++)
+        {
+            if (isValid(i) == 0)
+                break;
+        }
+        if (i >= m_max)
+            return -1;
+        if (i == size())
+            resize(i + 1);
+        m_y[i] = (short)my;
+        m_x[i] = (short)mx;
+        return i;
+    }
+
     public static int addStBuild(byte yard, int my, int mx, int si, int ym) { throw new System.NotImplementedException(); }
     public static int removeStBuild(int my, int mx) { throw new System.NotImplementedException(); }
     public static int searchStIndex_myx(int my, int mx) { throw new System.NotImplementedException(); }
