@@ -160,4 +160,23 @@ public class RailTests
         Assert.Equal(Form.m_st[1], Form.m_st[3]);
         Assert.Equal(new long[] { 3, 0 }, Rail.searchForm(1 | 16384, 5900 * U, -1));
     }
+
+    [Fact]
+    public void RemovePartOfAPlatform()
+    {
+        MainCanvas mc = line();
+        mc.constructFoBuild((byte)0, -1, 0, 1000, 5200, 0, 1000, 5400, 0);
+        mc.m_iFZ = 0; mc.m_iFY = 1000; mc.m_iFX = 5250; mc.m_sdwa[13] = 1000; mc.m_sdwa[14] = 5350;
+        mc.renewCostRForm();
+        Assert.Equal(1000, mc.m_sqwCost);
+        mc.m_iNY = 1000; mc.m_iNX = 5350;
+        mc.removeFoBuild();
+        // 5000..5250 と 5350..5400 が残り、先の方は同じ駅・同じダイヤの別のホーム
+        Assert.Equal(250, FoBuild.getFormTotalLength(1));
+        int[] f = Form.searchIndex(1000, 5400);
+        Assert.Equal(50, FoBuild.getFormTotalLength(f[0]));
+        Assert.Equal(Form.m_st[1], Form.m_st[f[0]]);
+        Assert.Equal(new long[] { f[0], 4250 * U }, Rail.searchForm(16384, 9900 * U, 1));
+        Assert.Equal(new long[] { 1, 3900 * U }, Rail.searchForm(16384, 9900 * U, -1));
+    }
 }
