@@ -238,9 +238,12 @@ class Heisoku
         }
         if (fo < 0)
         {
-            int[] m = Sub.getUseMeshRail(fy, fx, ty, tx);   // 区間のメッシュとその周り 8 つ
-            for (i = 0; si < 0 && i < m.Length / 2 * 9; i++)
-                si = Station.searchStIndex_myx(m[i / 9 * 2] + i % 9 / 3 - 1, m[i / 9 * 2 + 1] + i % 3 - 1);
+            int[] m = Sub.getUseMeshRail(fy, fx, ty, tx);
+            for (i = 0; si < 0 && i < m.Length; i += 2)     // 区間のメッシュとその周り 8 つの駅
+            {
+                for (j = 0; si < 0 && j < 9; j++)
+                    si = Station.searchStIndex_myx(m[i] + j / 3 - 1, m[i + 1] + j % 3 - 1);
+            }
             if (si < 0)
                 si = Station.add((fy + ty) / 200, (fx + tx) / 200, yard);
             if (si < 0)

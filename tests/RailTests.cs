@@ -71,6 +71,17 @@ public class RailTests
     }
 
     [Fact]
+    public void TrainDirectionsAtAPoint()
+    {
+        MainCanvas mc = blank();
+        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 2000);
+        Assert.Equal(new int[] { 0, 1, 0, -1 }, Rail.getAllDVYX(0, 1000, 1500));
+        Assert.Equal(new int[] { 0, -1 }, Rail.getAllDVYX(0, 1000, 2000));
+        Assert.Equal(16384, Rail.getRB_rzyxwv(0, 1000, 1500, 0, -1));
+        Assert.Equal(-1, Rail.getRB_rzyxwv(0, 1000, 2000, 0, 1));   // 終点から先は無い
+    }
+
+    [Fact]
     public void ConnectTwoPoints()
     {
         MainCanvas mc = blank();
