@@ -11,7 +11,7 @@ partial class MainCanvas : Canvas
     public void putBalanceName() { throw new System.NotImplementedException(); }
     public void putCoordinateR() { throw new System.NotImplementedException(); }
     public void setWndCost(long c) { throw new System.NotImplementedException(); }
-    public void setFund() { throw new System.NotImplementedException(); }
+    public void setFund() { }   // 資金の表示を更新 (表示は別の issue)。ここでは何もしない
     public void createTimeString(ref J_String a, int h, int m) { throw new System.NotImplementedException(); }
     public void IntToString(ref J_String a, int v, int n, int c) { throw new System.NotImplementedException(); }
     public void IntToHex(ref J_String a, int v, int n, int c) { throw new System.NotImplementedException(); }

@@ -1,10 +1,10 @@
 // 駅舎
 class StBuild
 {
-    public static short[] m_st = null;
+    public static short[] m_st = null;      // 駅の番号、-1 無効
     public static short[] m_my = null;
     public static short[] m_mx = null;
-    public static short[] m_gym = null;
+    public static short[] m_gym = null;     // 建てた年月 (getYM)
 
     public static void resize(int n)
     {
@@ -21,5 +21,5 @@ class StBuild
         return (n >= 0 && n < size() && m_st[n] >= 0) ? (byte)1 : (byte)0;
     }
 
-    public static long getCost() { throw new System.NotImplementedException(); }
+    public static long getCost() { return 10000; }
 }
