@@ -190,4 +190,52 @@ public class RailTests
         Assert.Equal(new long[] { f[0], 4250 * U }, Rail.searchForm(16384, 9900 * U, 1));
         Assert.Equal(new long[] { 1, 3900 * U }, Rail.searchForm(16384, 9900 * U, -1));
     }
+
+    [Fact]
+    public void BuildPlatformsAndYard()
+    {
+        MainCanvas mc = blank();
+        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 11000);
+        mc.m_iFZ = 0; mc.m_iFY = 1000; mc.m_iFX = 3000; mc.m_sdwa[13] = 1000; mc.m_sdwa[14] = 3200;
+        mc.renewCostForm((byte)0);
+        Assert.Equal(20000, mc.m_sqwCost);          // ホームは長さ x 100
+        int fob = mc.constructFoBuild((byte)0);
+        Assert.Equal(20000, mc.m_la[4]);
+        Assert.Equal(6, mc.getMapTyp(10, 31));
+        Assert.Equal(fob, mc.getMapIdx(9, 31));
+        int fo = FoBuild.m_fo[fob];
+        Assert.Equal(2, Form.getDD(fo, 70));         // ダイヤは初め全部 2 (次の区分まで待つ)
+        Assert.Equal(0, Station.searchStIndex_myx(10, 31));
+        mc.m_iFX = 3200; mc.m_sdwa[14] = 3400;       // 続けて建てると同じホームが延びる
+        fob = mc.constructFoBuild((byte)0);
+        Assert.Equal(fo, FoBuild.m_fo[fob]);
+        Assert.Equal(400, FoBuild.getFormTotalLength(fo));
+        Assert.Equal(-1, mc.constructFoBuild((byte)0, 0, 1000, 3300, 0, 1000, 3500)); // 重なる
+        mc.m_iFX = 10800; mc.m_sdwa[14] = 11000;
+        mc.renewCostForm((byte)1);
+        Assert.Equal(200, mc.m_sqwCost);            // 留置線は長さだけ
+        mc.constructFoBuild((byte)1);
+        Assert.Equal(40200, mc.m_la[4]);
+        Assert.Equal(1, Station.searchStIndex_myx(10, 109));
+        Assert.Equal(1, Station.isYard(1));
+    }
+
+    [Fact]
+    public void RemoveTrack()
+    {
+        MainCanvas mc = blank();
+        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 3000);
+        mc.constructRail(11, 0, 1000, 2000, 0, 1500, 3000);        // (1000, 2000) に分岐
+        mc.m_swa[4] = 10; mc.m_swa[5] = 20;
+        mc.m_iaRailList = mc.getRailListM(0, 0);
+        Assert.Equal(10, mc.m_iaRailList.Length);                   // 分岐の先の 2 本
+        int paid = mc.m_sdwa[6];
+        mc.removeRail((byte)0, (byte)0);
+        Assert.Equal(0, Rail.isValid(1) + Rail.isValid(2));
+        Assert.Equal(-1, Bunki.searchIndex(0, 1000, 2000));
+        Assert.Equal(2, mc.getMapTyp(10, 25));
+        Assert.Equal(6, mc.getMapTyp(10, 15));
+        Assert.Equal(20, mc.m_sdwa[6] - paid);
+        Assert.Equal(-1, Rail.getConnect(0, 0));
+    }
 }
