@@ -73,12 +73,13 @@ class Bunki
 
     // (z, y, x) から角度 d に線路を出すと分岐になるか:
     // そこに線路の端が 2 つ (途中を通る線路も 2 つと数える) あり、
-    // d がそのどちらかの出る向きと 90 度未満で、どれとも重ならない
+    // d がそのどちらかの出る向きと 90 度未満で、どれとも重ならない。
+    // (ty, tx) は新しい線路の先の点で、(y, x) と同じなら線路は無い (長さ 0)
     public static byte isSet(int z, int y, int x, int d, int ty, int tx)
     {
         int[] a = Rail.getAll_RZYX(z, y, x);
         int[] v = new int[0];
-        if (a == null)
+        if (a == null || (ty == y && tx == x))
             return 0;
         for (int i = 0; i < a.Length; i++)
         {

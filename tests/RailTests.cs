@@ -63,6 +63,7 @@ public class RailTests
         Assert.Equal(0, Bunki.isSet(0, 1000, 1500, 180, 0, 0));    // 線路に重なる
         Assert.Equal(0, Bunki.isSet(0, 1000, 1500, 90, 0, 0));     // 直角
         Assert.Equal(1, Bunki.isSet(0, 1000, 1500, 153, 0, 0));
+        Assert.Equal(0, Bunki.isSet(0, 1000, 1500, 153, 1000, 1500));  // 長さ 0 の線路
         Assert.Equal(0, Bunki.isSet(0, 1500, 1500, 0, 0, 0));      // 線路が無い
         mc.m_iRailTyp = 11;
         extend(mc, 1000, 1500, 1500, 2000);                         // 45 度は延ばさない
