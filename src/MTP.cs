@@ -7,5 +7,19 @@ class MTP
     public int[] sdw;
     public long[] sqw;
 
-    public int size() { throw new System.NotImplementedException(); }
+    public MTP(string name, sbyte[] a) { m_sName = new J_String(name); sb = a; }
+    public MTP(string name, short[] a) { m_sName = new J_String(name); sw = a; }
+    public MTP(string name, int[] a) { m_sName = new J_String(name); sdw = a; }
+    public MTP(string name, long[] a) { m_sName = new J_String(name); sqw = a; }
+
+    // 配列のバイト数
+    public int size()
+    {
+        int sz = 0;
+        if (sb != null) sz += sb.Length;
+        if (sw != null) sz += sw.Length * 2;
+        if (sdw != null) sz += sdw.Length * 4;
+        if (sqw != null) sz += sqw.Length * 8;
+        return sz;
+    }
 }

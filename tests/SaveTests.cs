@@ -1,0 +1,111 @@
+using System.IO;
+using com.nttdocomo.io;
+using J2ME_DotNet;
+using Xunit;
+
+public class SaveTests
+{
+    // 自由に始めた街に、線路 (信号つき)、ホームと駅舎、2 両の列車 1 本
+    static MainCanvas game()
+    {
+        MainCanvas mc = new MainCanvas();
+        mc.setMapSize(256, 256);
+        mc.startGame_main1();
+        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 3000);
+        mc.setSignal(0, 1000, 2000);
+        mc.constructFoBuild((byte)0, -1, 0, 1000, 1000, 0, 1000, 1200, -1);
+        mc.constructStation((byte)0, 8, 11);
+        mc.m_la[0] = 7808400000L + 12345;
+        // 列車 (Train.add は Train_rs を待つので配列を直に)
+        Train.resize(1);
+        Train_rs.resize(2);
+        Train.m_n[0] = 0; Train.m_rc[0] = 2; Train.m_rs[0] = 0; Train.m_re[0] = 1;
+        Train.m_NF[0] = -1; Train.m_NP[0] = 5000000000L; Train.m_SP[0] = 3000; Train.m_IncomeM[0] = -77;
+        Train_rs.m_ac[1] = 1; Train_rs.m_ac[2] = 0; Train_rs.m_gym[0] = 24000; Train_rs.m_gym[1] = 24000;
+        Train_rs.m_ari[0] = 1 | 16384; Train_rs.m_arp[0] = 44 * Sub.UMPERRY; Train_rs.m_ay[0] = 1000;
+        Heisoku.setTI_Rail(1, 0);
+        return mc;
+    }
+
+    [Fact]
+    public void SavedGameLoadsWithTheSameRailsStationsTrainsAndMoney()
+    {
+        MainCanvas mc = game();
+        mc.renewSumLv();
+        object[] before = {
+            mc.m_la, mc.m_sdwa, Map.m_aTyp, Map.m_aSLv, Rail.m_iFX, Rail.m_iHS, Rail.m_iSE, Heisoku.m_ti, Signal.m_st,
+            Station.m_y, Station.m_sName, StBuild.m_st, FoBuild.m_fo, Form.m_ari, Train.m_NP, Train.m_SP, Train.m_IncomeM,
+            Train_rs.m_arp, Train_rs.m_ac, Block.m_sw, Building.m_type, Crossing.m_aNI, Map.m_aPrm, mc.m_sdwaMapIdx,
+            new int[] { mc.m_iSumHouseLv, mc.m_iSumOfficeLv } };
+        Assert.True(mc.saveGame() > 0);
+        Assert.True(File.Exists(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Train.sav")));
+
+        mc = new MainCanvas();
+        Assert.True(mc.loadGame() > 0);
+        object[] after = {
+            mc.m_la, mc.m_sdwa, Map.m_aTyp, Map.m_aSLv, Rail.m_iFX, Rail.m_iHS, Rail.m_iSE, Heisoku.m_ti, Signal.m_st,
+            Station.m_y, Station.m_sName, StBuild.m_st, FoBuild.m_fo, Form.m_ari, Train.m_NP, Train.m_SP, Train.m_IncomeM,
+            Train_rs.m_arp, Train_rs.m_ac, Block.m_sw, Building.m_type, Crossing.m_aNI, Map.m_aPrm, mc.m_sdwaMapIdx,
+            new int[] { mc.m_iSumHouseLv, mc.m_iSumOfficeLv } };
+        for (int i = 0; i < before.Length; i++) Assert.Equal(before[i], after[i]);
+        // 地図の大きさと、保存しない配列も遊べる形に
+        Assert.Equal(256, Sub.m_iBY * 8);
+        Assert.Equal(Block.m_sw.Length / 6 * 8, Block.m_swaDH.Length);
+        Assert.Equal(0, Train.getTakeP(0));
+        Assert.Equal(1, Rail.getConnect(0, 0));
+        Assert.Equal(0, Heisoku.m_ti[Rail.m_iHS[1]]);
+        Assert.Equal(0, mc.searchFormIndex(Sub.RtoM(1000, 1100)));
+        Assert.Empty(Map.m_aTyC);
+    }
+
+    [Fact]
+    public void MissingEmptyOrCutShortFileIsRefusedAndTheGameKept()
+    {
+        MainCanvas mc = game();
+        mc.saveGame();
+        byte[] all = File.ReadAllBytes(MainCanvas.m_sSaveFile);
+        mc.addFund(-500);
+        long fund = mc.m_la[1];
+        int rails = Rail.size();
+
+        File.Delete(MainCanvas.m_sSaveFile);
+        Assert.Equal(0, mc.loadGame());
+        File.WriteAllBytes(MainCanvas.m_sSaveFile, new byte[0]);
+        Assert.Equal(0, mc.loadGame());
+        File.WriteAllBytes(MainCanvas.m_sSaveFile, new byte[] { 0 });       // 終わりの印だけ
+        Assert.Equal(0, mc.loadGame());
+        byte[] half = new byte[all.Length / 2];
+        System.Array.Copy(all, half, half.Length);
+        File.WriteAllBytes(MainCanvas.m_sSaveFile, half);
+        Assert.Equal(0, mc.loadGame());
+        Assert.Equal(fund, mc.m_la[1]);
+        Assert.Equal(rails, Rail.size());
+        Assert.Equal(0, all[all.Length - 1]);
+    }
+
+    [Fact]
+    public unsafe void ServerSaveSendsLoginAndDataAndKeepsThem()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "train_server_test");
+        HttpConnection.m_sFolder = dir;
+        MainCanvas mc = game();
+        fixed (sbyte* p = new J_String("tetsu\0").getBytes()) mc.processIMEEvent(p);
+        mc.setLoginIME(0);
+        fixed (sbyte* p = new J_String("pw1\0").getBytes()) mc.processIMEEvent(p);
+        mc.setLoginIME(1);
+        Assert.Equal("tetsu", mc.toString(mc.LoginID).ToString());
+
+        int sz = mc.saveGameNet();
+        byte[] post = File.ReadAllBytes(Path.Combine(dir, "tetsu.save"));
+        string hed = "id=tetsu&pass=pw1&apl=Train&cmd=save&prm=" + sz + "\r\n";
+        Assert.Equal(hed, System.Text.Encoding.ASCII.GetString(post, 0, hed.Length));
+        Assert.Equal(hed.Length + sz, post.Length);
+        // 送ったデータはファイルと同じ形で、読み戻せる
+        long fund = mc.m_la[1];
+        mc = new MainCanvas();
+        MemoryStream ms = new MemoryStream(post, hed.Length, sz);
+        Assert.True(mc.loadGame_main(new DataInputStream(ms)) > 0);
+        Assert.Equal(fund, mc.m_la[1]);
+        Directory.Delete(dir, true);
+    }
+}
