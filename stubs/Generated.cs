@@ -56,6 +56,18 @@ namespace Generated
             return (uint)s_files[(int)i].Length;
         }
 
+        public static int ReadFile(void* h, void* buf, uint n, uint* nRead, void* ov)
+        {
+            long i = (long)h - 1;
+            if (i < 0 || i >= s_files.Count || s_files[(int)i] == null) return 0;
+            byte[] b = new byte[n];
+            int r = 0, k;
+            while (r < n && (k = s_files[(int)i].Read(b, r, (int)n - r)) > 0) r += k;
+            for (k = 0; k < r; k++) ((byte*)buf)[k] = b[k];
+            if (nRead != null) *nRead = (uint)r;
+            return 1;
+        }
+
         public static int CloseHandle(void* h)
         {
             long i = (long)h - 1;
