@@ -550,6 +550,7 @@ internal partial class MainCanvas : Canvas {
         m_texPlugin = new Object3D[1024];
         m_swMeshSize = 100;
         m_iaGroundID = new int[2401];
+        init();
     }
 
     public unsafe void getPostHed(

@@ -32,7 +32,7 @@ namespace J2ME_DotNet
             Array.Copy(a, off, m_sb, 0, len);
         }
 
-        public J_String(string s) { m_sb = (sbyte[])(Array)enc().GetBytes(s); }
+        public J_String(string s) { byte[] b = enc().GetBytes(s); m_sb = new sbyte[b.Length]; Buffer.BlockCopy(b, 0, m_sb, 0, b.Length); }
 
         ~J_String() { if (m_cp != IntPtr.Zero) Marshal.FreeHGlobal(m_cp); }
 
