@@ -12,7 +12,7 @@ public class StartTests
     }
 
     [Fact]
-    public void TitleKeysStartAFreeGameThatRunsAndPauses()
+    public void TitleKeysStartAFreeGameThatShowsTheTownAndPauses()
     {
         MainCanvas c = new MainCanvas();
         frame(c, 0x00100000);                   // 選択: 自由に始める
