@@ -68,9 +68,6 @@ partial class MainCanvas : Canvas
         case Display.WM_RBUTTONDOWN:
             m_iMouseR = 1;
             break;
-        case Display.WM_RBUTTONUP:
-            m_iMouseR = 0;
-            break;
         case Display.WM_MBUTTONDOWN:
             m_iMouseM = 1;
             break;
@@ -95,6 +92,7 @@ partial class MainCanvas : Canvas
         m_scanKey(ms);
         if (m_iState == 13)
         {
+            // 新しいゲーム: 列車も線路の始点も選んでいない、点のカーソルと日時を出す
             m_iTrainIdx = -1;
             m_iFY = -1;
             m_bCursorR = 1;
@@ -120,9 +118,10 @@ partial class MainCanvas : Canvas
                 startScenario(r - 1);
             }
         }
+        // マウス: L は押して 1、押している間 ms を足し、離して -1 (1 フレーム)。R, M, ホイール、移動は 1 フレーム
         if (m_iMouseL == -1) { m_iMouseL = 0;
         } else if (m_iMouseL > 0) { m_iMouseL = m_iMouseL + ms; }
-        if (m_iMouseR == 1) { m_iMouseR = 2; }
+        m_iMouseR = 0;
         m_iMouseM = 0;
         m_iMouseWheel = 0;
         m_bMouseMove = 0;
