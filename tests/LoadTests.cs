@@ -1,5 +1,6 @@
 using System.IO;
 using J2ME_DotNet;
+using javax.microedition.lcdui;
 using Xunit;
 
 public class LoadTests
@@ -27,12 +28,14 @@ public class LoadTests
         File.WriteAllText(csv, "0,21,25\r\n1,0,2000,1500,0,2000,3500\r\n\r\n2,0,6000,1500,0,6000,2500\r\n");
 
         MainCanvas mc = new MainCanvas();
-        mc.setMapSize(256, 256);
         setStartFile(mc, csv, dxf, xml);
-        // startGame_main2 の順に
-        mc.loadTopogr(mc.m_sXML._toCP(), 0);
-        mc.loadRail(mc.m_sDXF._toCP());
-        mc.loadStation(mc.m_sCSV._toCP());
+        // タイトルで「自由に始める」: startGame_main2 が地形、線路、駅を読む
+        mc.setKey(0x00100000, true);
+        mc.processEvent(Display.TIMER_EXPIRED_EVENT, 20);
+        mc.setKey(0x00100000, false);
+        mc.processEvent(Display.TIMER_EXPIRED_EVENT, 20);
+        Assert.Equal(14, mc.m_iState);
+        Assert.Equal(4, mc.m_sba[5]);   // 3D 表示
 
         Assert.Equal(new int[] { 0, 10, 20, 5, 15, -25, 0 },
             new int[] { Map.getZ(0, 0), Map.getZ(0, 1), Map.getZ(0, 2), Map.getZ(1, 0), Map.getZ(1, 1), Map.getZ(1, 2), Map.getZ(2, 0) });
