@@ -17,6 +17,10 @@ partial class MainCanvas : Canvas
         {
             TUWnd2.put(m_iWndTitleBG);
             TUWnd2.put(m_iWndTitleHajime);
+            if (m_bLogin != 0)
+            {
+                TUWnd2.put(m_iWndTitleLogin);
+            }
         }
         else if (m_iState == 14)
         {

@@ -256,6 +256,73 @@ partial class MainCanvas : Canvas
         return sz;
     }
 
+    // タイトルの「続きから始める」: ファイルを読めたら新しいゲームと同じに始める (起動ファイルは使わない)
+    public unsafe void startGame_load()
+    {
+        if (loadGame() == 0)
+        {
+            TUWnd.acg(m_iWndTitleHajime, 2, new J_String("続きから始める (セーブがありません)"));
+            repaint();
+            return;
+        }
+        TUWnd2.endCmd(m_iWndTitleHajime);
+        m_iTrainIdx = -1;
+        m_iFY = -1;
+        m_bCursorR = 1;
+        m_bPutDateTime = 1;
+        m_sXML.op_Assign((sbyte*)null);
+        startGame_main2();
+        setFund();
+        repaint();
+    }
+
+    // タイトルの「ログイン」: ID とパスワードの窓を開く
+    public void startLogin()
+    {
+        m_bLogin = 1;
+        putLogin();
+        TUWnd2.startCmd(m_iWndTitleLogin);
+        repaint();
+    }
+
+    // ログインの窓: 選んだ行の文字をホストの文字入力で打つ (パスワードは伏せ字)。取り消しで閉じる
+    public void checkLoginKey()
+    {
+        int r;
+        if (m_b2IME != 0)
+        {
+            setLoginIME(TUWnd2.m_ia2Pos[m_iWndTitleLogin]);
+            putLogin();
+            repaint();
+            return;
+        }
+        r = checkWndKey(m_iWndTitleLogin, (byte)0);
+        if (r > 0)
+        {
+            imeOn(toString(r == 1 ? LoginID : LoginPass), r - 1);
+        }
+        else if (r < 0)
+        {
+            TUWnd2.endCmd(m_iWndTitleLogin);
+            m_bLogin = 0;
+            repaint();
+        }
+    }
+
+    public void putLogin()
+    {
+        int i;
+        J_String s = new J_String("ID         ");
+        s.op_AdditionAssignment(toString(LoginID));
+        TUWnd.acg(m_iWndTitleLogin, 0, s);
+        s = new J_String("パスワード ");
+        for (i = m_strlen(LoginPass); i > 0; i--)
+        {
+            s.op_AdditionAssignment("*");
+        }
+        TUWnd.acg(m_iWndTitleLogin, 1, s);
+    }
+
     // ホストの文字入力 (processIMEEvent) で来た文字を n 0 ログイン ID、1 パスワードへ
     public void setLoginIME(int n)
     {

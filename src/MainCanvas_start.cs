@@ -21,7 +21,8 @@ partial class MainCanvas : Canvas
         int i;
         TUWnd2.m_tug = m_tug;
         m_iWndTitleBG = TUWnd.add(2, TUWnd.CENTER, "Train");
-        m_iWndTitleHajime = TUWnd.add(5, TUWnd.CENTER, "自由に始める\n路線のある街で始める");
+        m_iWndTitleHajime = TUWnd.add(5, TUWnd.CENTER, "自由に始める\n路線のある街で始める\n続きから始める\nログイン");
+        m_iWndTitleLogin = TUWnd.add(10, TUWnd.CENTER, "ID\nパスワード");
         m_iWndDate = TUWnd.add(0, 0, "0000/00/00");
         m_iWndTime = TUWnd.add(0, 11, "00:00:00.0");
         TUWnd.addText(m_iWndTime, 0, 11, "×2048");
@@ -110,10 +111,22 @@ partial class MainCanvas : Canvas
             checkGameKey(ms);
             nextFrame(ms, 0);
         }
+        else if (m_bLogin != 0)
+        {
+            checkLoginKey();
+        }
         else
         {
             r = checkWndKey(m_iWndTitleHajime, (byte)0);
-            if (r > 0)
+            if (r == 3)
+            {
+                startGame_load();
+            }
+            else if (r == 4)
+            {
+                startLogin();
+            }
+            else if (r > 0)
             {
                 startScenario(r - 1);
             }

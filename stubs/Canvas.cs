@@ -42,6 +42,12 @@ namespace com.nttdocomo.ui
         public virtual void processEvent(int type, int param) { }
 
         public virtual unsafe void processIMEEvent(sbyte* s) { }
+
+        // DoJa の imeOn: ホストの文字入力を開く (dm 1 は伏せ字)。確定した文字は processIMEEvent へ。窓が無ければ何もしない
+        public void imeOn(J2ME_DotNet.J_String s, int dm)
+        {
+            if (m_ctl is javax.microedition.lcdui.Display) ((javax.microedition.lcdui.Display)m_ctl).imeOn(s, dm);
+        }
     }
 
     public class Font

@@ -97,6 +97,33 @@ namespace javax.microedition.lcdui
 
         protected override bool IsInputKey(Keys k) { return true; }
 
+        // 文字入力 (Canvas.imeOn): 画面の下の入力欄。Enter で確定し Shift_JIS の 0 終わりで processIMEEvent へ、Esc でやめる。
+        // 押したままのキーは放したことにする (放すのは入力欄が受ける)
+        public void imeOn(J2ME_DotNet.J_String s, int dm)
+        {
+            foreach (int b in m_keys.Values) m_canvas.setKey(b, false);
+            m_keys.Clear();
+            TextBox tb = new TextBox();
+            tb.Text = s.ToString();
+            if (dm == 1) tb.PasswordChar = '*';
+            tb.SetBounds(0, ClientSize.Height - 24, ClientSize.Width, 24);
+            tb.KeyDown += (o, e) => {
+                if (e.KeyCode != Keys.Enter && e.KeyCode != Keys.Escape) return;
+                e.SuppressKeyPress = true;
+                Controls.Remove(tb);
+                Focus();
+                if (e.KeyCode == Keys.Enter) ime(tb.Text);
+            };
+            Controls.Add(tb);
+            tb.Focus();
+        }
+
+        unsafe void ime(string t)
+        {
+            byte[] b = System.Text.Encoding.GetEncoding(932).GetBytes(t + "\0");
+            fixed (byte* p = b) m_canvas.processIMEEvent((sbyte*)p);
+        }
+
         static int yx(MouseEventArgs e) { return (e.Y << 16) | (e.X & 0xffff); }
 
         protected override void OnMouseMove(MouseEventArgs e) { m_canvas.processEvent(WM_MOUSEMOVE, yx(e)); }

@@ -1,21 +1,32 @@
 using System.IO;
 using com.nttdocomo.io;
 using J2ME_DotNet;
+using javax.microedition.lcdui;
 using Xunit;
 
 public class SaveTests
 {
-    // 自由に始めた街に、線路 (信号つき)、ホームと駅舎、2 両の列車 1 本
+    const int UP = 0x00020000, DOWN = 0x00080000, SELECT = 0x00100000, CANCEL = 0x00200000;
+
+    // キーを押して 1 フレーム、放して 1 フレーム
+    static void frame(MainCanvas c, int key)
+    {
+        c.setKey(key, true);
+        c.processEvent(Display.TIMER_EXPIRED_EVENT, 20);
+        c.setKey(key, false);
+        c.processEvent(Display.TIMER_EXPIRED_EVENT, 20);
+    }
+
+    // タイトルから自由に始めた街に、線路 (信号つき)、ホームと駅舎、2 両の列車 1 本
     static MainCanvas game()
     {
         MainCanvas mc = new MainCanvas();
-        mc.setMapSize(256, 256);
-        mc.startGame_main1();
+        frame(mc, SELECT);
+        frame(mc, 0x00000002);                      // 1: 停止 (Train_rs が無いので列車は走らせない)
         mc.constructRail(11, 0, 1000, 1000, 0, 1000, 3000);
         mc.setSignal(0, 1000, 2000);
         mc.constructFoBuild((byte)0, -1, 0, 1000, 1000, 0, 1000, 1200, -1);
         mc.constructStation((byte)0, 8, 11);
-        mc.m_la[0] = 7808400000L + 12345;
         // 列車 (Train.add は Train_rs を待つので配列を直に)
         Train.resize(1);
         Train_rs.resize(2);
@@ -27,35 +38,40 @@ public class SaveTests
         return mc;
     }
 
+    static object[] state(MainCanvas mc)
+    {
+        mc.renewSumLv();
+        return new object[] {
+            mc.m_la, mc.m_sdwa, mc.m_sba, Map.m_aTyp, Map.m_aSLv, Map.m_aPrm, Rail.m_iFX, Rail.m_iHS, Rail.m_iSE,
+            Heisoku.m_ti, Signal.m_st, Station.m_y, Station.m_sName, StBuild.m_st, FoBuild.m_fo, Form.m_ari,
+            Train.m_NP, Train.m_SP, Train.m_IncomeM, Train_rs.m_arp, Train_rs.m_ac, Block.m_sw, Building.m_type,
+            Crossing.m_aNI, mc.m_sdwaMapIdx, new int[] { mc.m_iSumHouseLv, mc.m_iSumOfficeLv } };
+    }
+
     [Fact]
-    public void SavedGameLoadsWithTheSameRailsStationsTrainsAndMoney()
+    public void SavedGameStartsFromTheTitleWithTheSameRailsStationsTrainsAndMoney()
     {
         MainCanvas mc = game();
-        mc.renewSumLv();
-        object[] before = {
-            mc.m_la, mc.m_sdwa, Map.m_aTyp, Map.m_aSLv, Rail.m_iFX, Rail.m_iHS, Rail.m_iSE, Heisoku.m_ti, Signal.m_st,
-            Station.m_y, Station.m_sName, StBuild.m_st, FoBuild.m_fo, Form.m_ari, Train.m_NP, Train.m_SP, Train.m_IncomeM,
-            Train_rs.m_arp, Train_rs.m_ac, Block.m_sw, Building.m_type, Crossing.m_aNI, Map.m_aPrm, mc.m_sdwaMapIdx,
-            new int[] { mc.m_iSumHouseLv, mc.m_iSumOfficeLv } };
+        object[] before = state(mc);
+        string fund = TUW_Text.m_sa[TUWnd.getText(mc.m_iWndFund, 0)].ToString();
         Assert.True(mc.saveGame() > 0);
         Assert.True(File.Exists(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Train.sav")));
 
         mc = new MainCanvas();
-        Assert.True(mc.loadGame() > 0);
-        object[] after = {
-            mc.m_la, mc.m_sdwa, Map.m_aTyp, Map.m_aSLv, Rail.m_iFX, Rail.m_iHS, Rail.m_iSE, Heisoku.m_ti, Signal.m_st,
-            Station.m_y, Station.m_sName, StBuild.m_st, FoBuild.m_fo, Form.m_ari, Train.m_NP, Train.m_SP, Train.m_IncomeM,
-            Train_rs.m_arp, Train_rs.m_ac, Block.m_sw, Building.m_type, Crossing.m_aNI, Map.m_aPrm, mc.m_sdwaMapIdx,
-            new int[] { mc.m_iSumHouseLv, mc.m_iSumOfficeLv } };
+        frame(mc, DOWN);
+        frame(mc, DOWN);
+        frame(mc, SELECT);                          // 続きから始める
+        Assert.Equal(14, mc.m_iState);
+        object[] after = state(mc);
         for (int i = 0; i < before.Length; i++) Assert.Equal(before[i], after[i]);
-        // 地図の大きさと、保存しない配列も遊べる形に
-        Assert.Equal(256, Sub.m_iBY * 8);
+        // 保存しない配列も遊べる形に
         Assert.Equal(Block.m_sw.Length / 6 * 8, Block.m_swaDH.Length);
         Assert.Equal(0, Train.getTakeP(0));
         Assert.Equal(1, Rail.getConnect(0, 0));
-        Assert.Equal(0, Heisoku.m_ti[Rail.m_iHS[1]]);
         Assert.Equal(0, mc.searchFormIndex(Sub.RtoM(1000, 1100)));
         Assert.Empty(Map.m_aTyC);
+        Assert.Equal("1970/04/01", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndDate, 0)].ToString());
+        Assert.Equal(fund, TUW_Text.m_sa[TUWnd.getText(mc.m_iWndFund, 0)].ToString());
     }
 
     [Fact]
@@ -81,19 +97,40 @@ public class SaveTests
         Assert.Equal(fund, mc.m_la[1]);
         Assert.Equal(rails, Rail.size());
         Assert.Equal(0, all[all.Length - 1]);
+
+        // タイトルでは断ってタイトルのまま
+        File.Delete(MainCanvas.m_sSaveFile);
+        mc = new MainCanvas();
+        frame(mc, DOWN);
+        frame(mc, DOWN);
+        frame(mc, SELECT);
+        Assert.Equal(0, mc.m_iState);
+        Assert.StartsWith("続きから始める (", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndTitleHajime, 2)].ToString());
+    }
+
+    static unsafe void type(MainCanvas mc, string s)
+    {
+        frame(mc, SELECT);                          // ホストの文字入力を開き、打った文字が届く
+        fixed (sbyte* p = new J_String(s + "\0").getBytes()) mc.processIMEEvent(p);
+        mc.processEvent(Display.TIMER_EXPIRED_EVENT, 20);
     }
 
     [Fact]
-    public unsafe void ServerSaveSendsLoginAndDataAndKeepsThem()
+    public void LoginAtTheTitleThenServerSaveSendsItWithTheData()
     {
         string dir = Path.Combine(Path.GetTempPath(), "train_server_test");
         HttpConnection.m_sFolder = dir;
-        MainCanvas mc = game();
-        fixed (sbyte* p = new J_String("tetsu\0").getBytes()) mc.processIMEEvent(p);
-        mc.setLoginIME(0);
-        fixed (sbyte* p = new J_String("pw1\0").getBytes()) mc.processIMEEvent(p);
-        mc.setLoginIME(1);
-        Assert.Equal("tetsu", mc.toString(mc.LoginID).ToString());
+        MainCanvas mc = new MainCanvas();
+        for (int i = 0; i < 3; i++) frame(mc, DOWN);
+        frame(mc, SELECT);                          // ログイン
+        type(mc, "tetsu");
+        frame(mc, DOWN);
+        type(mc, "pw1");
+        Assert.Equal("パスワード ***", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndTitleLogin, 1)].ToString());
+        frame(mc, CANCEL);
+        Assert.Equal(0, mc.m_bLogin);
+        for (int i = 0; i < 3; i++) frame(mc, UP);
+        frame(mc, SELECT);
 
         int sz = mc.saveGameNet();
         byte[] post = File.ReadAllBytes(Path.Combine(dir, "tetsu.save"));
@@ -103,8 +140,7 @@ public class SaveTests
         // 送ったデータはファイルと同じ形で、読み戻せる
         long fund = mc.m_la[1];
         mc = new MainCanvas();
-        MemoryStream ms = new MemoryStream(post, hed.Length, sz);
-        Assert.True(mc.loadGame_main(new DataInputStream(ms)) > 0);
+        Assert.True(mc.loadGame_main(new DataInputStream(new MemoryStream(post, hed.Length, sz))) > 0);
         Assert.Equal(fund, mc.m_la[1]);
         Directory.Delete(dir, true);
     }
