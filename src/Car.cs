@@ -51,7 +51,7 @@ class Car
                 int[] ir = null;
                 f = getMY(n); u = getMX(n);
                 if (f < 0 || f >= Map.m_my || u < 0 || u >= Map.m_my) { delDestination(n); break; }
-                if (Map.isRoad(f, u) == 0) delDestination(n);
+                if (Map.isRoad(f, u) == 0 && getGoalLen(n) != 0) delDestination(n);
                 if (isToCrossing(n) != 0)
                 {
                     int li;

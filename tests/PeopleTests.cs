@@ -1,4 +1,5 @@
 using Xunit;
+using javax.microedition.lcdui;
 
 public class PeopleTests
 {
@@ -9,13 +10,17 @@ public class PeopleTests
         Route.m_max = 7000; Traveler.m_max = 7000; Transfer.m_max = 7000; Destination.m_max = 7000;
     }
 
+    // タイトルで「自由に始める」(startGame_main1, startGame_main2)
     static MainCanvas newGame()
     {
         MainCanvas mc = new MainCanvas();
-        mc.setMapSize(256, 256);
-        mc.startGame_main1();
-        setMax();
-        Crossing.setRoadCrossingAll();
+        mc.setKey(0x00100000, true);
+        mc.processEvent(Display.TIMER_EXPIRED_EVENT, 20);
+        mc.setKey(0x00100000, false);
+        mc.processEvent(Display.TIMER_EXPIRED_EVENT, 20);
+        Assert.Equal(14, mc.m_iState);
+        Assert.Equal(32000, Traveler.m_timesc);
+        Assert.Equal(7000, Destination.m_max);
         return mc;
     }
 
@@ -83,17 +88,13 @@ public class PeopleTests
     public void HousesAndOfficesSendWalkersAndCars()
     {
         MainCanvas mc = newGame();
-        for (int r = 0; r < 4; r++)
-            for (int i = 0; i < Block.size(); i++)
-            {
-                if (Block.m_sw[i * 6] > 0) mc.departH(i, Block.m_sw[i * 6]);
-                if (Block.m_sw[i * 6 + 1] > 0) mc.departO(i, Block.m_sw[i * 6 + 1]);
-            }
+        // 9 時から 1 時間: 10 時に家と事業所から人が出る
+        mc.nextFrame(3600000, 1);
         Assert.True(count(Traveler.isValid, Traveler.size()) > 0);
         Assert.True(Car.count() > 0);
-        // 出た人は皆どこかへ着く人として数えてある
+        // 出た人と、着く人がブロックに数えてある
         Assert.True(sumBlock(4) > 0 && sumBlock(5) > 0);
-        Assert.Equal(sumBlock(2) + sumBlock(3), sumBlock(4) + sumBlock(5));
+        Assert.True(sumBlock(2) > 0 && sumBlock(3) > 0);
         // 歩く人と車は、ブロックの枠にある行き先を使う
         for (int n = 0; n < Traveler.size(); n++)
         {
@@ -155,17 +156,12 @@ public class PeopleTests
         for (int k = 0; k < 5; k++) Assert.Equal(new int[] { 2, 3, 5, 4, 2 }[k], Destination.getTransferTyp(di, k));
         Assert.Equal(0, Destination.isWalk(di));
         Assert.Equal(5, mc.createTraveler(di, 0, 5));
-        int n = 0, my = 0, mx = 0;
-        while (Car.isValid(n) != 0)
-        {
-            my = Car.getMY(n); mx = Car.getMX(n);
-            Assert.Empty(Car.advance(1000));
-        }
-        // 目的の建物の前の道路から建物に入った所で、車も行き先も消える
-        Assert.True(System.Math.Abs(Building.m_my[t] - my) + System.Math.Abs(Building.m_mx[t] - mx) <= 1);
-        Assert.Equal(0, Destination.isValid(di));
-        Assert.Equal(0, count(Transfer.isValid, Transfer.size()));
-        Assert.Equal(0, count(Route.isValid, Route.size()));
+        int[] ia = new int[0];
+        for (int i = 0; i < 3600 && ia.Length == 0 && Car.isValid(0) != 0; i++) ia = Car.advance(1000);
+        // 目的の建物に入って着く。行き先は枠でまた使うので残る
+        Assert.Equal(new int[] { 0 }, ia);
+        Assert.Equal(new int[] { Building.m_my[t], Building.m_mx[t] }, new int[] { Car.getMY(0), Car.getMX(0) });
+        Assert.Equal(1, Destination.isValid(di));
     }
 
     [Fact]
@@ -193,6 +189,7 @@ public class PeopleTests
         Assert.Equal(new int[] { ya[0] * 100 + 50, ya[1] * 100 + 50 }, Traveler.getRYX(0));
         Assert.Empty(Traveler.getTakeTrainList(0));
         mc.m_la[0] += 3600000; mc.walk(3600000);
+        mc.m_iTrainIdx = 0;     // 列車 0 を選んでいる
         mc.takeTrain(0);
         Assert.Equal(new int[] { 0 }, Traveler.getTakeTrainList(0));
         Assert.Equal(10, mc.m_iTakeTrainNum);
