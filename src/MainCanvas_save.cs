@@ -188,7 +188,15 @@ partial class MainCanvas : Canvas
         setMapIdxAll();
         Block.m_sw = sw;
         renewSumLv();
+        // 列車の乗客数は保存しないので、乗っている組から数え直す
         Train.clearPassenger();
+        for (i = 0; i < Traveler.size(); i++)
+        {
+            if (Traveler.getTrain(i) >= 0)
+            {
+                Train.m_iPassenger[Traveler.getTrain(i)] += Traveler.m_swNP[i];
+            }
+        }
         return sz;
     }
 

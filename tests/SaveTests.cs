@@ -35,6 +35,12 @@ public class SaveTests
         Train_rs.m_ac[1] = 1; Train_rs.m_ac[2] = 0; Train_rs.m_gym[0] = 24000; Train_rs.m_gym[1] = 24000;
         Train_rs.m_ari[0] = 1 | 16384; Train_rs.m_arp[0] = 44 * Sub.UMPERRY; Train_rs.m_ay[0] = 1000;
         Heisoku.setTI_Rail(1, 0);
+        // 列車 0 に乗っている 7 人 (行き先: 歩き、列車、…)
+        int di = Destination.add(1, 1, 2, 2, new int[] {
+            Transfer.add(1, 0, 0, 0, 0, new int[] { 0 }), Transfer.add(3, 0, 0, 0, 0, new int[] { 16384, 16384 }) });
+        int n = Traveler.add(di, 0, 7);
+        Traveler.m_sbDTI[n] = 1; Traveler.m_sdwMS[n] = -1;
+        Train.m_iPassenger[0] = 7;
         return mc;
     }
 
@@ -45,7 +51,7 @@ public class SaveTests
             mc.m_la, mc.m_sdwa, mc.m_sba, Map.m_aTyp, Map.m_aSLv, Map.m_aPrm, Rail.m_iFX, Rail.m_iHS, Rail.m_iSE,
             Heisoku.m_ti, Signal.m_st, Station.m_y, Station.m_sName, StBuild.m_st, FoBuild.m_fo, Form.m_ari,
             Train.m_NP, Train.m_SP, Train.m_IncomeM, Train_rs.m_arp, Train_rs.m_ac, Block.m_sw, Building.m_type,
-            Crossing.m_aNI, mc.m_sdwaMapIdx, new int[] { mc.m_iSumHouseLv, mc.m_iSumOfficeLv } };
+            Traveler.m_sdwMS, Destination.m_swaT, Crossing.m_aNI, mc.m_sdwaMapIdx, new int[] { mc.m_iSumHouseLv, mc.m_iSumOfficeLv } };
     }
 
     [Fact]
@@ -66,7 +72,7 @@ public class SaveTests
         for (int i = 0; i < before.Length; i++) Assert.Equal(before[i], after[i]);
         // 保存しない配列も遊べる形に
         Assert.Equal(Block.m_sw.Length / 6 * 8, Block.m_swaDH.Length);
-        Assert.Equal(0, Train.getTakeP(0));
+        Assert.Equal(7, Train.getTakeP(0));
         Assert.Equal(1, Rail.getConnect(0, 0));
         Assert.Equal(0, mc.searchFormIndex(Sub.RtoM(1000, 1100)));
         Assert.Empty(Map.m_aTyC);
