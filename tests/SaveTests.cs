@@ -22,19 +22,13 @@ public class SaveTests
     {
         MainCanvas mc = new MainCanvas();
         frame(mc, SELECT);
-        frame(mc, 0x00000002);                      // 1: 停止 (Train_rs が無いので列車は走らせない)
+        frame(mc, 0x00000002);                      // 1: 停止
         mc.constructRail(11, 0, 1000, 1000, 0, 1000, 3000);
         mc.setSignal(0, 1000, 2000);
         mc.constructFoBuild((byte)0, -1, 0, 1000, 1000, 0, 1000, 1200, -1);
         mc.constructStation((byte)0, 8, 11);
-        // 列車 (Train.add は Train_rs を待つので配列を直に)
-        Train.resize(1);
-        Train_rs.resize(2);
-        Train.m_n[0] = 0; Train.m_rc[0] = 2; Train.m_rs[0] = 0; Train.m_re[0] = 1;
-        Train.m_NF[0] = -1; Train.m_NP[0] = 5000000000L; Train.m_SP[0] = 3000; Train.m_IncomeM[0] = -77;
-        Train_rs.m_ac[1] = 1; Train_rs.m_ac[2] = 0; Train_rs.m_gym[0] = 24000; Train_rs.m_gym[1] = 24000;
-        Train_rs.m_ari[0] = 1 | 16384; Train_rs.m_arp[0] = 44 * Sub.UMPERRY; Train_rs.m_ay[0] = 1000;
-        Heisoku.setTI_Rail(1, 0);
+        mc.buyTrain_main(0, 2, 0);                  // 2 両の列車を東向きに信号の東へ
+        Train.setRail(0, 0, 1000, 2600, 0, 1);
         // 列車 0 に乗っている 7 人 (行き先: 歩き、列車、…)
         int di = Destination.add(1, 1, 2, 2, new int[] {
             Transfer.add(1, 0, 0, 0, 0, new int[] { 0 }), Transfer.add(3, 0, 0, 0, 0, new int[] { 16384, 16384 }) });
@@ -50,7 +44,7 @@ public class SaveTests
         return new object[] {
             mc.m_la, mc.m_sdwa, mc.m_sba, Map.m_aTyp, Map.m_aSLv, Map.m_aPrm, Rail.m_iFX, Rail.m_iHS, Rail.m_iSE,
             Heisoku.m_ti, Signal.m_st, Station.m_y, Station.m_sName, StBuild.m_st, FoBuild.m_fo, Form.m_ari,
-            Train.m_NP, Train.m_SP, Train.m_IncomeM, Train_rs.m_arp, Train_rs.m_ac, Block.m_sw, Building.m_type,
+            Train.m_NP, Train.m_SP, Train.m_rc, Train_rs.m_ari, Train_rs.m_arp, Train_rs.m_ac, Train_rs.m_ax, Block.m_sw, Building.m_type,
             Traveler.m_sdwMS, Destination.m_swaT, Crossing.m_aNI, mc.m_sdwaMapIdx, new int[] { mc.m_iSumHouseLv, mc.m_iSumOfficeLv } };
     }
 
@@ -76,6 +70,11 @@ public class SaveTests
         Assert.Equal(1, Rail.getConnect(0, 0));
         Assert.Equal(0, mc.searchFormIndex(Sub.RtoM(1000, 1100)));
         Assert.Empty(Map.m_aTyC);
+        // 再開すると列車は走る
+        int x = Train.getRX(0, 0);
+        frame(mc, 0x00000002);
+        for (int i = 0; i < 10; i++) frame(mc, 0);
+        Assert.NotEqual(x, Train.getRX(0, 0));
         Assert.Equal("1970/04/01", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndDate, 0)].ToString());
         Assert.Equal(fund, TUW_Text.m_sa[TUWnd.getText(mc.m_iWndFund, 0)].ToString());
     }
