@@ -24,6 +24,7 @@ partial class MainCanvas : Canvas
             {
                 putMap2D();
             }
+            if (m_sba[5] >= 2) { putMap3D(); }
             if (m_bCursorM != 0)
             {
                 putCursorM();

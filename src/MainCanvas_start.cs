@@ -160,6 +160,7 @@ partial class MainCanvas : Canvas
             }
             ms = ms * pow_2(m_sba[3] - 1);
         }
+        drive(ms);
         ms = advanceTrain(ms);
         ia = Car.advance(ms);
         for (i = 0; i < ia.Length; i++)

@@ -1129,6 +1129,7 @@ partial class MainCanvas : Canvas
 
     public void putRail3D(int fy, int fx, int ty, int tx, int c)
     {
+        putRail3D(m_iPutRailFZ, fy, fx, m_iPutRailTZ, ty, tx, c);
     }
 
     public void putTravelerPrm()
