@@ -387,9 +387,9 @@ partial class MainCanvas : Canvas
         }
     }
 
-    // 運転 (m_bDrive): 見ている列車 m_iTrainIdx を運転手の速度 m_iDriveSpeed で走らせる (nextFrame から、ms はゲームの時間)。
-    // 速度は km/h の 1000 倍。上下キーの m_iDriveMaxSpeed (列車の最高速まで) へ列車の加速度で近づく。
-    // ブレーキ (選択キー) とハンドルは checkFunctionKey が速度を落とす。駅で止まっている間 (m_SP < 0) はそのまま
+    // 運転 (m_bDrive): 見ている列車 m_iTrainIdx は運転手の速度 m_iDriveSpeed (km/h の 1000 倍) を最高速として走る
+    // (advanceTrain_nextCount)。ここでは (nextFrame から、ms はゲームの時間) m_iDriveSpeed を上下キーの
+    // m_iDriveMaxSpeed (列車の最高速まで) へ列車の加速度で近づける。ブレーキ (選択キー) とハンドルで落とすのは checkFunctionKey
     public void drive(int ms)
     {
         int t = m_iTrainIdx;
@@ -405,15 +405,15 @@ partial class MainCanvas : Canvas
         a = (int)((long)Train.getAcceleration(t) * ms * 100 / Train.m_timesc);
         if (m_iDriveSpeed < m_iDriveMaxSpeed)
         {
+            if (m_sbaKey[4] > 0)
+            {
+                return;     // ブレーキの間は加速しない
+            }
             m_iDriveSpeed = m_iDriveSpeed + a < m_iDriveMaxSpeed ? m_iDriveSpeed + a : m_iDriveMaxSpeed;
         }
         else
         {
             m_iDriveSpeed = m_iDriveSpeed - a > m_iDriveMaxSpeed ? m_iDriveSpeed - a : m_iDriveMaxSpeed;
-        }
-        if (Train.m_SP[t] >= 0)
-        {
-            Train.m_SP[t] = (int)((long)m_iDriveSpeed * Train.m_timesc / 100);
         }
     }
 }

@@ -689,7 +689,7 @@ internal partial class MainCanvas : Canvas {
                         count = count + 1;
                         result[count] = t; } continue; }
                 accel = 0;
-                maxSpeed = Train.getMaxSP_um(t);
+                maxSpeed = t == m_iTrainIdx && m_bDrive != 0 ? (int)((long)m_iDriveSpeed * Train.m_timesc / 100) : Train.getMaxSP_um(t);
                 diff = maxSpeed - speed;
                 cost = Train.getMaxSP_km(t) * (Train.m_rc[t] + 2) / 512;
                 if (diff < 0) { Train.m_SP[t] = maxSpeed; }
