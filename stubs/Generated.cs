@@ -1,6 +1,6 @@
 // Stand-in for the Win32/CRT calls of the desktop port (Module1, HBITMAP__) and for its
 // OpenGL renderer (Globals.wglMakeCurrent, g_hRC, and OpenGL, the type of MainCanvas.m_gl).
-// Files are opened through .NET; the renderer draws nothing.
+// Files are opened through .NET; the renderer draws nothing and keeps what one frame handed to it.
 using System;
 using System.Collections.Generic;
 using System.IO;
