@@ -22,6 +22,7 @@ class Car
         }
         if (n == size()) resize(n + 1);
         m_swDI[n] = (short)di;
+        m_swNP[n] = (short)np;
         m_sbDTI[n] = 0;
         m_sbTRI[n] = 0;
         int ri = getRouteIndex(n);

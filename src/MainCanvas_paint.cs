@@ -37,6 +37,7 @@ partial class MainCanvas : Canvas
                 drawArrow();
             }
             // 開いている窓 (メニューは後の issue でここに足す)
+            putMenu();
             if (m_bPutDateTime != 0)
             {
                 TUWnd2.put(m_iWndDate);

@@ -37,6 +37,7 @@ partial class MainCanvas : Canvas
         {
             TUWnd.addText(m_iWndDiaM, i / 7 * 2, i % 7 * 6, "" + ((i / 7) * 12 + (i % 7) * 2));
         }
+        createWndMenu();
     }
 
     // ホストからの出来事: タイマー (param = 実時間 ms)、マウス (param = (y << 16) | x)、大きさ
@@ -135,13 +136,14 @@ partial class MainCanvas : Canvas
     // 遊んでいる間のキー。メニューの窓 (後の issue) はカーソルより先にここで見る
     public void checkGameKey(int ms)
     {
+        if (checkMenuKey(ms) != 0) { return; }
         if (m_bCursorM != 0)
         {
-            checkCursorKeyM(ms);
+            checkMapKey(checkCursorKeyM(ms));
         }
         else
         {
-            checkCursorKeyR(ms);
+            checkMapKey(checkCursorKeyR(ms));
         }
     }
 
@@ -196,6 +198,7 @@ partial class MainCanvas : Canvas
                 closeAccount(1);
                 for (t = 0; t < Train.size(); t++) { Train.m_IncomeM[t] = 0; }
                 putBalanceName();
+                m_bAccount = 1; m_iAccountWait = 10000;
                 if (c.get(2) == 4)
                 {
                     closeAccount(2);

@@ -1,0 +1,262 @@
+using Xunit;
+using javax.microedition.lcdui;
+using com.nttdocomo.ui;
+
+// メニュー: 地図で取消 → コマンドの窓、選択 → カーソルの所の物。キーはゲームの処理 (nextTimer) を通す
+public class MenuTests
+{
+    const int UP = 0x00020000, DOWN = 0x00080000, RIGHT = 0x00040000, SEL = 0x00100000, CAN = 0x00200000;
+    const int SHARP = 0x00000800;
+
+    static void frame(MainCanvas c, int key)
+    {
+        c.setKey(key, true);
+        c.processEvent(Display.TIMER_EXPIRED_EVENT, 20);
+        c.setKey(key, false);
+    }
+
+    // 押して離す (次のキーが新しく押されたことになるよう 1 フレーム空ける)
+    static void keys(MainCanvas c, params int[] k)
+    {
+        for (int i = 0; i < k.Length; i++)
+        {
+            frame(c, k[i]);
+            frame(c, 0);
+        }
+    }
+
+    // 自由に始めて止める
+    static MainCanvas game()
+    {
+        MainCanvas c = new MainCanvas();
+        keys(c, SEL);
+        keys(c, 0x00000002);
+        return c;
+    }
+
+    // カーソルを格子点 (y, x) へ
+    static void at(MainCanvas c, int y, int x)
+    {
+        c.m_sdwa[13] = y;
+        c.m_sdwa[14] = x;
+        frame(c, 0);
+    }
+
+    static string text(int w, int i) { return TUW_Text.m_sa[TUWnd.getText(w, i)].ToString(); }
+
+    [Fact]
+    public void LayTrackFromAPointAsksWithItsCost()
+    {
+        MainCanvas c = game();
+        keys(c, CAN, SEL, SEL);                     // 線路 → 敷設
+        Assert.Equal(MainCanvas.CMD_LAY, c.m_iCmdNow);
+        at(c, 20000, 20000);
+        keys(c, SEL);                               // 始点
+        at(c, 20000, 21000);
+        keys(c, SEL);
+        Assert.Equal(1, c.m_bYesNo);
+        Assert.Equal(11000, c.m_sqwCost);           // 長さ 1000 x 型 11
+        long f = c.m_la[1];
+        keys(c, SEL);                               // はい
+        Assert.Equal(new int[] { 0, 20000, 21000 }, Rail.getEndZYX(0));
+        Assert.True(c.m_la[1] <= f - 11000);
+        Assert.Equal(21000, c.m_iFX);               // 続けて延ばせる
+        keys(c, CAN, CAN);
+        Assert.Equal(0, c.m_iCmdNow);
+        Assert.Equal(1, c.m_bCRail);                // 元の窓へ
+    }
+
+    [Fact]
+    public void ElevatedTrackClimbsByTheChosenSlope()
+    {
+        MainCanvas c = game();
+        keys(c, CAN, SEL, DOWN, SEL, SEL);          // 線路 → 高架 → 上り
+        Assert.Equal(5, c.m_iCmdPrm);
+        at(c, 20000, 20000);
+        keys(c, SEL);
+        at(c, 20000, 21000);
+        keys(c, SEL, SEL);
+        Assert.Equal(new int[] { 50, 20000, 21000 }, Rail.getEndZYX(0));
+    }
+
+    [Fact]
+    public void ConnectTwoPointsPaysForTheTrack()
+    {
+        MainCanvas c = game();
+        keys(c, CAN, SEL, DOWN, DOWN, SEL);         // 線路 → 接続
+        at(c, 20000, 20000);
+        keys(c, SEL);
+        at(c, 20300, 20400);
+        keys(c, SEL);
+        Assert.Equal(5500, c.m_sqwCost);           // 長さ 500 x 型 11
+        keys(c, SEL);
+        Assert.Equal(new int[] { 0, 20300, 20400 }, Rail.getEndZYX(0));
+        Assert.Equal(5500, c.m_la[6]);
+        Assert.Equal(-1, c.m_iFY);
+    }
+
+    [Fact]
+    public void RemoveTrackOverARegion()
+    {
+        MainCanvas c = game();
+        c.constructRail(11, 0, 20000, 20000, 0, 20000, 21000);
+        keys(c, CAN, SEL, DOWN, DOWN, DOWN, SEL);   // 線路 → 撤去
+        at(c, 20000, 20100);
+        keys(c, SEL);                               // メッシュ (200, 201) から
+        at(c, 19900, 20300);
+        keys(c, SEL);                               // (199, 203) まで
+        Assert.Equal(120, c.m_sqwCost);             // 鉄道用地 6 メッシュ x 20
+        keys(c, SEL);
+        Assert.Equal(0, Rail.isValid(0));
+        Assert.Equal(2, c.getMapTyp(200, 205));
+    }
+
+    [Fact]
+    public void ChangeRailTypeWithSharpAndPay()
+    {
+        MainCanvas c = game();
+        c.constructRail(11, 0, 20000, 20000, 0, 20000, 21000);
+        keys(c, CAN, SEL, UP, SEL);                 // 線路 → 種別変更
+        at(c, 20000, 20500);
+        keys(c, SHARP);
+        Assert.Equal(12, c.m_iRailTyp);
+        c.paint(new Graphics(640, 480));
+        Assert.Equal("120km/h 費用1,200", text(c.m_iWndRailTyp, 2).Trim());
+        Assert.Equal(12000, c.m_sqwCost);
+        keys(c, SEL, SEL);
+        Assert.Equal(12, Rail.getTyp(0));
+    }
+
+    [Fact]
+    public void BuildAStationBuildingOnGrass()
+    {
+        MainCanvas c = game();
+        keys(c, CAN, DOWN, SEL, SEL);               // 駅 → 駅舎
+        at(c, 20200, 20500);
+        Assert.Equal(10000 + c.getLandValue_myx(202, 205), c.m_sqwCost);
+        keys(c, SEL, SEL);
+        Assert.Equal(23, c.getMapTyp(202, 205));
+        at(c, 19800, 20500);                        // 道路には建てない
+        keys(c, SEL);
+        Assert.Equal(0, c.m_bYesNo);
+    }
+
+    [Fact]
+    public void PlatformAndYardBetweenTwoPoints()
+    {
+        MainCanvas c = game();
+        c.constructRail(11, 0, 20000, 20000, 0, 20000, 22000);
+        keys(c, CAN, DOWN, SEL, DOWN, SEL);         // 駅 → ホーム
+        at(c, 20000, 20200);
+        keys(c, SEL);
+        at(c, 20000, 20600);
+        keys(c, SEL);
+        Assert.Equal(40000, c.m_sqwCost);
+        keys(c, SEL);
+        Assert.Equal(400, FoBuild.getFormTotalLength(0));
+        keys(c, CAN, DOWN, SEL);                    // 留置線
+        at(c, 20000, 21500);
+        keys(c, SEL);
+        at(c, 20000, 21900);
+        keys(c, SEL, SEL);
+        Assert.Equal(1, FoBuild.m_typ[1]);
+        Assert.Equal(1, Station.isYard(Form.m_st[FoBuild.m_fo[1]]));
+    }
+
+    [Fact]
+    public void RemoveAStationBuildingAndPartOfAPlatform()
+    {
+        MainCanvas c = game();
+        c.constructRail(11, 0, 20000, 20000, 0, 20000, 22000);
+        c.constructFoBuild((byte)0, -1, 0, 20000, 20200, 0, 20000, 20600);
+        c.constructStation((byte)0, 201, 204);
+        keys(c, CAN, DOWN, SEL, UP, SEL);           // 駅 → 撤去
+        at(c, 20100, 20400);                        // 駅舎のメッシュ
+        Assert.Equal(1000, c.m_sqwCost);
+        keys(c, SEL, SEL);
+        Assert.Equal(2, c.getMapTyp(201, 204));
+        at(c, 20000, 20300);                        // ホームの 20300..20500 を取り除く
+        keys(c, SEL);
+        at(c, 20000, 20500);
+        keys(c, SEL, SEL);
+        Assert.Equal(200, FoBuild.getFormTotalLength(0) + FoBuild.getFormTotalLength(1));
+    }
+
+    [Fact]
+    public void SetAndEraseASignalOnTrack()
+    {
+        MainCanvas c = game();
+        c.constructRail(11, 0, 20000, 20000, 0, 20000, 21000);
+        keys(c, CAN, DOWN, DOWN, DOWN, SEL, SEL);   // 信号 → 設置
+        at(c, 20000, 20500);
+        Assert.Equal(1000, c.m_sqwCost);
+        keys(c, SEL, SEL);
+        Assert.NotEqual(Rail.m_iHS[0], Rail.m_iHS[1]);  // 信号で閉塞が分かれる
+        keys(c, CAN, DOWN, SEL);                    // 撤去
+        keys(c, SEL);
+        Assert.Equal(Rail.m_iHS[0], Rail.m_iHS[1]);
+    }
+
+    [Fact]
+    public void BuyAndSellLandInARegion()
+    {
+        MainCanvas c = game();
+        keys(c, CAN, UP, UP, UP, UP, SEL, SEL);     // 土地 → 購入
+        at(c, 20200, 20500);
+        keys(c, SEL);
+        at(c, 20300, 20700);
+        keys(c, SEL);
+        Assert.Equal(6 * c.getPrice(202, 205), c.m_sqwCost);
+        keys(c, SEL);
+        Assert.Equal(2, c.getMapTyp(203, 207));
+        keys(c, CAN, DOWN, SEL);                    // 売却
+        keys(c, SEL, SEL);                          // 1 メッシュ
+        long f = c.m_la[1];
+        keys(c, SEL);
+        Assert.Equal(3, c.getMapTyp(203, 207));
+        Assert.Equal(c.getLandValue_myx(203, 207) * 95 / 100, c.m_la[1] - f);
+    }
+
+    [Fact]
+    public void BuildAndEraseARoad()
+    {
+        MainCanvas c = game();
+        keys(c, CAN, UP, UP, UP, SEL, SEL);         // 道路 → 建設
+        at(c, 20200, 20500);
+        Assert.Equal(c.getPrice(202, 205) + 1000, c.m_sqwCost);
+        keys(c, SEL, SEL);
+        Assert.Equal(1, c.isRoad(202, 205));
+        keys(c, CAN, DOWN, SEL);                    // 撤去
+        keys(c, SEL, SEL);
+        Assert.Equal(3, c.getMapTyp(202, 205));
+    }
+
+    [Fact]
+    public void FunctionMenuSwitchesViewColoursAndFont()
+    {
+        MainCanvas c = game();
+        keys(c, CAN, UP, UP, SEL);                  // 機能
+        keys(c, DOWN, SEL, DOWN, SEL, DOWN, SEL);   // 閉塞の色、線路の色、文字の大きさ
+        Assert.Equal(1, c.m_sba[12]);
+        Assert.Equal(1, c.m_sba[14]);
+        Assert.Equal(1, c.m_sba[16]);
+        Assert.Equal(c.m_fontS.getHeight(), TUWnd.m_iaFH[c.m_iWndCmd]);
+        keys(c, DOWN, SEL);                         // 視点: 2D → TV
+        Assert.Equal(2, c.m_sba[5]);
+    }
+
+    [Fact]
+    public void InformationWindowsShowAssetsAndAccounts()
+    {
+        MainCanvas c = game();
+        keys(c, CAN, UP, SEL, SEL);                 // 情報 → 資産
+        c.paint(new Graphics(640, 480));
+        Assert.Equal("1,000,000", text(c.m_iWndAssets, 12).Trim());
+        Assert.Equal("100% ", text(c.m_iWndAssets, 13));
+        keys(c, SEL, UP, SEL);                      // 閉じて 決算
+        c.m_sdwa[4] = 5000;                         // 前月の収入
+        c.m_sdwa[10] = 2000;
+        c.paint(new Graphics(640, 480));
+        Assert.Equal("前月        5,000        2,000        3,000", text(c.m_iWndAccount, 2));
+    }
+}
