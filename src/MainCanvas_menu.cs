@@ -21,6 +21,7 @@ partial class MainCanvas : Canvas
     public void createWndMenu()
     {
         int i;
+        TUWnd.addText(m_iWndDiaM, 4, 0, "");      // ダイヤの窓を 2 段目の帯の下まで
         m_iWndCmd = TUWnd.add(2, 0, "線路\n駅\n列車\n信号\n土地\n道路\n機能\n情報");
         m_iWndCRail = TUWnd.add(2, 10, "敷設\n高架\n接続\n撤去\n種別変更");
         m_iWndCRKouka = TUWnd.add(2, 20, "上り\n水平\n下り");
@@ -60,11 +61,11 @@ partial class MainCanvas : Canvas
         m_iWndTrainPrm = TUWnd.add(2, 22, "\n\n\n\n\n\n");
         m_iWndTrainCmd = TUWnd.add(9, 22, "配置\n視点\n運転\n売却");
         // ダイヤ: ホームの窓 (駅名、状態、値を決める) と分岐の窓 (直進・分岐)
-        m_iWndStationNameS = TUWnd.add(5, 0, "");
-        m_iWndFormState = TUWnd.add(6, 0, "\n");
-        m_iWndFormCmd = TUWnd.add(5, 16, string.Join("\n", m_saDD));
+        m_iWndStationNameS = TUWnd.add(6, 0, "");
+        m_iWndFormState = TUWnd.add(7, 0, "\n");
+        m_iWndFormCmd = TUWnd.add(6, 16, string.Join("\n", m_saDD));
         for (i = 0; i < m_saDD.Length; i++) { TUWnd.setTextFC(m_iWndFormCmd, i, m_iaDiaClr[i]); }
-        m_iWndPointCmd = TUWnd.add(5, 0, "直進\n分岐");
+        m_iWndPointCmd = TUWnd.add(6, 0, "直進\n分岐");
         TUWnd.setTextFC(m_iWndPointCmd, 0, m_iaDiaClr[0]);
         TUWnd.setTextFC(m_iWndPointCmd, 1, m_iaDiaClr[1]);
         // 駅: 名前、頁 (利用、発展)、頁を選ぶ窓
@@ -363,7 +364,6 @@ partial class MainCanvas : Canvas
         case CMD_LAY: m_iFT = 0; m_iCmdPrm = 32767; break;
         case CMD_KOUKA: m_iFT = 10; break;
         case CMD_CONNECT: m_iFT = 50; break;
-        case CMD_RREMOVE: m_iFT = 200; break;
         case CMD_TBUY: m_iFT = 100; break;
         case CMD_TSELL: m_iFT = 101; break;
         case CMD_FORM: case CMD_YARD: m_iFT = 300; break;
@@ -422,7 +422,6 @@ partial class MainCanvas : Canvas
                 m_sdwa[12] = getRailZ(m_sdwa[13], m_sdwa[14]);
                 m_sqwCost = getRailCost(m_sdwa[12] - m_iFZ, m_sdwa[13] - m_iFY, m_sdwa[14] - m_iFX, m_iRailTyp);
                 break;
-            case CMD_RREMOVE: selectRegion(m_iFY, m_iFX, m_swa[4], m_swa[5], -10); break;
             case CMD_TBUY: selectRegion(m_iFY, m_iFX, m_swa[4], m_swa[5], -1); break;
             case CMD_TSELL: selectRegion(m_iFY, m_iFX, m_swa[4], m_swa[5], -2); break;
             case CMD_FORM: renewCostForm((byte)0); break;
@@ -433,6 +432,11 @@ partial class MainCanvas : Canvas
         }
         switch (m_iCmdNow)
         {
+        case CMD_RREMOVE:
+            // 地上と高架、それぞれ 20。ホームがあれば 1000
+            m_sqwCost = (getRailListM(0, 0).Length > 0 ? 20 : 0) + (getRailListM(1, 32767).Length > 0 ? 20 : 0)
+                + (FoBuild.getAllM_main(m_swa[4], m_swa[5], 0, 32767).Length > 0 ? 1000 : 0);
+            break;
         case CMD_RTYPE:
             m_iaRailList = getRailListM(-32768, 32767);
             m_sqwCost = 0;
@@ -475,7 +479,7 @@ partial class MainCanvas : Canvas
             }
             if (m_iCmdNow == CMD_LAY || m_iCmdNow == CMD_KOUKA) { extendRail(0); }
             break;
-        case CMD_RREMOVE: case CMD_TBUY: case CMD_TSELL:
+        case CMD_TBUY: case CMD_TSELL:
             if (m_iFY == -1)
             {
                 m_iFY = m_swa[4];
@@ -558,12 +562,11 @@ partial class MainCanvas : Canvas
             constructRail(m_iRailTyp, m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]);
             break;
         case CMD_RREMOVE:
-            // 地上と高架の線路を範囲から取り除く
-            m_iaRailList = getRailListM(0, 0, (byte)1);
-            removeRail((byte)0, (byte)1);
-            m_iaRailList = getRailListM(1, 32767, (byte)1);
-            removeRail((byte)1, (byte)1);
-            m_iFY = -1;
+            // メッシュの地上の線路、次に高架の線路を取り除く
+            m_iaRailList = getRailListM(0, 0);
+            if (m_iaRailList.Length > 0) { removeRail((byte)0, (byte)0); }
+            m_iaRailList = getRailListM(1, 32767);
+            if (m_iaRailList.Length > 0) { removeRail((byte)1, (byte)0); }
             break;
         case CMD_RTYPE: changeRail(); break;
         case CMD_STBUILD: constructStation(); break;
@@ -733,6 +736,8 @@ partial class MainCanvas : Canvas
             repaint();
             return;
         }
+        // 窓の行を選べる物の数に (作ったときの 8 行まで)
+        TUWnd.m_iaN[m_iWndChoice] = n;
         for (i = 0; i < n; i++)
         {
             int k = m_iaChoiceWnd[i * 2], idx = m_iaChoiceWnd[i * 2 + 1];
@@ -743,8 +748,6 @@ partial class MainCanvas : Canvas
             if (k == 5) { s.op_AdditionAssignment(Traveler.m_swNP[idx] + "人"); }
             TUWnd.setString(m_iWndChoice, i, s);
         }
-        // 窓の行を選べる物の数に
-        TUWnd.m_iaN[m_iWndChoice] = n;
         TUWnd2.setTextFont(m_iWndChoice, TUWnd.m_iaFH[m_iWndChoice]);
         TUWnd2._wm_size_main(m_iWndChoice, TUWnd.m_iaFH[m_iWndChoice]);
         x = getSXfromRX(x) + m_iBlockSize / 2;
@@ -789,7 +792,6 @@ partial class MainCanvas : Canvas
         if (m_iCmdNow != 0)
         {
             if (isMeshCmd(m_iCmdNow) != 0) { putCursorM(); }
-            if (m_iCmdNow == CMD_RREMOVE && m_iFY != -1) { selectRegion(m_iFY, m_iFX, m_swa[4], m_swa[5], -10); }
             // 費用: 2 点のコマンドは始点を決めてから (敷設と高架は putCursorR が出す)、1 点のコマンドはいつも
             if (m_sqwCost >= 0 && (m_iFY != -1 ? m_iFT != 0 && m_iFT != 10
                 : (m_iFT == -1 || m_iCmdNow == CMD_STREMOVE) && m_iCmdNow != CMD_PLACE && m_iCmdNow != CMD_SIGERASE))

@@ -96,18 +96,18 @@ public class MenuTests
     }
 
     [Fact]
-    public void RemoveTrackOverARegion()
+    public void RemoveTrackAndItsPlatformOnAMesh()
     {
         MainCanvas c = game();
         c.constructRail(11, 0, 20000, 20000, 0, 20000, 21000);
+        c.constructRail(11, 30, 20100, 20000, 30, 20100, 21000);    // 高架
+        c.constructFoBuild((byte)0, -1, 0, 20000, 20200, 0, 20000, 20600);
         keys(c, CAN, SEL, DOWN, DOWN, DOWN, SEL);   // 線路 → 撤去
-        at(c, 20000, 20100);
-        keys(c, SEL);                               // メッシュ (200, 201) から
-        at(c, 19900, 20300);
-        keys(c, SEL);                               // (199, 203) まで
-        Assert.Equal(120, c.m_sqwCost);             // 鉄道用地 6 メッシュ x 20
-        keys(c, SEL);
-        Assert.Equal(0, Rail.isValid(0));
+        at(c, 20000, 20500);                        // メッシュ (200, 205) を両方の線路が通る
+        Assert.Equal(1040, c.m_sqwCost);            // 地上 20、高架 20、ホーム 1000
+        keys(c, SEL, SEL);
+        Assert.Equal(0, Rail.isValid(0) + Rail.isValid(1));
+        Assert.Equal(0, FoBuild.isValid(0));
         Assert.Equal(2, c.getMapTyp(200, 205));
     }
 
