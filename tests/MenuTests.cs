@@ -42,6 +42,13 @@ public class MenuTests
         frame(c, 0);
     }
 
+    // 時間を ms 進める (始める前の早回しと同じ nextFrame)
+    static void run(MainCanvas c, int ms)
+    {
+        c.m_dwLastRefresh = Generated.Module1.timeGetTime();
+        c.nextFrame(ms, 1);
+    }
+
     static string text(int w, int i) { return TUW_Text.m_sa[TUWnd.getText(w, i)].ToString(); }
 
     [Fact]
@@ -258,5 +265,17 @@ public class MenuTests
         c.m_sdwa[10] = 2000;
         c.paint(new Graphics(640, 480));
         Assert.Equal("前月        5,000        2,000        3,000", text(c.m_iWndAccount, 2));
+    }
+
+    [Fact]
+    public void MonthEndShowsTheAccountsForAWhile()
+    {
+        MainCanvas c = game();
+        c.m_la[0] += 29L * 86400000 + 14 * 3600000;  // 4 月 30 日 23 時
+        c.putDT();
+        run(c, 3600000);
+        Assert.Equal(1, c.m_bAccount);
+        c.processEvent(Display.TIMER_EXPIRED_EVENT, 10000);
+        Assert.Equal(0, c.m_bAccount);
     }
 }
