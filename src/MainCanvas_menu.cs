@@ -641,8 +641,6 @@ partial class MainCanvas : Canvas
         m_bTrainCmd = 0;
         m_bBuyTrain = 0;
         m_bCmd = 0;
-        m_bCRail = 0;
-        m_bCStation = 0;
         m_bCTrain = 0;
         m_bCursorR = 1;
     }
@@ -746,6 +744,7 @@ partial class MainCanvas : Canvas
             if (k == 2) { s.op_AdditionAssignment(Station.getName(Form.m_st[idx])); }
             if (k == 3) { s.op_AdditionAssignment(Station.getName(idx)); }
             if (k == 5) { s.op_AdditionAssignment(Traveler.m_swNP[idx] + "人"); }
+            if (k == 6) { s.op_AdditionAssignment(Car.m_swNP[idx] + "人"); }
             TUWnd.setString(m_iWndChoice, i, s);
         }
         TUWnd2.setTextFont(m_iWndChoice, TUWnd.m_iaFH[m_iWndChoice]);
@@ -950,7 +949,7 @@ partial class MainCanvas : Canvas
         {
             s = new J_String(i == 0 ? "収入" : "    ");
             s.op_AdditionAssignment(m_saPeriod[i]);
-            LongToFundString(ref a, v[i], 12);
+            LongToFundString(ref a, v[i] / 300000, 12);    // 走行費 (m_la[2]) と同じ 1/300000 の単位
             s.op_AdditionAssignment(a);
             TUWnd.acg(m_iWndTrainPrm, i + 3, s);
         }
