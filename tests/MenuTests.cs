@@ -278,4 +278,193 @@ public class MenuTests
         c.processEvent(Display.TIMER_EXPIRED_EVENT, 10000);
         Assert.Equal(0, c.m_bAccount);
     }
+    // カーソルの所を選び、選ぶ窓が出たら種類 k の最初の行へ下りて決める
+    static void choose(MainCanvas c, int k)
+    {
+        keys(c, SEL);
+        if (c.m_iaChoiceWnd == null) return;
+        for (int i = 0; c.m_iaChoiceWnd[i * 2] != k; i++) keys(c, DOWN);
+        keys(c, SEL);
+    }
+
+    [Fact]
+    public void WalkerWindowShowsItsPeopleAndTripAndGivesItsView()
+    {
+        MainCanvas c = game();
+        run(c, 3600000);                    // 10 時に人が出る
+        int n = 0;
+        while (Traveler.isValid(n) == 0) n++;
+        int[] a = Traveler.getRYX(n);
+        at(c, a[0] / 100 * 100, a[1] / 100 * 100);
+        choose(c, 5);
+        Assert.Equal(1, c.m_bTravelerCmd);
+        c.paint(new Graphics(640, 480));
+        Assert.Equal("歩行者 " + Traveler.m_swNP[c.m_iIdx] + "人", text(c.m_iWndTravelerPrm, 0));
+        int[] e = Destination.getRYXEnd(Traveler.m_swDI[c.m_iIdx]);
+        Assert.Equal("行先 Y:" + (e[0] / 100).ToString("000") + " X:" + (e[1] / 100).ToString("000"), text(c.m_iWndTravelerPrm, 2));
+        keys(c, SEL);                               // 視点
+        Assert.Equal(1, c.m_bTravelerView);
+        Assert.Equal(0, c.m_bTravelerCmd);
+    }
+
+    [Fact]
+    public void CarWindowShowsItsPeopleAndTrip()
+    {
+        MainCanvas c = game();
+        run(c, 3600000);
+        int n = 0;
+        while (Car.isValid(n) == 0) n++;
+        int[] a = Car.getRYX(n);
+        at(c, (a[0] + 50) / 100 * 100, (a[1] + 50) / 100 * 100);
+        choose(c, 6);
+        Assert.Equal(1, c.m_bCarCmd);
+        c.paint(new Graphics(640, 480));
+        Assert.Equal("車 " + Car.m_swNP[c.m_iIdx] + "人", text(c.m_iWndCarPrm, 0));
+        Assert.True(Car.m_swNP[c.m_iIdx] > 0);
+        keys(c, CAN);
+        Assert.Equal(0, c.m_bCarCmd);
+        Assert.Equal(1, c.m_bCursorR);
+    }
+
+    [Fact]
+    public void PlatformTimetableFromTheChoiceWindow()
+    {
+        MainCanvas c = game();
+        c.constructRail(11, 0, 20000, 20000, 0, 20000, 22000);
+        c.constructFoBuild((byte)0, -1, 0, 20000, 20200, 0, 20000, 20600);
+        at(c, 20000, 20400);
+        keys(c, SEL);                               // ホームと駅
+        Assert.Equal(new int[] { 2, 0, 3, 0 }, c.m_iaChoiceWnd);
+        keys(c, SEL);
+        Assert.Equal(1, c.m_bFormCmd);
+        int p = c.m_iDiaPos;
+        keys(c, RIGHT, UP, SEL);                    // 次の 10 分を 通過
+        Assert.Equal(4, Form.m_DD[p + 1]);
+        c.paint(new Graphics(640, 480));
+        Assert.Equal("通過", text(c.m_iWndFormState, 1));
+        keys(c, CAN);
+        Assert.Equal(0, c.m_bFormDia);
+    }
+
+    [Fact]
+    public void StationWindowTurnsItsPages()
+    {
+        MainCanvas c = game();
+        c.constructRail(11, 0, 20000, 20000, 0, 20000, 22000);
+        c.constructFoBuild((byte)0, -1, 0, 20000, 20200, 0, 20000, 20600);
+        Station.m_PDO[0] = 12;
+        at(c, 20000, 20400);
+        choose(c, 3);
+        Assert.Equal(1, c.m_bStation);
+        keys(c, DOWN, SEL);                         // 発展
+        Assert.Equal(c.m_iWndStationState, c.m_iWndStation_p);
+        c.paint(new Graphics(640, 480));
+        Assert.Equal("駅1", text(c.m_iWndStationName, 0));
+        Assert.Equal("事業所     12", text(c.m_iWndStationState, 1));
+    }
+
+    [Fact]
+    public void PointTimetableTurnsTheArrowAndSetsABranchSlot()
+    {
+        MainCanvas c = game();
+        c.constructRail(11, 0, 20000, 20000, 0, 20000, 21000);
+        c.constructRail(11, 0, 20000, 20500, 0, 20500, 21500);     // (20000, 20500) に分岐
+        at(c, 20000, 20500);
+        keys(c, SEL);                               // 分岐だけなのですぐ開く
+        Assert.Equal(1, c.m_bPointCmd);
+        Assert.Equal(new int[] { 0, 1 }, new int[] { c.m_iArrowY, c.m_iArrowX });
+        keys(c, DOWN);                              // 分岐
+        Assert.Equal(new int[] { 1, 2 }, new int[] { c.m_iArrowY, c.m_iArrowX });
+        keys(c, SEL);
+        Assert.Equal(0, Bunki.isStraight(new int[] { 0, 20000, 20500 }, c.m_iDiaPos));
+        Assert.Equal(1, Bunki.isStraight(new int[] { 0, 20000, 20500 }, c.m_iDiaPos + 1));
+    }
+
+    [Fact]
+    public void BuyATrainFromTheList()
+    {
+        MainCanvas c = game();
+        keys(c, CAN, DOWN, DOWN, SEL, SEL);         // 列車 → 列車一覧
+        Assert.Equal(1, c.m_bBuyTrain);
+        keys(c, SEL);                               // 01 未購入 → 型の一覧
+        keys(c, DOWN, DOWN, SEL);                   // 車両80
+        keys(c, RIGHT, RIGHT);                      // 3 両
+        keys(c, SEL);
+        Assert.Equal(3 * Train.getPrice(2), c.m_sqwCost);
+        long f = c.m_la[1];
+        keys(c, SEL);                               // はい
+        Assert.Equal(0, Train.toIndex(0));
+        Assert.Equal(3, Train.m_rc[0]);
+        Assert.Equal(2, Train.m_Typ[0]);
+        Assert.Equal(f - 3 * Train.getPrice(2), c.m_la[1]);
+        Assert.Equal("01 車両80 ×3 未配置", text(c.m_iWndTrainList, 0));
+        Assert.Equal(0, c.m_bBuyTrainPrm + c.m_bBuyTrainList);
+    }
+
+    // 線路と、買ってまだ置いていない列車 0 の窓
+    static MainCanvas trainWindow()
+    {
+        MainCanvas c = game();
+        c.constructRail(11, 0, 20000, 20000, 0, 20000, 22000);
+        c.buyTrain_main(0, 2, 0);
+        keys(c, CAN, DOWN, DOWN, SEL, SEL, SEL);    // 列車 → 列車一覧 → 01
+        Assert.Equal(1, c.m_bTrainCmd);
+        return c;
+    }
+
+    [Fact]
+    public void PlaceATrainWithADirectionAndChooseIt()
+    {
+        MainCanvas c = trainWindow();
+        keys(c, SEL);                               // 配置
+        at(c, 20000, 21000);
+        keys(c, SEL);                               // 向きを選ぶ: 初めは東
+        Assert.Equal(1, c.m_bTrain);
+        Assert.Equal(new int[] { 0, 1 }, new int[] { c.m_iArrowY, c.m_iArrowX });
+        keys(c, RIGHT);                             // 西
+        keys(c, SEL);
+        Assert.Equal(1, Train.isArrange(0));
+        Assert.Equal(21000, Train.getRX(0, 0));
+        Assert.True(Train.getRX(0, 1) > 21000);     // 後ろは東
+        Assert.Equal(1, c.m_bTrainCmd);             // 列車の窓に戻る
+        keys(c, CAN, CAN, CAN, CAN);                // 窓、一覧、列車、コマンドを閉じる
+        at(c, 20000, 21100);
+        choose(c, 1);
+        Assert.Equal(1, c.m_bTrainCmd);
+        Assert.Equal(0, c.m_iTrainIdx);
+    }
+
+    [Fact]
+    public void DriveATrainInItsViewAndStop()
+    {
+        MainCanvas c = trainWindow();
+        keys(c, DOWN, DOWN, SEL);                   // 運転: 置いていない
+        Assert.Equal(0, c.m_bDrive);
+        c.m_iTrainIdx = 0;
+        Train.setRail(0, 0, 20000, 21000, 0, 1);
+        keys(c, SEL);
+        Assert.Equal(1, c.m_bDrive);
+        Assert.Equal(1, c.m_bTrainView);
+        Assert.Equal(0, c.m_bTrainCmd + c.m_bBuyTrain + c.m_bCmd);
+        keys(c, UP);                                // 速く
+        Assert.True(c.m_iDriveMaxSpeed > 0);
+        keys(c, CAN);
+        Assert.Equal(0, c.m_bDrive);
+    }
+
+    [Fact]
+    public void SellATrainForEightTenthsOfItsValue()
+    {
+        MainCanvas c = trainWindow();
+        Train.setRail(0, 0, 20000, 21000, 0, 1);
+        int v = Train.getValue(0, c.getYM());
+        keys(c, UP, SEL);                           // 売却
+        Assert.Equal(-(v * 8 / 10), c.m_sqwCost);
+        long f = c.m_la[1];
+        keys(c, SEL);
+        Assert.Equal(0, Train.isValid(0));
+        Assert.Equal(f + v * 8 / 10, c.m_la[1]);
+        Assert.True(Heisoku.m_ti[Rail.m_iHS[0]] < 0);   // 閉塞を空ける
+        Assert.Equal("01 未購入", text(c.m_iWndTrainList, 0));
+    }
 }
