@@ -269,7 +269,7 @@
             byte has1 = 0;
             int d = n * 512;
 
-            for(int i = 0; m_aDiaAr[d + i] >= 0 && i < 512; i++)
+            for(int i = 0; i < 512 && m_aDiaAr[d + i] >= 0; i++)
             {
                 int st = Form.m_st[m_aDiaFo[d + i]];
 
