@@ -22,7 +22,7 @@ partial class MainCanvas : Canvas
     {
         int i;
         TUWnd.addText(m_iWndDiaM, 4, 0, "");      // ダイヤの窓を 2 段目の帯の下まで
-        m_iWndCmd = TUWnd.add(2, 0, "線路\n駅\n列車\n信号\n土地\n道路\n機能\n情報");
+        m_iWndCmd = TUWnd.add(2, 0, "線路\n駅\n列車\n信号\n土地\n道路\n機能\n情報\nシステム");
         m_iWndCRail = TUWnd.add(2, 10, "敷設\n高架\n接続\n撤去\n種別変更");
         m_iWndCRKouka = TUWnd.add(2, 20, "上り\n水平\n下り");
         m_iWndCStation = TUWnd.add(2, 10, "駅舎\nホーム\n留置線\n撤去");
@@ -32,6 +32,7 @@ partial class MainCanvas : Canvas
         m_iWndCRoad = TUWnd.add(2, 10, "建設\n撤去");
         m_iWndCFunc = TUWnd.add(2, 10, "視点\n閉塞の色\n線路の色\n文字の大きさ");
         m_iWndCInfo = TUWnd.add(2, 10, "資産\n収支\n決算");
+        m_iWndSystem = TUWnd.add(2, 10, "セーブ\nロード\nサーバーへセーブ");
         m_iWndAssets = TUWnd.add(3, TUWnd.CENTER, "車両\n建物\n土地\n線路\n資産計\n資金\n自己資本比率");
         for (i = 0; i < 7; i++) { TUWnd.addText(m_iWndAssets, i, 13, "              "); }
         m_iWndIncome = TUWnd.add(3, TUWnd.CENTER, "            収入         支出");
@@ -87,6 +88,7 @@ partial class MainCanvas : Canvas
         TUWnd2.startCmd(m_iWndCRoad);
         TUWnd2.startCmd(m_iWndCFunc);
         TUWnd2.startCmd(m_iWndCInfo);
+        TUWnd2.startCmd(m_iWndSystem);
         TUWnd2.startCmd(m_iWndTrainCmd);
         TUWnd2.startCmd(m_iWndFormCmd);
         TUWnd2.startCmd(m_iWndPointCmd);
@@ -304,6 +306,12 @@ partial class MainCanvas : Canvas
             }
             return 1;
         }
+        if (m_bCSystem != 0)
+        {
+            r = checkSubKey(ref m_bCSystem, m_iWndSystem);
+            if (r > 0) { execSystem(r); }
+            return 1;
+        }
         if (m_bCmd != 0)
         {
             r = checkSubKey(ref m_bCmd, m_iWndCmd);
@@ -317,6 +325,7 @@ partial class MainCanvas : Canvas
             case 6: m_bCRoad = 1; break;
             case 7: m_bCFunc = 1; break;
             case 8: m_bCInfo = 1; break;
+            case 9: m_bCSystem = 1; break;
             }
             return 1;
         }
@@ -810,6 +819,7 @@ partial class MainCanvas : Canvas
             if (m_bCRoad != 0) { TUWnd2.put(m_iWndCRoad); }
             if (m_bCFunc != 0) { TUWnd2.put(m_iWndCFunc); }
             if (m_bCInfo != 0) { TUWnd2.put(m_iWndCInfo); }
+            if (m_bCSystem != 0) { TUWnd2.put(m_iWndSystem); }
         }
         if (m_iCmdNow == 0)
         {

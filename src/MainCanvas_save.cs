@@ -264,23 +264,59 @@ partial class MainCanvas : Canvas
         return sz;
     }
 
-    // タイトルの「続きから始める」: ファイルを読めたら新しいゲームと同じに始める (起動ファイルは使わない)
-    public unsafe void startGame_load()
+    // ファイルを読めたら新しいゲームと同じに始めて 1 (起動ファイルは使わない)。読めなければ 0 で今のまま
+    public unsafe byte startGame_load()
     {
         if (loadGame() == 0)
         {
-            TUWnd.acg(m_iWndTitleHajime, 2, new J_String("続きから始める (セーブがありません)"));
-            repaint();
-            return;
+            return 0;
         }
-        TUWnd2.endCmd(m_iWndTitleHajime);
         m_iTrainIdx = -1;
         m_iFY = -1;
         m_bCursorR = 1;
         m_bPutDateTime = 1;
+        m_bTrainLock = 0;
+        m_bTravelerLock = 0;
+        m_bCarLock = 0;
+        m_bTrainView = 0;
+        m_bTravelerView = 0;
+        m_bCarView = 0;
+        m_bPutTrainStC = 0;
+        m_iaTrainPassenger = null;
         m_sXML.op_Assign((sbyte*)null);
         startGame_main2();
         setFund();
+        repaint();
+        return 1;
+    }
+
+    // システムの窓: 1 セーブ, 2 ロード, 3 サーバーへセーブ。終わるとメニューを閉じて知らせる
+    public void execSystem(int r)
+    {
+        J_String s = null;
+        m_bCSystem = 0;
+        m_bCmd = 0;
+        if (r == 1)
+        {
+            s = new J_String(saveGame() != 0 ? "セーブしました" : "セーブできません");
+        }
+        if (r == 2)
+        {
+            s = new J_String(startGame_load() != 0 ? "ロードしました" : "セーブがありません");
+        }
+        if (r == 3)
+        {
+            if (m_strlen(LoginID) == 0)
+            {
+                s = new J_String("タイトルでログインしてください");
+            }
+            else
+            {
+                saveGameNet();
+                s = new J_String("サーバーへセーブしました");
+            }
+        }
+        putMsg(s, 3000);
         repaint();
     }
 

@@ -121,7 +121,15 @@ partial class MainCanvas : Canvas
             r = checkWndKey(m_iWndTitleHajime, (byte)0);
             if (r == 3)
             {
-                startGame_load();
+                if (startGame_load() != 0)
+                {
+                    TUWnd2.endCmd(m_iWndTitleHajime);
+                }
+                else
+                {
+                    TUWnd.acg(m_iWndTitleHajime, 2, new J_String("続きから始める (セーブがありません)"));
+                    repaint();
+                }
             }
             else if (r == 4)
             {

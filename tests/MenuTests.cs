@@ -208,7 +208,7 @@ public class MenuTests
     public void BuyAndSellLandInARegion()
     {
         MainCanvas c = game();
-        keys(c, CAN, UP, UP, UP, UP, SEL, SEL);     // 土地 → 購入
+        keys(c, CAN, UP, UP, UP, UP, UP, SEL, SEL); // 土地 → 購入
         at(c, 20200, 20500);
         keys(c, SEL);
         at(c, 20300, 20700);
@@ -228,7 +228,7 @@ public class MenuTests
     public void BuildAndEraseARoad()
     {
         MainCanvas c = game();
-        keys(c, CAN, UP, UP, UP, SEL, SEL);         // 道路 → 建設
+        keys(c, CAN, UP, UP, UP, UP, SEL, SEL);     // 道路 → 建設
         at(c, 20200, 20500);
         Assert.Equal(c.getPrice(202, 205) + 1000, c.m_sqwCost);
         keys(c, SEL, SEL);
@@ -242,7 +242,7 @@ public class MenuTests
     public void FunctionMenuSwitchesViewColoursAndFont()
     {
         MainCanvas c = game();
-        keys(c, CAN, UP, UP, SEL);                  // 機能
+        keys(c, CAN, UP, UP, UP, SEL);              // 機能
         keys(c, DOWN, SEL, DOWN, SEL, DOWN, SEL);   // 閉塞の色、線路の色、文字の大きさ
         Assert.Equal(1, c.m_sba[12]);
         Assert.Equal(1, c.m_sba[14]);
@@ -256,7 +256,7 @@ public class MenuTests
     public void InformationWindowsShowAssetsAndAccounts()
     {
         MainCanvas c = game();
-        keys(c, CAN, UP, SEL, SEL);                 // 情報 → 資産
+        keys(c, CAN, UP, UP, SEL, SEL);             // 情報 → 資産
         c.paint(new Graphics(640, 480));
         Assert.Equal("1,000,000", text(c.m_iWndAssets, 12).Trim());
         Assert.Equal("100% ", text(c.m_iWndAssets, 13));

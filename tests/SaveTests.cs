@@ -38,6 +38,18 @@ public class SaveTests
         return mc;
     }
 
+    static string text(int w, int i) { return TUW_Text.m_sa[TUWnd.getText(w, i)].ToString(); }
+
+    // 地図で取消 → コマンドの窓の最後の行「システム」→ その k 行目
+    static void system(MainCanvas mc, int k)
+    {
+        frame(mc, CANCEL);
+        frame(mc, UP);
+        frame(mc, SELECT);
+        for (int i = 0; i < k; i++) frame(mc, DOWN);
+        frame(mc, SELECT);
+    }
+
     static object[] state(MainCanvas mc)
     {
         mc.renewSumLv();
@@ -54,7 +66,8 @@ public class SaveTests
         MainCanvas mc = game();
         object[] before = state(mc);
         string fund = TUW_Text.m_sa[TUWnd.getText(mc.m_iWndFund, 0)].ToString();
-        Assert.True(mc.saveGame() > 0);
+        system(mc, 0);                              // システム → セーブ
+        Assert.Equal("セーブしました", text(mc.m_iWndMsg, 0));
         Assert.True(File.Exists(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Train.sav")));
 
         mc = new MainCanvas();
@@ -75,8 +88,13 @@ public class SaveTests
         frame(mc, 0x00000002);
         for (int i = 0; i < 10; i++) frame(mc, 0);
         Assert.NotEqual(x, Train.getRX(0, 0));
-        Assert.Equal("1970/04/01", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndDate, 0)].ToString());
-        Assert.Equal(fund, TUW_Text.m_sa[TUWnd.getText(mc.m_iWndFund, 0)].ToString());
+        Assert.Equal("1970/04/01", text(mc.m_iWndDate, 0));
+        Assert.Equal(fund, text(mc.m_iWndFund, 0));
+        // 遊んでいる間にシステム → ロードで、セーブした時へ戻る
+        system(mc, 1);
+        Assert.Equal("ロードしました", text(mc.m_iWndMsg, 0));
+        Assert.Equal(before[0], mc.m_la);
+        Assert.Equal(x, Train.getRX(0, 0));
     }
 
     [Fact]
@@ -110,7 +128,7 @@ public class SaveTests
         frame(mc, DOWN);
         frame(mc, SELECT);
         Assert.Equal(0, mc.m_iState);
-        Assert.StartsWith("続きから始める (", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndTitleHajime, 2)].ToString());
+        Assert.StartsWith("続きから始める (", text(mc.m_iWndTitleHajime, 2));
     }
 
     static unsafe void type(MainCanvas mc, string s)
@@ -131,16 +149,18 @@ public class SaveTests
         type(mc, "tetsu");
         frame(mc, DOWN);
         type(mc, "pw1");
-        Assert.Equal("パスワード ***", TUW_Text.m_sa[TUWnd.getText(mc.m_iWndTitleLogin, 1)].ToString());
+        Assert.Equal("パスワード ***", text(mc.m_iWndTitleLogin, 1));
         frame(mc, CANCEL);
         Assert.Equal(0, mc.m_bLogin);
         for (int i = 0; i < 3; i++) frame(mc, UP);
         frame(mc, SELECT);
 
-        int sz = mc.saveGameNet();
+        system(mc, 2);                              // システム → サーバーへセーブ
+        Assert.Equal("サーバーへセーブしました", text(mc.m_iWndMsg, 0));
         byte[] post = File.ReadAllBytes(Path.Combine(dir, "tetsu.save"));
-        string hed = "id=tetsu&pass=pw1&apl=Train&cmd=save&prm=" + sz + "\r\n";
-        Assert.Equal(hed, System.Text.Encoding.ASCII.GetString(post, 0, hed.Length));
+        string hed = System.Text.Encoding.ASCII.GetString(post, 0, System.Array.IndexOf(post, (byte)10) + 1);
+        Assert.StartsWith("id=tetsu&pass=pw1&apl=Train&cmd=save&prm=", hed);
+        int sz = int.Parse(hed.Substring(41).Trim());
         Assert.Equal(hed.Length + sz, post.Length);
         // 送ったデータはファイルと同じ形で、読み戻せる
         long fund = mc.m_la[1];
