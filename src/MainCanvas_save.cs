@@ -271,10 +271,7 @@ partial class MainCanvas : Canvas
         {
             return 0;
         }
-        m_iTrainIdx = -1;
-        m_iFY = -1;
-        m_bCursorR = 1;
-        m_bPutDateTime = 1;
+        newGameState();
         m_bTrainLock = 0;
         m_bTravelerLock = 0;
         m_bCarLock = 0;

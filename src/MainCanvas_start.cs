@@ -94,11 +94,7 @@ partial class MainCanvas : Canvas
         m_scanKey(ms);
         if (m_iState == 13)
         {
-            // 新しいゲーム: 列車も線路の始点も選んでいない、点のカーソルと日時を出す
-            m_iTrainIdx = -1;
-            m_iFY = -1;
-            m_bCursorR = 1;
-            m_bPutDateTime = 1;
+            newGameState();
             startGame_main1();
             startGame_main2();
         }
@@ -152,6 +148,15 @@ partial class MainCanvas : Canvas
             m_bRepaint = 0;
             repaint();
         }
+    }
+
+    // 新しいゲーム: 列車も線路の始点も選んでいない、点のカーソルと日時を出す
+    public void newGameState()
+    {
+        m_iTrainIdx = -1;
+        m_iFY = -1;
+        m_bCursorR = 1;
+        m_bPutDateTime = 1;
     }
 
     // 遊んでいる間のキー。メニューの窓 (後の issue) はカーソルより先にここで見る
