@@ -64,12 +64,10 @@ class Heisoku
         return ((long)(a[0] + 32768) << 40) + ((long)a[1] << 20) + a[2];
     }
 
-    // 閉塞を作り直す (列車はそのまま) と、信号を閉塞ごとにまとめて番号をつけ直す
+    // 閉塞を作り直し、信号を閉塞ごとにまとめて番号をつけ直し、列車のいる閉塞を取り直す
     public static void renew()
     {
         int i, j, h, n = Rail.size(), c = 0;
-        short[] hs = TUJLib.arrayresize(Rail.m_iHS, n);
-        short[] ti = m_ti;
         int[] p = new int[n];
         long[] key = new long[n * 2];
         int[] end = new int[n * 2];
@@ -103,11 +101,6 @@ class Heisoku
         m_si0 = null;
         m_si1 = null;
         resize(c);
-        for (i = 0; i < n; i++)
-        {
-            if (Rail.m_iHS[i] >= 0 && hs[i] >= 0 && hs[i] < ti.Length && ti[hs[i]] >= 0)
-                m_ti[Rail.m_iHS[i]] = ti[hs[i]];
-        }
         // 信号: 閉塞 h の入口の信号を m_si0[h]..m_si1[h] に
         int[] s = new int[c + 1];
         for (i = 0; i < n * 2; i++)
@@ -140,6 +133,7 @@ class Heisoku
         }
         for (h = 0; h < c; h++)
             renewSignal(h);
+        Train.renewHeisoku();
     }
 
     // 線路 ri の端 e (0: F, 1: T) に信号があるか
@@ -182,7 +176,7 @@ class Heisoku
         int i, n = FoBuild.size();
         for (i = 0; i < n; i++)
         {
-            if (FoBuild.isOn(i, y, x) == 0 || (FoBuild.m_fy[i] == y && FoBuild.m_fx[i] == x) || (FoBuild.m_ty[i] == y && FoBuild.m_tx[i] == x))
+            if (FoBuild.isOn(i, y, x) == 0 || FoBuild.getZ(i, y, x) != z || (FoBuild.m_fy[i] == y && FoBuild.m_fx[i] == x) || (FoBuild.m_ty[i] == y && FoBuild.m_tx[i] == x))
                 continue;
             FoBuild.add(FoBuild.m_typ[i], FoBuild.m_fo[i], FoBuild.m_ri[i], z, y, x, FoBuild.m_tz[i], FoBuild.m_ty[i], FoBuild.m_tx[i], FoBuild.m_gym[i]);
             FoBuild.m_tz[i] = (short)z;

@@ -75,11 +75,11 @@ class Rail
             n = add(m_typ[i], z, y, x, m_iTZ[i], m_iTY[i], m_iTX[i]);
             if (n < 0)
                 return;
-            Train.setNonPlacement_Rail(i);
             m_iHS[n] = m_iHS[i];
             m_iSE[n] = m_iSE[i];
             m_iSE[i] = -1;
             m_iTZ[i] = (short)z; m_iTY[i] = y; m_iTX[i] = x;
+            Train_rs.division(i, n);
         }
     }
 

@@ -115,6 +115,26 @@ class Train_rs
         return 0;
     }
 
+    // 線路 ri を分けて後ろ半分を n にした後: 分けた点より先にいる端は n へ移り、進む向きの線路の終わりまでの長さを測り直す
+    public static void division(int ri, int n)
+    {
+        for (int e = 0; e < m_ari.Length; e++)
+        {
+            if (m_ari[e] < 0 || (m_ari[e] & 16383) != ri)
+                continue;
+            if ((m_ari[e] & 16384) == 0 && m_arp[e] > Rail.length_um(ri))
+            {
+                m_ari[e] = (short)n;                    // F へ進む: F からの長さ
+                m_arp[e] -= Rail.length_um(ri);
+            }
+            else if ((m_ari[e] & 16384) != 0 && m_arp[e] <= Rail.length_um(n))
+                m_ari[e] = (short)(n | 16384);          // T へ進む: T からの長さ
+            else if ((m_ari[e] & 16384) != 0)
+                m_arp[e] -= Rail.length_um(n);
+            m_arp[e] = System.Math.Min(m_arp[e], Rail.length_um(m_ari[e]));    // 長さの丸めの差
+        }
+    }
+
     // 先頭が線路の終わりから次の線路 rb (逆向き) に入る。ほかの列車のいる閉塞なら入らずに 0
     public static byte moveRail(int ti, int rs, int rb)
     {

@@ -126,10 +126,8 @@ public class RailTests
         Assert.Equal(5, Signal.m_st[Rail.getSignal(0 | 16384)]);
         Heisoku.delTrain(0);
         Assert.Equal(5, Signal.m_st[s]);
-        Heisoku.setTI_Rail(1, 0);
         mc.eraseSignal(0, 1000, 1500);
         Assert.Equal(Rail.m_iHS[0], Rail.m_iHS[1]);
-        Assert.Equal(0, Heisoku.m_ti[Rail.m_iHS[0]]); // 閉塞をつなぎ直しても列車はそのまま
         Assert.Equal(-1, Rail.getSignal(1));
     }
 

@@ -239,6 +239,43 @@ public class TrainTests
     }
 
     [Fact]
+    public void TrainRunsPastASignalSetAndErasedOnItsLine()
+    {
+        MainCanvas mc = new MainCanvas();
+        mc.startScenario(1);
+        mc.processEvent(Display.TIMER_EXPIRED_EVENT, 20);
+        mc.setSignal(0, 9800, 17200);                                       // 列車 (x = 15900..16100) から 11 メッシュ先で線路を分ける
+        Assert.Equal(1, Train.isArrange(0));
+        Assert.Equal(-1, Heisoku.m_ti[Rail.m_iHS[1]]);                      // 列車のいない東の閉塞は空き
+        int x = Train.getRX(0, 0), east = 0, west = 0;
+        for (int k = 0; k < 120; k++)                                       // 2 時間、1 分ごとに
+        {
+            mc.m_dwLastRefresh = Generated.Module1.timeGetTime();
+            mc.nextFrame(60000, 1);
+            east += x < 17200 && Train.getRX(0, 0) > 17200 ? 1 : 0;
+            west += x > 17200 && Train.getRX(0, 0) < 17200 ? 1 : 0;
+            x = Train.getRX(0, 0);
+        }
+        Assert.True(east > 0 && west > 0);
+        mc.eraseSignal(0, 9800, 17200);
+        Assert.Equal(1, Train.isArrange(0));
+        Assert.Equal(0, Heisoku.m_ti[Rail.m_iHS[0]]);
+    }
+
+    [Fact]
+    public void SignalUnderAnElevatedPlatformLeavesThePlatformWhole()
+    {
+        MainCanvas mc = blank();
+        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 5000);
+        mc.constructRail(11, 300, 1000, 1000, 300, 1000, 5000);
+        mc.constructFoBuild((byte)0, 300, 1000, 2000, 300, 1000, 3000);
+        mc.setSignal(0, 1000, 2500);
+        Assert.NotEqual(Rail.m_iHS[0], Rail.m_iHS[2]);
+        Assert.Equal(1000, FoBuild.getFormTotalLength(0));
+        Assert.Equal(1, FoBuild.size());
+    }
+
+    [Fact]
     public void RailTypeLimitsSpeed()
     {
         MainCanvas mc = blank();
