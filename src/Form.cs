@@ -46,10 +46,10 @@ class Form
         return m_DD[form * 144 + dia % 144];
     }
 
-    // 両端を建物から求め直す。建物が無くなったら無効に
+    // 両端を建物から求め直す。建物が無くなったら無効に (駅舎もほかのホームも無い駅も)
     public static void renew(int n)
     {
-        int ri = -1;
+        int ri = -1, si = m_st[n];
         long lo = 0, hi = 0;
         for (int i = 0; i < FoBuild.size(); i++)
         {
@@ -65,6 +65,8 @@ class Form
         {
             m_st[n] = -1;
             m_ari[n * 2] = m_ari[n * 2 + 1] = -1;
+            if (si >= 0 && Station.isUsed(si) == 0)
+                Station.m_y[si] = -1;
             return;
         }
         m_ari[n * 2] = (short)ri;

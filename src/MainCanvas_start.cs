@@ -224,6 +224,7 @@ partial class MainCanvas : Canvas
             {
                 closeAccount(1);
                 for (t = 0; t < Train.size(); t++) { Train.m_IncomeM[t] = 0; }
+                for (t = 0; t < Station.size(); t++) { Station.m_PLM[t] = Station.m_PTM[t]; Station.m_PTM[t] = 0; }
                 putBalanceName();
                 m_bAccount = 1; m_iAccountWait = 10000;
                 if (c.get(2) == 4)

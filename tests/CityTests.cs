@@ -128,7 +128,13 @@ public class CityTests
         int si = StBuild.m_st[sb];
         Station.m_PDH[si] = 1000000;
         Station.m_PDO[si] = 1000000;
-        Station.m_PLM[si] = 1000000;
+        Station.m_PTM[si] = 1000000;                // 今月の乗客は月末に先月の乗客になる
+        mc.m_la[0] += 29L * 86400000 + 14 * 3600000;  // 4 月 30 日 23 時
+        mc.putDT();
+        mc.m_dwLastRefresh = Generated.Module1.timeGetTime();
+        mc.nextFrame(3600000, 1);
+        Assert.Equal(1000000, Station.m_PLM[si]);
+        Assert.Equal(0, Station.m_PTM[si]);
         mc.renewSumLv();
         int h = mc.m_iSumHouseLv, o = mc.m_iSumOfficeLv;
         for (int i = 0; i < 300; i++) mc.develop();
@@ -329,6 +335,22 @@ public class CityTests
         // 空いた番号に新しい駅
         Assert.Equal(1, Station.add(20, 20, 0));
         Assert.Equal("駅2", Station.getName(1).ToString());
+    }
+
+    [Fact]
+    public void StationGoesWithItsLastPlatform()
+    {
+        MainCanvas mc = new MainCanvas();
+        mc.setMapSize(256, 256);
+        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 5000);
+        for (int i = 0; i < 60; i++)                            // 駅の数の上限 (50) を超えて、ホームだけ建てては取り除く
+        {
+            int fb = mc.constructFoBuild((byte)0, 0, 1000, 2000, 0, 1000, 2200), si = Form.m_st[FoBuild.m_fo[fb]];
+            mc.m_iFZ = 0; mc.m_iFY = 1000; mc.m_iFX = 2000; mc.m_iNZ = 0; mc.m_iNY = 1000; mc.m_iNX = 2200;
+            mc.removeFoBuild();
+            Assert.Equal(0, Station.isValid(si));
+        }
+        Assert.True(mc.constructFoBuild((byte)0, 0, 1000, 2000, 0, 1000, 2200) >= 0);
     }
 
     [Fact]

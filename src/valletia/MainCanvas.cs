@@ -191,10 +191,15 @@ partial class MainCanvas : Canvas
 
     public void removeFoBuild()
     {
+        int si = Station.searchStIndex_myx(m_iFY / 100, m_iFX / 100);
         int fr = Heisoku.removeFoBuild(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX);
         fr = fr / 100 + 1;
         removeFoBuild_setIdx(m_iFY / 100, m_iFX / 100, fr);
         removeFoBuild_setIdx(m_iNY / 100, m_iNX / 100, fr);
+        if(Station.isValid(si) == 0)
+        {
+            Traveler.remove_Station(si);
+        }
     }
 
     public void removeFoBuild(int my, int mx)
