@@ -22,8 +22,6 @@ class Block
         }
     }
 
-    public static int size() { return m_swLV.Length; }
-
     static int getIndex(int by, int bx) { return (by * Sub.m_iBX + bx) * 6; }
 
     static void add(int n, int v)

@@ -16,9 +16,4 @@ class DJFont
     {
         return m_font.getHeight();
     }
-
-    public int stringWidth(J_String s)
-    {
-        return m_font.stringWidth(s.ToString());
-    }
 }

@@ -8,11 +8,7 @@ partial class MainCanvas : Canvas
     public Primitive createPrimitive(int t, int p)
     {
         int[] ia = null;
-        if (t == 23)
-        {
-            ia = addBox(ia, -45, -45, 0, 45, 45, 30);
-        }
-        else if (t == 25)
+        if (t == 25)
         {
             // 2 軒ずつ 2 列、屋根の色が交互
             ia = addBox(ia, -45, -45, 0, -5, -5, 25);

@@ -7,11 +7,4 @@ class Signal
     {
         m_st = TUJLib.arrayresize(m_st, n, (sbyte)-1);
     }
-
-    public static int size() { return m_st.Length; }
-
-    public static byte isValid(int n)
-    {
-        return (n >= 0 && n < size() && m_st[n] >= 0) ? (byte)1 : (byte)0;
-    }
 }

@@ -62,16 +62,10 @@ namespace com.nttdocomo.ui
         }
 
         public int getHeight() { return m_iHeight; }
-
-        public int stringWidth(string s)
-        {
-            return Graphics.measure(s, this);
-        }
     }
 
     public class Graphics
     {
-        static readonly Bitmap s_bmpMeasure = new Bitmap(1, 1);
         public Bitmap m_bmp;
         public System.Drawing.Graphics m_g;
         public Color m_clr = Color.Black;
@@ -81,15 +75,6 @@ namespace com.nttdocomo.ui
         {
             m_bmp = new Bitmap(w > 0 ? w : 1, h > 0 ? h : 1);
             m_g = System.Drawing.Graphics.FromImage(m_bmp);
-        }
-
-        public static int measure(string s, Font f)
-        {
-            lock (s_bmpMeasure)
-            {
-                using (var g = System.Drawing.Graphics.FromImage(s_bmpMeasure))
-                    return (int)g.MeasureString(s, f.m_font, PointF.Empty, StringFormat.GenericTypographic).Width;
-            }
         }
 
         public void setColor(int c) { m_clr = Color.FromArgb(255, (c >> 16) & 255, (c >> 8) & 255, c & 255); }

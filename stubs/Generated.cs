@@ -12,28 +12,22 @@ namespace Generated
         public int unused;
     }
 
-    // 描画器の代わり: 1 フレームに渡されたもの (視点と Primitive とその置き方) を並べておくだけで何も描かない。
+    // 描画器の代わり: 1 フレームに渡されたもの (視点と Primitive) を並べておくだけで何も描かない。
     // 置き方: Primitive の原点を F (y, x, z 実座標) に置き、その x 軸を T へ向け、x の 100 を |FT| に伸ばす
-    // (y, z は伸ばさない)。色は渡された時のものを写しておく。
+    // (y, z は伸ばさない)。
     public unsafe class OpenGL
     {
         public void* m_hDC;
         public int m_iMode;
         public int[] m_iaEye = new int[3];
-        public int[] m_iaAt = new int[3];
         public List<Primitive> m_lPr = new List<Primitive>();
-        public List<int[]> m_lPos = new List<int[]>();
-        public List<int[]> m_lClr = new List<int[]>();
 
         // 新しいフレーム: mode (m_sba[5] 2 TV, 3 QV, 4 3D)、視点 e と注視点 a (y, x, z)
         public void begin(int mode, int ey, int ex, int ez, int ay, int ax, int az)
         {
             m_iMode = mode;
             m_iaEye = new int[] { ey, ex, ez };
-            m_iaAt = new int[] { ay, ax, az };
             m_lPr.Clear();
-            m_lPos.Clear();
-            m_lClr.Clear();
         }
 
         // null (面のない部分) は描くものがない
@@ -41,8 +35,6 @@ namespace Generated
         {
             if (pr == null) return;
             m_lPr.Add(pr);
-            m_lPos.Add(new int[] { fy, fx, fz, ty, tx, tz });
-            m_lClr.Add((int[])pr.getColorArray().Clone());
         }
     }
 

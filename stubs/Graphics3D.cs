@@ -41,7 +41,6 @@ namespace com.nttdocomo.opt.ui.j3d.graphics3d
     public class Primitive : Object3D
     {
         int m_iType;
-        int m_iAttr;
         int m_iSize;
         int[] m_iaVertex;
         int[] m_iaNormal;
@@ -52,7 +51,6 @@ namespace com.nttdocomo.opt.ui.j3d.graphics3d
         public Primitive(int type, int attr, int count)
         {
             m_iType = type;
-            m_iAttr = attr;
             m_iSize = count;
             m_iaVertex = new int[count * type * 3];
             m_iaNormal = new int[count * 3];

@@ -43,7 +43,7 @@ public class PeopleTests
     static int sumBlock(int k)
     {
         int s = 0;
-        for (int i = 0; i < Block.size(); i++) s += Block.m_sw[i * 6 + k];
+        for (int i = 0; i < Block.m_swLV.Length; i++) s += Block.m_sw[i * 6 + k];
         return s;
     }
 
