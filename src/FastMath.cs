@@ -8,7 +8,8 @@ class FastMath
         if (s_faSin == null)
         {
             s_faSin = new float[360];
-            for (int i = 0; i < 360; i++) s_faSin[i] = (float)System.Math.Sin(i * System.Math.PI / 180);
+            // 0 度と 180 度はちょうど 0 (sin(π) は 1.2e-16 になる)
+            for (int i = 0; i < 360; i++) s_faSin[i] = i % 180 == 0 ? 0 : (float)System.Math.Sin(i * System.Math.PI / 180);
         }
         d %= 360;
         if (d < 0) d += 360;

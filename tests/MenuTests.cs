@@ -143,7 +143,7 @@ public class MenuTests
         Assert.Equal(10000 + c.getLandValue_myx(202, 205), c.m_sqwCost);
         keys(c, SEL, SEL);
         Assert.Equal(23, c.getMapTyp(202, 205));
-        at(c, 19800, 20500);                        // 道路には建てない
+        at(c, 20000, 20500);                        // 道路には建てない
         keys(c, SEL);
         Assert.Equal(0, c.m_bYesNo);
     }
