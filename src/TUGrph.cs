@@ -22,10 +22,11 @@ class TUGrph
             m_g.drawLine(x1, y1, x2, y2);
             return;
         }
-        int dy = (x2 - x1) * w / l / 2;
-        int dx = -(y2 - y1) * w / l / 2;
-        int[] xs = { x1 + dx, x2 + dx, x2 - dx, x1 - dx };
-        int[] ys = { y1 + dy, y2 + dy, y2 - dy, y1 - dy };
+        // 幅の向き (dy, dx) を長さ w に丸め、線の両側に半分ずつ
+        int dy = ((x2 - x1) * w * 2 / l + TUJLib.getSign(x2 - x1)) / 2;
+        int dx = ((y1 - y2) * w * 2 / l + TUJLib.getSign(y1 - y2)) / 2;
+        int[] xs = { x1 + dx / 2, x2 + dx / 2, x2 + dx / 2 - dx, x1 + dx / 2 - dx };
+        int[] ys = { y1 + dy / 2, y2 + dy / 2, y2 + dy / 2 - dy, y1 + dy / 2 - dy };
         m_g.fillPolygon(xs, ys, 4);
     }
 }
