@@ -368,6 +368,7 @@ partial class MainCanvas : Canvas
         m_iFY = -1;
         m_sqwCost = 0;
         m_bRailTyp = (c == CMD_LAY || c == CMD_KOUKA || c == CMD_CONNECT || c == CMD_RTYPE) ? 1 : 0;
+        m_bCursorM = isMeshCmd(c);      // メッシュのコマンドはメッシュのカーソルで
         switch (c)
         {
         case CMD_LAY: m_iFT = 0; m_iCmdPrm = 32767; break;
@@ -395,6 +396,7 @@ partial class MainCanvas : Canvas
             if (m_iCmdNow == CMD_PLACE) { m_bTrainCmd = 1; m_bCursorR = 0; }
             m_iCmdNow = 0;
             m_bRailTyp = 0;
+            if (m_bCursorM != 0) { m_bCursorM = 0; setRYXfromAYX(); }  // 点のカーソルをそのメッシュへ
         }
         repaint();
     }
@@ -799,7 +801,6 @@ partial class MainCanvas : Canvas
         }
         if (m_iCmdNow != 0)
         {
-            if (isMeshCmd(m_iCmdNow) != 0) { putCursorM(); }
             // 費用: 2 点のコマンドは始点を決めてから (敷設と高架は putCursorR が出す)、1 点のコマンドはいつも
             if (m_sqwCost >= 0 && (m_iFY != -1 ? m_iFT != 0 && m_iFT != 10
                 : (m_iFT == -1 || m_iCmdNow == CMD_STREMOVE) && m_iCmdNow != CMD_PLACE && m_iCmdNow != CMD_SIGERASE))

@@ -34,11 +34,13 @@ public class MenuTests
         return c;
     }
 
-    // カーソルを格子点 (y, x) へ
+    // カーソルを格子点 (y, x) へ (メッシュのカーソルはそのメッシュへ)
     static void at(MainCanvas c, int y, int x)
     {
         c.m_sdwa[13] = y;
         c.m_sdwa[14] = x;
+        c.m_swa[4] = (short)(y / 100);
+        c.m_swa[5] = (short)(x / 100);
         frame(c, 0);
     }
 
@@ -139,7 +141,9 @@ public class MenuTests
     {
         MainCanvas c = game();
         keys(c, CAN, DOWN, SEL, SEL);               // 駅 → 駅舎
-        at(c, 20200, 20500);
+        c.m_sdwa[15] = 20200; c.m_sdwa[16] = 20500; // 画面 (640x480) の中心がメッシュ (202, 205) の左下の角
+        c.processEvent(Display.WM_MOUSEMOVE, ((240 - 24) << 16) | (320 + 24));  // マウスはそのメッシュの右上寄り
+        frame(c, 0);
         Assert.Equal(10000 + c.getLandValue_myx(202, 205), c.m_sqwCost);
         keys(c, SEL, SEL);
         Assert.Equal(23, c.getMapTyp(202, 205));
