@@ -424,7 +424,7 @@ partial class MainCanvas : Canvas
     // カーソルの所でコマンドにかかる費用 m_sqwCost (-1 できない)。敷設と高架は描くとき (putCursorR) に
     public void renewCmdCost()
     {
-        int i, t = getMapTyp(m_swa[4], m_swa[5]);
+        int i, j, t = getMapTyp(m_swa[4], m_swa[5]);
         if (m_iFY != -1)
         {
             switch (m_iCmdNow)
@@ -435,6 +435,17 @@ partial class MainCanvas : Canvas
                 break;
             case CMD_TBUY: selectRegion(m_iFY, m_iFX, m_swa[4], m_swa[5], -1); break;
             case CMD_TSELL: selectRegion(m_iFY, m_iFX, m_swa[4], m_swa[5], -2); break;
+            case CMD_RREMOVE:
+                // 範囲の地上と高架、それぞれ 20。範囲にホームがあれば 1000
+                m_sqwCost = (getRailListM(0, 0, (byte)1).Length > 0 ? 20 : 0) + (getRailListM(1, 32767, (byte)1).Length > 0 ? 20 : 0);
+                for (i = System.Math.Min(m_iFY, m_swa[4]); i <= System.Math.Max(m_iFY, m_swa[4]); i++)
+                {
+                    for (j = System.Math.Min(m_iFX, m_swa[5]); j <= System.Math.Max(m_iFX, m_swa[5]); j++)
+                    {
+                        if (m_sqwCost < 1000 && FoBuild.getAllM_main(i, j, 0, 32767).Length > 0) { m_sqwCost += 1000; }
+                    }
+                }
+                break;
             case CMD_FORM: renewCostForm((byte)0); break;
             case CMD_YARD: renewCostForm((byte)1); break;
             case CMD_STREMOVE: renewCostRForm(); break;
@@ -490,7 +501,7 @@ partial class MainCanvas : Canvas
             }
             if (m_iCmdNow == CMD_LAY || m_iCmdNow == CMD_KOUKA) { extendRail(0); }
             break;
-        case CMD_TBUY: case CMD_TSELL:
+        case CMD_RREMOVE: case CMD_TBUY: case CMD_TSELL:
             if (m_iFY == -1)
             {
                 m_iFY = m_swa[4];
@@ -573,11 +584,12 @@ partial class MainCanvas : Canvas
             constructRail(m_iRailTyp, m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]);
             break;
         case CMD_RREMOVE:
-            // メッシュの地上の線路、次に高架の線路を取り除く
-            m_iaRailList = getRailListM(0, 0);
-            if (m_iaRailList.Length > 0) { removeRail((byte)0, (byte)0); }
-            m_iaRailList = getRailListM(1, 32767);
-            if (m_iaRailList.Length > 0) { removeRail((byte)1, (byte)0); }
+            // 範囲 (始めのメッシュからカーソルのメッシュ) の地上の線路、次に高架の線路を取り除く
+            m_iaRailList = getRailListM(0, 0, (byte)1);
+            if (m_iaRailList.Length > 0) { removeRail((byte)0, (byte)1); }
+            m_iaRailList = getRailListM(1, 32767, (byte)1);
+            if (m_iaRailList.Length > 0) { removeRail((byte)1, (byte)1); }
+            m_iFY = -1;
             break;
         case CMD_RTYPE: changeRail(); break;
         case CMD_STBUILD: constructStation(); break;

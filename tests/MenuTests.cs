@@ -105,14 +105,16 @@ public class MenuTests
     }
 
     [Fact]
-    public void RemoveTrackAndItsPlatformOnAMesh()
+    public void RemoveTrackAndItsPlatformOverARegion()
     {
         MainCanvas c = game();
         c.constructRail(11, 0, 20000, 20000, 0, 20000, 21000);
-        c.constructRail(11, 30, 20100, 20000, 30, 20100, 21000);    // 高架
+        c.constructRail(11, 30, 20300, 20000, 30, 20300, 21000);    // 高架
         c.constructFoBuild((byte)0, -1, 0, 20000, 20200, 0, 20000, 20600);
         keys(c, CAN, SEL, DOWN, DOWN, DOWN, SEL);   // 線路 → 撤去
-        at(c, 20000, 20500);                        // メッシュ (200, 205) を両方の線路が通る
+        at(c, 20000, 20500);
+        keys(c, SEL);                               // メッシュ (200, 205) から
+        at(c, 20200, 20600);                        // (202, 206) まで。高架はこちらの端だけを通る
         Assert.Equal(1040, c.m_sqwCost);            // 地上 20、高架 20、ホーム 1000
         keys(c, SEL, SEL);
         Assert.Equal(0, Rail.isValid(0) + Rail.isValid(1));
