@@ -712,6 +712,7 @@ partial class MainCanvas : Canvas
                 m_bTrainCmd = 1;
                 m_bCursorR = 0;
             }
+            putTrainList();
         }
         if (r != 0) { repaint(); }
     }

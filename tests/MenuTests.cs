@@ -432,6 +432,7 @@ public class MenuTests
         Assert.Equal(1, Train.isArrange(0));
         Assert.Equal(21000, Train.getRX(0, 0));
         Assert.True(Train.getRX(0, 1) > 21000);     // 後ろは東
+        Assert.Equal("01 車両40 ×2", text(c.m_iWndTrainList, 0));    // 一覧もすぐ
         Assert.Equal(1, c.m_bTrainCmd);             // 列車の窓に戻る
         keys(c, CAN, CAN, CAN, CAN);                // 窓、一覧、列車、コマンドを閉じる
         at(c, 20000, 21100);
