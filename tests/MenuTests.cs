@@ -34,11 +34,13 @@ public class MenuTests
         return c;
     }
 
-    // カーソルを格子点 (y, x) へ
+    // カーソルを格子点 (y, x) へ (メッシュのカーソルはそのメッシュへ)
     static void at(MainCanvas c, int y, int x)
     {
         c.m_sdwa[13] = y;
         c.m_sdwa[14] = x;
+        c.m_swa[4] = (short)(y / 100);
+        c.m_swa[5] = (short)(x / 100);
         frame(c, 0);
     }
 
@@ -103,14 +105,16 @@ public class MenuTests
     }
 
     [Fact]
-    public void RemoveTrackAndItsPlatformOnAMesh()
+    public void RemoveTrackAndItsPlatformOverARegion()
     {
         MainCanvas c = game();
         c.constructRail(11, 0, 20000, 20000, 0, 20000, 21000);
-        c.constructRail(11, 30, 20100, 20000, 30, 20100, 21000);    // 高架
+        c.constructRail(11, 30, 20300, 20000, 30, 20300, 21000);    // 高架
         c.constructFoBuild((byte)0, -1, 0, 20000, 20200, 0, 20000, 20600);
         keys(c, CAN, SEL, DOWN, DOWN, DOWN, SEL);   // 線路 → 撤去
-        at(c, 20000, 20500);                        // メッシュ (200, 205) を両方の線路が通る
+        at(c, 20000, 20500);
+        keys(c, SEL);                               // メッシュ (200, 205) から
+        at(c, 20200, 20600);                        // (202, 206) まで。高架はこちらの端だけを通る
         Assert.Equal(1040, c.m_sqwCost);            // 地上 20、高架 20、ホーム 1000
         keys(c, SEL, SEL);
         Assert.Equal(0, Rail.isValid(0) + Rail.isValid(1));
@@ -139,11 +143,13 @@ public class MenuTests
     {
         MainCanvas c = game();
         keys(c, CAN, DOWN, SEL, SEL);               // 駅 → 駅舎
-        at(c, 20200, 20500);
+        c.m_sdwa[15] = 20200; c.m_sdwa[16] = 20500; // 画面 (640x480) の中心がメッシュ (202, 205) の左下の角
+        c.processEvent(Display.WM_MOUSEMOVE, ((240 - 24) << 16) | (320 + 24));  // マウスはそのメッシュの右上寄り
+        frame(c, 0);
         Assert.Equal(10000 + c.getLandValue_myx(202, 205), c.m_sqwCost);
         keys(c, SEL, SEL);
         Assert.Equal(23, c.getMapTyp(202, 205));
-        at(c, 19800, 20500);                        // 道路には建てない
+        at(c, 20000, 20500);                        // 道路には建てない
         keys(c, SEL);
         Assert.Equal(0, c.m_bYesNo);
     }
@@ -426,6 +432,7 @@ public class MenuTests
         Assert.Equal(1, Train.isArrange(0));
         Assert.Equal(21000, Train.getRX(0, 0));
         Assert.True(Train.getRX(0, 1) > 21000);     // 後ろは東
+        Assert.Equal("01 車両40 ×2", text(c.m_iWndTrainList, 0));    // 一覧もすぐ
         Assert.Equal(1, c.m_bTrainCmd);             // 列車の窓に戻る
         keys(c, CAN, CAN, CAN, CAN);                // 窓、一覧、列車、コマンドを閉じる
         at(c, 20000, 21100);
