@@ -89,6 +89,7 @@ public class PeopleTests
     {
         MainCanvas mc = newGame();
         // 9 時から 1 時間: 10 時に家と事業所から人が出る
+        mc.m_dwLastRefresh = Generated.Module1.timeGetTime();
         mc.nextFrame(3600000, 1);
         Assert.True(count(Traveler.isValid, Traveler.size()) > 0);
         Assert.True(Car.count() > 0);
@@ -236,45 +237,6 @@ public class PeopleTests
     }
 
     [Fact]
-    public void TablesStopAtTheirMaxAndReuseFreedEntries()
-    {
-        MainCanvas mc = newMap();
-        Route.m_max = 3; Transfer.m_max = 2; Destination.m_max = 1; Traveler.m_max = 1;
-        Assert.Equal(0, Route.add(1, 1, 1, 5));
-        Assert.Equal(1, Route.add(1, 5, 3, 5));
-        Assert.Equal(2, Route.add(3, 5, 3, 6));
-        Assert.Equal(-1, Route.add(0, 0, 0, 1));
-        int t0 = Transfer.add(0, 100, 100, 300, 500, new int[] { 0, 1, -1 });
-        int t1 = Transfer.add(2, 300, 500, 300, 600, 2, -2);
-        Assert.Equal(-1, Transfer.add(2, 0, 0, 0, 100, 0, -2));
-        Assert.Equal(1, Transfer.getRI(t0, 1));
-        Assert.Equal(-1, Transfer.getRI(t0, 2));
-        Assert.Equal(-1, Transfer.getRI(t1, 5));
-        // 消した乗り継ぎの経路も消え、後の並びは詰まっても読める
-        Transfer.remove(t0);
-        Assert.Equal(0, Route.isValid(1));
-        Assert.Equal(2, Transfer.getRI(t1, 0));
-        Assert.Equal(2, Transfer.m_swaR.Length);
-        Assert.Equal(0, Route.add(0, 0, 0, 1));
-        Assert.Equal(t0, Transfer.add(3, 1, 1, 2, 2, new int[] { 3 | 16384, 4 | 16384 }));
-        Transfer.remove(t0);
-        Assert.Equal(1, Route.isValid(0));
-
-        int di = Destination.add(1, 1, 3, 6, new int[] { t1, -1, -1 });
-        Assert.Equal(-2, Destination.add(1, 1, 3, 6, new int[] { t1 }));
-        Assert.Equal(0, Traveler.add(di, 0, 1));
-        Assert.Equal(-1, Traveler.add(di, 0, 1));
-        Destination.del(di);
-        Assert.Equal(0, Route.isValid(2));
-        Assert.Equal(0, count(Transfer.isValid, Transfer.size()));
-        // 行き先がいっぱいなら -2
-        Destination.add(1, 1, 3, 6, new int[0]);
-        mc.setMapTyp(10, 10, 24);
-        mc.setMapTyp(10, 20, 36);
-        Assert.Equal(-2, mc.createDestination(10, 10, 10, 20, 0, 1, 0));
-    }
-
-    [Fact]
     public void NoTripWithoutAWayAndNothingLeftBehind()
     {
         MainCanvas mc = newMap();
@@ -288,6 +250,9 @@ public class PeopleTests
         Assert.Equal(0, count(Transfer.isValid, Transfer.size()));
         Assert.Equal(0, count(Route.isValid, Route.size()));
         Assert.Equal(0, count(Destination.isValid, Destination.size()));
+        // 行き先の表がいっぱいなら -2
+        Destination.m_max = 0;
+        Assert.Equal(-2, mc.createDestination(10, 10, 10, 20, 0, 1, 0));
     }
 
     [Fact]

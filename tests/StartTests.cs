@@ -2,6 +2,8 @@ using Xunit;
 using javax.microedition.lcdui;
 using com.nttdocomo.ui;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class StartTests
 {
     static void frame(MainCanvas c, int key)

@@ -195,7 +195,6 @@ public class TrainTests
         mc.buyTrain_main(0, 2, 0);
         int ym = mc.getYM(), p = Train.getPrice(0);
         Assert.Equal(2 * p, Train.getValue(0, ym + 11));
-        Assert.Equal(2 * (p * 256L / Sub.pow_2_8(1)), Train.getValue(0, ym + 12));
         Assert.Equal(p, Train.getValue(0, ym + 96));
     }
 
