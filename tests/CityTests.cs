@@ -44,81 +44,6 @@ public class CityTests
     }
 
     [Fact]
-    public void BuildAndRemoveStationBuilding()
-    {
-        int y, x;
-        MainCanvas mc = newGame(out y, out x);
-        long f = mc.m_la[1];
-        int op = sumBlock(1);
-        mc.m_swa[4] = (short)y; mc.m_swa[5] = (short)x;
-        int sb = mc.constructStation();
-        int si = StBuild.m_st[sb];
-        Assert.Equal(23, mc.getMapTyp(y, x));
-        Assert.Equal("駅1", Station.getName(si).ToString());
-        Assert.Equal(f - StBuild.getCost() - mc.getLandValue_myx(y, x), mc.m_la[1]);
-        Assert.Equal(op + 5, sumBlock(1));
-        Assert.Equal(4, Road.size());
-        // 隣の駅舎は同じ駅
-        int sb2 = mc.constructStation(0, y + 1, x);
-        Assert.Equal(si, StBuild.m_st[sb2]);
-        Assert.Equal(si, Station.searchStIndex_myx(y + 1, x));
-
-        mc.removeStBuild();
-        Assert.Equal(2, mc.getMapTyp(y, x));
-        Assert.Equal(0, StBuild.isValid(sb));
-        for (int r = 0; r < 4; r++) Assert.Equal(0, Road.isValid(r));
-        Assert.Equal(1, Station.isValid(si));
-        // 最後の駅舎を壊すと駅も無くなる
-        Assert.Equal(sb2, Station.removeStBuild(y + 1, x));
-        Assert.Equal(0, Station.isValid(si));
-        Assert.Equal(-1, Station.removeStBuild(y + 1, x));
-    }
-
-    [Fact]
-    public void BuyAndSellLand()
-    {
-        int y, x;
-        MainCanvas mc = newGame(out y, out x);
-        int b = Building.nextHouse();
-        int by = Building.m_my[b], bx = Building.m_mx[b], lv = Building.m_type[b] - 23;
-        int hp = sumBlock(0);
-        long f = mc.m_la[1], price = mc.getPrice(by, bx);
-        mc.m_iFY = by; mc.m_iFX = bx; mc.m_swa[4] = (short)by; mc.m_swa[5] = (short)bx;
-        mc.selectRegion(by, bx, by, bx, -1);
-        Assert.Equal(price, mc.m_sqwCost);
-        mc.buyTochi();
-        Assert.Equal(2, mc.getMapTyp(by, bx));
-        Assert.Equal(f - price, mc.m_la[1]);
-        Assert.Equal(mc.getLandValue_myx(by, bx), mc.m_la[5]);
-        Assert.Equal(0, Building.isValid(b));
-        Assert.Equal(hp - lv, sumBlock(0));
-
-        mc.sellTochi();
-        Assert.Equal(3, mc.getMapTyp(by, bx));
-        Assert.Equal(0, mc.m_la[5]);
-        Assert.Equal(f - price + mc.getLandValue_myx(by, bx) * 95 / 100, mc.m_la[1]);
-    }
-
-    [Fact]
-    public void BuildAndEraseRoad()
-    {
-        int y, x;
-        MainCanvas mc = newGame(out y, out x);
-        long f = mc.m_la[1];
-        mc.m_swa[4] = (short)y; mc.m_swa[5] = (short)x;
-        mc.m_sqwCost = 50;
-        mc.createRoad();
-        Assert.Equal(1, mc.isRoad(y, x));
-        Assert.Equal(f - 50, mc.m_la[1]);
-        // 先端がここにある道路は伸びなくなる
-        int r = Road.add(0, y, x, 0, 1);
-        mc.eraseRoad();
-        Assert.Equal(3, mc.getMapTyp(y, x));
-        Assert.Equal(0, Road.isValid(r));
-        Assert.Equal(f - 100, mc.m_la[1]);
-    }
-
-    [Fact]
     public void StationGrowsTownAndRoads()
     {
         int y, x;
@@ -299,46 +224,7 @@ public class CityTests
     }
 
     [Fact]
-    public void RoadEndsGoWithTheirStationBuilding()
-    {
-        new MainCanvas();
-        Assert.Equal(0, Road.add(0, 5, 5, 1, 0));
-        Assert.Equal(1, Road.add(1, 5, 5, 0, 1));
-        Assert.Equal(2, Road.add(0, 7, 7, 0, -1));
-        Road.advance(2);
-        Assert.Equal(6, Road.m_mx[2]);
-        Road.removeStBuild(0);
-        Assert.Equal(0, Road.isValid(0));
-        Assert.Equal(0, Road.isValid(2));
-        Assert.Equal(1, Road.isValid(1));
-        Assert.Equal(0, Road.add(2, 1, 1, 1, 0));
-        Road.erase(5, 5);
-        Assert.Equal(0, Road.isValid(1));
-        Assert.Equal(1, Road.isValid(0));
-    }
-
-    [Fact]
-    public void StationsAreLimitedAndNamed()
-    {
-        new MainCanvas();
-        Station.m_max = 2;
-        Assert.Equal(0, Station.addStBuild(0, 3, 3, -1, 0));
-        Assert.Equal(1, Station.addStBuild(1, 9, 9, -1, 0));
-        Assert.Equal(-1, Station.addStBuild(0, 20, 20, -1, 0));
-        Assert.Equal(-1, Station.add(20, 20, 0));
-        Assert.Equal("車庫2", Station.getName(1).ToString());
-        Assert.Equal(2, Station.addStBuild(0, 3, 4, 0, 5));
-        Assert.Equal(0, StBuild.m_st[2]);
-        Assert.Equal(5, StBuild.m_gym[2]);
-        Station.removeStBuild(9, 9);
-        Assert.Equal(0, Station.isValid(1));
-        // 空いた番号に新しい駅
-        Assert.Equal(1, Station.add(20, 20, 0));
-        Assert.Equal("駅2", Station.getName(1).ToString());
-    }
-
-    [Fact]
-    public void StationGoesWithItsLastPlatform()
+    public void StationGoesWithItsLastPlatformOrBuilding()
     {
         MainCanvas mc = new MainCanvas();
         mc.setMapSize(256, 256);
@@ -351,6 +237,10 @@ public class CityTests
             Assert.Equal(0, Station.isValid(si));
         }
         Assert.True(mc.constructFoBuild((byte)0, 0, 1000, 2000, 0, 1000, 2200) >= 0);
+        int sb = mc.constructStation((byte)0, 50, 50), st = StBuild.m_st[sb];    // 最後の駅舎を壊しても
+        mc.m_swa[4] = 50; mc.m_swa[5] = 50;
+        mc.removeStBuild();
+        Assert.Equal(0, Station.isValid(st));
     }
 
     [Fact]

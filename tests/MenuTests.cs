@@ -70,6 +70,10 @@ public class MenuTests
         Assert.Equal(new int[] { 0, 20000, 21000 }, Rail.getEndZYX(0));
         Assert.True(c.m_la[1] <= f - 11000);
         Assert.Equal(21000, c.m_iFX);               // 続けて延ばせる
+        at(c, 20000, 22000);
+        keys(c, SEL, SEL);
+        Assert.Equal(1, Rail.getConnect(0, 0));     // 前の線路から続き、信号が無いので同じ閉塞
+        Assert.Equal(Rail.m_iHS[0], Rail.m_iHS[1]);
         keys(c, CAN, CAN);
         Assert.Equal(0, c.m_iCmdNow);
         Assert.Equal(1, c.m_bCRail);                // 元の窓へ
@@ -92,6 +96,7 @@ public class MenuTests
     public void ConnectTwoPointsPaysForTheTrack()
     {
         MainCanvas c = game();
+        c.constructRail(11, 0, 20300, 20400, 0, 20600, 20800);
         keys(c, CAN, SEL, DOWN, DOWN, SEL);         // 線路 → 接続
         at(c, 20000, 20000);
         keys(c, SEL);
@@ -99,7 +104,8 @@ public class MenuTests
         keys(c, SEL);
         Assert.Equal(5500, c.m_sqwCost);           // 長さ 500 x 型 11
         keys(c, SEL);
-        Assert.Equal(new int[] { 0, 20300, 20400 }, Rail.getEndZYX(0));
+        Assert.Equal(new int[] { 0, 20300, 20400 }, Rail.getEndZYX(1));
+        Assert.Equal(0, Rail.getConnect(1, 0));     // その先の線路へ続く
         Assert.Equal(5500, c.m_la[6]);
         Assert.Equal(-1, c.m_iFY);
     }
@@ -111,13 +117,15 @@ public class MenuTests
         c.constructRail(11, 0, 20000, 20000, 0, 20000, 21000);
         c.constructRail(11, 30, 20300, 20000, 30, 20300, 21000);    // 高架
         c.constructFoBuild((byte)0, -1, 0, 20000, 20200, 0, 20000, 20600);
+        c.constructRail(11, 0, 20000, 20600, 0, 20500, 21600);      // (20000, 20600) に分岐
         keys(c, CAN, SEL, DOWN, DOWN, DOWN, SEL);   // 線路 → 撤去
         at(c, 20000, 20500);
         keys(c, SEL);                               // メッシュ (200, 205) から
         at(c, 20200, 20600);                        // (202, 206) まで。高架はこちらの端だけを通る
         Assert.Equal(1040, c.m_sqwCost);            // 地上 20、高架 20、ホーム 1000
         keys(c, SEL, SEL);
-        Assert.Equal(0, Rail.isValid(0) + Rail.isValid(1));
+        Assert.Equal(0, Rail.isValid(0) + Rail.isValid(1) + Rail.isValid(2) + Rail.isValid(3));
+        Assert.Equal(-1, Bunki.searchIndex(0, 20000, 20600));
         Assert.Equal(0, FoBuild.isValid(0));
         Assert.Equal(2, c.getMapTyp(200, 205));
     }
@@ -134,8 +142,10 @@ public class MenuTests
         c.paint(new Graphics(640, 480));
         Assert.Equal("120km/h 費用1,200", text(c.m_iWndRailTyp, 2).Trim());
         Assert.Equal(12000, c.m_sqwCost);
+        long f = c.m_la[1];
         keys(c, SEL, SEL);
         Assert.Equal(12, Rail.getTyp(0));
+        Assert.Equal(f - 12000, c.m_la[1]);
     }
 
     [Fact]
@@ -147,8 +157,11 @@ public class MenuTests
         c.processEvent(Display.WM_MOUSEMOVE, ((240 - 24) << 16) | (320 + 24));  // マウスはそのメッシュの右上寄り
         frame(c, 0);
         Assert.Equal(10000 + c.getLandValue_myx(202, 205), c.m_sqwCost);
+        long f = c.m_la[1] - c.m_sqwCost;
         keys(c, SEL, SEL);
         Assert.Equal(23, c.getMapTyp(202, 205));
+        Assert.Equal(f, c.m_la[1]);
+        Assert.Equal(4, Road.size());               // 4 方へ伸びる道路の先端
         at(c, 20000, 20500);                        // 道路には建てない
         keys(c, SEL);
         Assert.Equal(0, c.m_bYesNo);
@@ -164,16 +177,28 @@ public class MenuTests
         keys(c, SEL);
         at(c, 20000, 20600);
         keys(c, SEL);
-        Assert.Equal(40000, c.m_sqwCost);
+        Assert.Equal(40000, c.m_sqwCost);           // ホームは長さ x 100
         keys(c, SEL);
         Assert.Equal(400, FoBuild.getFormTotalLength(0));
+        Assert.Equal(2, Form.getDD(0, 70));         // ダイヤは初め全部 2 (次の区分まで待つ)
+        keys(c, SEL);                               // 続けて建てると同じホームが延びる
+        at(c, 20000, 20800);
+        keys(c, SEL, SEL);
+        Assert.Equal(600, FoBuild.getFormTotalLength(0));
+        keys(c, SEL);                               // 重なるところには建てない
+        at(c, 20000, 20700);
+        keys(c, SEL, SEL);
+        Assert.Equal(2, FoBuild.size());
         keys(c, CAN, DOWN, SEL);                    // 留置線
         at(c, 20000, 21500);
         keys(c, SEL);
         at(c, 20000, 21900);
-        keys(c, SEL, SEL);
-        Assert.Equal(1, FoBuild.m_typ[1]);
-        Assert.Equal(1, Station.isYard(Form.m_st[FoBuild.m_fo[1]]));
+        keys(c, SEL);
+        Assert.Equal(400, c.m_sqwCost);             // 留置線は長さだけ
+        keys(c, SEL);
+        Assert.Equal(1, FoBuild.m_typ[2]);
+        Assert.Equal(1, Station.isYard(Form.m_st[FoBuild.m_fo[2]]));
+        Assert.Equal("車庫2", Station.getName(Form.m_st[FoBuild.m_fo[2]]).ToString());
     }
 
     [Fact]
@@ -188,11 +213,18 @@ public class MenuTests
         Assert.Equal(1000, c.m_sqwCost);
         keys(c, SEL, SEL);
         Assert.Equal(2, c.getMapTyp(201, 204));
+        for (int r = 0; r < 4; r++) Assert.Equal(0, Road.isValid(r));   // 駅舎の道路の先端も
+        Assert.Equal(1, Station.isValid(0));        // ホームが残る駅は残る
         at(c, 20000, 20300);                        // ホームの 20300..20500 を取り除く
         keys(c, SEL);
         at(c, 20000, 20500);
-        keys(c, SEL, SEL);
-        Assert.Equal(200, FoBuild.getFormTotalLength(0) + FoBuild.getFormTotalLength(1));
+        keys(c, SEL);
+        Assert.Equal(1000, c.m_sqwCost);
+        keys(c, SEL);
+        // 20200..20300 が残り、先の 20500..20600 は同じ駅の別のホーム
+        Assert.Equal(100, FoBuild.getFormTotalLength(0));
+        Assert.Equal(100, FoBuild.getFormTotalLength(1));
+        Assert.Equal(Form.m_st[0], Form.m_st[1]);
     }
 
     [Fact]
@@ -203,31 +235,38 @@ public class MenuTests
         keys(c, CAN, DOWN, DOWN, DOWN, SEL, SEL);   // 信号 → 設置
         at(c, 20000, 20500);
         Assert.Equal(1000, c.m_sqwCost);
+        long f = c.m_la[1];
         keys(c, SEL, SEL);
+        Assert.Equal(f - 1000, c.m_la[1]);
         Assert.NotEqual(Rail.m_iHS[0], Rail.m_iHS[1]);  // 信号で閉塞が分かれる
         keys(c, CAN, DOWN, SEL);                    // 撤去
         keys(c, SEL);
         Assert.Equal(Rail.m_iHS[0], Rail.m_iHS[1]);
+        Assert.Equal(-1, Rail.getSignal(1));
     }
 
     [Fact]
     public void BuyAndSellLandInARegion()
     {
         MainCanvas c = game();
+        c.constructBuilding(203, 206, 24);          // 家の建つ土地も買える
+        int b = c.getMapIdx(203, 206);
         keys(c, CAN, UP, UP, UP, UP, UP, SEL, SEL); // 土地 → 購入
         at(c, 20200, 20500);
         keys(c, SEL);
         at(c, 20300, 20700);
         keys(c, SEL);
-        Assert.Equal(6 * c.getPrice(202, 205), c.m_sqwCost);
+        Assert.Equal(5 * c.getPrice(202, 205) + c.getPrice(203, 206), c.m_sqwCost);
         keys(c, SEL);
         Assert.Equal(2, c.getMapTyp(203, 207));
+        Assert.Equal(0, Building.isValid(b));       // 家は取り壊す
         keys(c, CAN, DOWN, SEL);                    // 売却
         keys(c, SEL, SEL);                          // 1 メッシュ
-        long f = c.m_la[1];
+        long f = c.m_la[1], a = c.m_la[5];
         keys(c, SEL);
         Assert.Equal(3, c.getMapTyp(203, 207));
         Assert.Equal(c.getLandValue_myx(203, 207) * 95 / 100, c.m_la[1] - f);
+        Assert.Equal(a - c.getLandValue_myx(203, 207), c.m_la[5]);     // 土地の資産
     }
 
     [Fact]
@@ -237,11 +276,15 @@ public class MenuTests
         keys(c, CAN, UP, UP, UP, UP, SEL, SEL);     // 道路 → 建設
         at(c, 20200, 20500);
         Assert.Equal(c.getPrice(202, 205) + 1000, c.m_sqwCost);
+        long f = c.m_la[1] - c.m_sqwCost;
         keys(c, SEL, SEL);
         Assert.Equal(1, c.isRoad(202, 205));
+        Assert.Equal(f, c.m_la[1]);
+        int r = Road.add(0, 202, 205, 0, 1);        // 先端がここにある道路は伸びなくなる
         keys(c, CAN, DOWN, SEL);                    // 撤去
         keys(c, SEL, SEL);
         Assert.Equal(3, c.getMapTyp(202, 205));
+        Assert.Equal(0, Road.isValid(r));
     }
 
     [Fact]
@@ -403,8 +446,13 @@ public class MenuTests
         Assert.Equal(3, Train.m_rc[0]);
         Assert.Equal(2, Train.m_Typ[0]);
         Assert.Equal(f - 3 * Train.getPrice(2), c.m_la[1]);
+        Assert.Equal(3 * Train.getPrice(2), c.m_la[3]);
+        Assert.Equal(Train.m_re[0], Train.getRSIndex(0, 2));                // 3 両がつながる
         Assert.Equal("01 車両80 ×3 未配置", text(c.m_iWndTrainList, 0));
         Assert.Equal(0, c.m_bBuyTrainPrm + c.m_bBuyTrainList);
+        c.m_la[1] = -c.getAssets() - 1;             // 借金が資産より多いと買えない
+        keys(c, DOWN, SEL, SEL, SEL, SEL);
+        Assert.Equal(-1, Train.toIndex(1));
     }
 
     // 線路と、買ってまだ置いていない列車 0 の窓
@@ -423,19 +471,21 @@ public class MenuTests
     {
         MainCanvas c = trainWindow();
         keys(c, SEL);                               // 配置
-        at(c, 20000, 21000);
+        at(c, 20000, 21900);
         keys(c, SEL);                               // 向きを選ぶ: 初めは東
         Assert.Equal(1, c.m_bTrain);
         Assert.Equal(new int[] { 0, 1 }, new int[] { c.m_iArrowY, c.m_iArrowX });
         keys(c, RIGHT);                             // 西
         keys(c, SEL);
         Assert.Equal(1, Train.isArrange(0));
-        Assert.Equal(21000, Train.getRX(0, 0));
-        Assert.True(Train.getRX(0, 1) > 21000);     // 後ろは東
+        Assert.Equal(21600, Train.getRX(0, 0));     // 後ろ (東) の 2 両が線路の端に収まるよう前へ
+        Assert.Equal(22000, Train.getRX(0, 3));
+        Assert.Equal(0, Heisoku.m_ti[Rail.m_iHS[0]]);
+        Assert.Equal(1600 * Sub.UMPERRY, Train.m_NP[0]);    // ホームは無く、西の行き止まりまで
         Assert.Equal("01 車両40 ×2", text(c.m_iWndTrainList, 0));    // 一覧もすぐ
         Assert.Equal(1, c.m_bTrainCmd);             // 列車の窓に戻る
         keys(c, CAN, CAN, CAN, CAN);                // 窓、一覧、列車、コマンドを閉じる
-        at(c, 20000, 21100);
+        at(c, 20000, 21700);
         choose(c, 1);
         Assert.Equal(1, c.m_bTrainCmd);
         Assert.Equal(0, c.m_iTrainIdx);
@@ -471,6 +521,8 @@ public class MenuTests
         keys(c, SEL);
         Assert.Equal(0, Train.isValid(0));
         Assert.Equal(f + v * 8 / 10, c.m_la[1]);
+        Assert.Equal(0, c.m_la[3]);                 // 列車の資産は無くなり、2 割は損
+        Assert.Equal(v - v * 8 / 10, c.m_la[8]);
         Assert.True(Heisoku.m_ti[Rail.m_iHS[0]] < 0);   // 閉塞を空ける
         Assert.Equal("01 未購入", text(c.m_iWndTrainList, 0));
     }

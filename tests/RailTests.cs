@@ -20,21 +20,6 @@ public class RailTests
     }
 
     [Fact]
-    public void LayTrackFromAPointWithItsCost()
-    {
-        MainCanvas mc = blank();
-        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 2000);
-        mc.m_iRailTyp = 12;
-        extend(mc, 1000, 2000, 1000, 3000);
-        Assert.Equal(12000, mc.m_sqwCost);          // 長さ 1000 x 型 12 の 1200 / 100
-        mc.constructRail();
-        Assert.Equal(new int[] { 0, 1000, 3000 }, Rail.getEndZYX(1));
-        Assert.Equal(12000, mc.m_la[6]);
-        Assert.Equal(1, Rail.getConnect(0, 0));      // 前の線路から続く
-        Assert.Equal(Rail.m_iHS[0], Rail.m_iHS[1]);  // 信号が無いので同じ閉塞
-    }
-
-    [Fact]
     public void BranchFromTheMiddleMakesAPointWithATimetable()
     {
         MainCanvas mc = blank();
@@ -82,55 +67,6 @@ public class RailTests
         Assert.Equal(-1, Rail.getRB_rzyxwv(0, 1000, 2000, 0, 1));   // 終点から先は無い
     }
 
-    [Fact]
-    public void ConnectTwoPoints()
-    {
-        MainCanvas mc = blank();
-        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 2000);
-        mc.constructRail(11, 0, 1000, 3000, 0, 1000, 4000);
-        Assert.Equal(-1, Rail.getConnect(0, 0));
-        mc.constructRail(11, 0, 1000, 2000, 0, 1000, 3000);
-        Assert.Equal(2, Rail.getConnect(0, 0));
-        Assert.Equal(1, Rail.getConnect(2, 0));
-        Assert.Equal(-1, mc.m_iFY);
-    }
-
-    [Fact]
-    public void ChangeRailType()
-    {
-        MainCanvas mc = blank();
-        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 2000);
-        mc.m_swa[4] = 10; mc.m_swa[5] = 15;
-        mc.m_iaRailList = mc.getRailListM(0, 0);
-        Assert.Equal(new int[] { 0, 1000, 1500, 1000, 1600 }, mc.m_iaRailList);
-        mc.m_iRailTyp = 15;
-        int paid = mc.m_sdwa[6];
-        mc.changeRail();
-        Assert.Equal(15, Rail.getTyp(0));
-        Assert.Equal(15000, mc.m_sdwa[6] - paid);
-    }
-
-    [Fact]
-    public void SetAndEraseSignal()
-    {
-        MainCanvas mc = blank();
-        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 2000);
-        int paid = mc.m_sdwa[6];
-        mc.setSignal(0, 1000, 1500);                 // 線路の途中: そこで分けて閉塞を 2 つに
-        Assert.Equal(1000, mc.m_sdwa[6] - paid);
-        Assert.NotEqual(Rail.m_iHS[0], Rail.m_iHS[1]);
-        int s = Rail.getSignal(1);                   // 信号の点から東へ入る線路の信号
-        Assert.Equal(5, Signal.m_st[s]);
-        Heisoku.setTI_Rail(1, 0);                    // 列車 0 が東の閉塞に入ると赤
-        Assert.Equal(0, Signal.m_st[s]);
-        Assert.Equal(5, Signal.m_st[Rail.getSignal(0 | 16384)]);
-        Heisoku.delTrain(0);
-        Assert.Equal(5, Signal.m_st[s]);
-        mc.eraseSignal(0, 1000, 1500);
-        Assert.Equal(Rail.m_iHS[0], Rail.m_iHS[1]);
-        Assert.Equal(-1, Rail.getSignal(1));
-    }
-
     // 東西の線路 x = 1000..11000 (y = 1000) に、西の行き止まりのホーム 0、途中のホーム 1、東の行き止まりの留置線 2
     static MainCanvas line()
     {
@@ -169,72 +105,5 @@ public class RailTests
         Assert.Equal(new int[] { 3 }, Form.searchIndex(1000, 5150));
         Assert.Equal(Form.m_st[1], Form.m_st[3]);
         Assert.Equal(new long[] { 3, 0 }, Rail.searchForm(1 | 16384, 5900 * U, -1));
-    }
-
-    [Fact]
-    public void RemovePartOfAPlatform()
-    {
-        MainCanvas mc = line();
-        mc.constructFoBuild((byte)0, -1, 0, 1000, 5200, 0, 1000, 5400, 0);
-        mc.m_iFZ = 0; mc.m_iFY = 1000; mc.m_iFX = 5250; mc.m_sdwa[13] = 1000; mc.m_sdwa[14] = 5350;
-        mc.renewCostRForm();
-        Assert.Equal(1000, mc.m_sqwCost);
-        mc.m_iNY = 1000; mc.m_iNX = 5350;
-        mc.removeFoBuild();
-        // 5000..5250 と 5350..5400 が残り、先の方は同じ駅・同じダイヤの別のホーム
-        Assert.Equal(250, FoBuild.getFormTotalLength(1));
-        int[] f = Form.searchIndex(1000, 5400);
-        Assert.Equal(50, FoBuild.getFormTotalLength(f[0]));
-        Assert.Equal(Form.m_st[1], Form.m_st[f[0]]);
-        Assert.Equal(new long[] { f[0], 4250 * U }, Rail.searchForm(16384, 9900 * U, 1));
-        Assert.Equal(new long[] { 1, 3900 * U }, Rail.searchForm(16384, 9900 * U, -1));
-    }
-
-    [Fact]
-    public void BuildPlatformsAndYard()
-    {
-        MainCanvas mc = blank();
-        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 11000);
-        mc.m_iFZ = 0; mc.m_iFY = 1000; mc.m_iFX = 3000; mc.m_sdwa[13] = 1000; mc.m_sdwa[14] = 3200;
-        mc.renewCostForm((byte)0);
-        Assert.Equal(20000, mc.m_sqwCost);          // ホームは長さ x 100
-        int fob = mc.constructFoBuild((byte)0);
-        Assert.Equal(20000, mc.m_la[4]);
-        Assert.Equal(6, mc.getMapTyp(10, 31));
-        Assert.Equal(fob, mc.getMapIdx(9, 31));
-        int fo = FoBuild.m_fo[fob];
-        Assert.Equal(2, Form.getDD(fo, 70));         // ダイヤは初め全部 2 (次の区分まで待つ)
-        Assert.Equal(0, Station.searchStIndex_myx(10, 31));
-        mc.m_iFX = 3200; mc.m_sdwa[14] = 3400;       // 続けて建てると同じホームが延びる
-        fob = mc.constructFoBuild((byte)0);
-        Assert.Equal(fo, FoBuild.m_fo[fob]);
-        Assert.Equal(400, FoBuild.getFormTotalLength(fo));
-        Assert.Equal(-1, mc.constructFoBuild((byte)0, 0, 1000, 3300, 0, 1000, 3500)); // 重なる
-        mc.m_iFX = 10800; mc.m_sdwa[14] = 11000;
-        mc.renewCostForm((byte)1);
-        Assert.Equal(200, mc.m_sqwCost);            // 留置線は長さだけ
-        mc.constructFoBuild((byte)1);
-        Assert.Equal(40200, mc.m_la[4]);
-        Assert.Equal(1, Station.searchStIndex_myx(10, 109));
-        Assert.Equal(1, Station.isYard(1));
-    }
-
-    [Fact]
-    public void RemoveTrack()
-    {
-        MainCanvas mc = blank();
-        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 3000);
-        mc.constructRail(11, 0, 1000, 2000, 0, 1500, 3000);        // (1000, 2000) に分岐
-        mc.m_swa[4] = 10; mc.m_swa[5] = 20;
-        mc.m_iaRailList = mc.getRailListM(0, 0);
-        Assert.Equal(10, mc.m_iaRailList.Length);                   // 分岐の先の 2 本
-        int paid = mc.m_sdwa[6];
-        mc.removeRail((byte)0, (byte)0);
-        Assert.Equal(0, Rail.isValid(1) + Rail.isValid(2));
-        Assert.Equal(-1, Bunki.searchIndex(0, 1000, 2000));
-        Assert.Equal(2, mc.getMapTyp(10, 25));
-        Assert.Equal(6, mc.getMapTyp(10, 15));
-        Assert.Equal(20, mc.m_sdwa[6] - paid);
-        Assert.Equal(-1, Rail.getConnect(0, 0));
     }
 }

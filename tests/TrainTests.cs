@@ -3,8 +3,6 @@ using javax.microedition.lcdui;
 
 public class TrainTests
 {
-    const long U = Sub.UMPERRY;
-
     // 256x256 の白地図、1970/04/01 9:00。列車の時間の倍率は startGame_main2 と同じ
     static MainCanvas blank()
     {
@@ -24,45 +22,6 @@ public class TrainTests
             mc.m_dwLastRefresh = Generated.Module1.timeGetTime();
             mc.advanceTrain((int)(end - mc.m_la[0]));
         }
-    }
-
-    [Fact]
-    public void BuyATrain()
-    {
-        MainCanvas mc = blank();
-        mc.m_iBuyTrainS = 0; mc.m_iBuyTrainC = 2; mc.m_iBuyTrainCom = 2;    // 車両80 を 3 両
-        mc.m_iTrainS = 0; mc.m_iTrainC = 5;                                 // 番号 5
-        Assert.Equal(1, mc.buyTrain());
-        Assert.Equal(-3 * Train.getPrice(2), mc.m_la[1]);
-        Assert.Equal(3 * Train.getPrice(2), mc.m_la[3]);
-        int t = Train.toIndex(5);
-        Assert.Equal(1, Train.isNonPlacement(t));
-        Assert.Equal(Train.m_re[t], Train.getRSIndex(t, 2));                // 3 両がつながる
-        Assert.Equal(mc.getYM(), Train.getGYM(t));
-        mc.m_la[1] = -mc.getAssets() - 1;                                   // 借金が資産より多いと買えない
-        Assert.Equal(0, mc.buyTrain());
-    }
-
-    [Fact]
-    public void PlaceATrainOnARailInADirection()
-    {
-        MainCanvas mc = blank();
-        mc.constructRail(11, 0, 1000, 1000, 0, 1000, 3000);
-        mc.buyTrain_main(0, 2, 0);
-        Assert.Equal(1, Train.setRail(0, 0, 1000, 2000, 0, -1));          // 西向き: 2 両が後ろ (東) へ並ぶ
-        Assert.Equal(new int[] { 1000, 2000 }, Train.getRYX(0, 0));
-        Assert.Equal(new int[] { 1000, 2400 }, Train.getRYX(0, 3));
-        Assert.Equal(180, Train.getAngleYX360(0, 1));
-        Assert.Equal(0, Train.getRI(0, 0));                                 // 西へ進む線路 0 | 16384 を逆向きで持つ
-        Assert.Equal(1000 * U, Train.getRP(0, 0));                          // 西の端まで
-        Assert.Equal(0, Heisoku.m_ti[Rail.m_iHS[0]]);
-        Assert.Equal(-1, Train.m_NF[0]);                                    // ホームは無く、行き止まりまで
-        Assert.Equal(1000 * U, Train.m_NP[0]);
-        // 東向きに西の端の近くへ: 後ろが 300 足りないので前へずらす
-        Train.setRail(0, 0, 1000, 1100, 0, 1);
-        Assert.Equal(new int[] { 1000, 1400 }, Train.getRYX(0, 0));
-        Assert.Equal(new int[] { 1000, 1000 }, Train.getRYX(0, 3));
-        Assert.Equal(0, Train.setRail(0, 0, 1000, 3000, 0, 1));            // 線路の終わりから先へは置けない
     }
 
     [Fact]
@@ -174,18 +133,6 @@ public class TrainTests
             s1 += Form.m_st[f] == 1 ? 1 : 0;
         }
         Assert.True(s0 > 0 && s1 > 0);
-    }
-
-    [Fact]
-    public void SellATrain()
-    {
-        MainCanvas mc = blank();
-        mc.buyTrain_main(0, 2, 0);
-        mc.sellTrain(0);
-        Assert.Equal(0, Train.isValid(0));
-        Assert.Equal(0, mc.m_la[3]);
-        Assert.Equal(-2 * Train.getPrice(0) / 5, mc.m_la[1]);               // 8 割で売れる
-        Assert.Equal(2 * Train.getPrice(0) / 5, mc.m_la[8]);
     }
 
     [Fact]
