@@ -51,13 +51,13 @@ class Car
                 int u, f;
                 int[] ir = null;
                 f = getMY(n); u = getMX(n);
-                if (f < 0 || f >= Map.m_my || u < 0 || u >= Map.m_my) { delDestination(n); break; }
+                if (f < 0 || f >= Map.m_my || u < 0 || u >= Map.m_mx) { delDestination(n); break; }
                 if (Map.isRoad(f, u) == 0 && getGoalLen(n) != 0) delDestination(n);
                 if (isToCrossing(n) != 0)
                 {
                     int li;
                     li = getRouteTYXAddress(n);
-                    if (li >= Route.m_sw.Length) { delDestination(n); break; }
+                    if (li < 0 || li >= Route.m_sw.Length) { delDestination(n); break; }
                     ir = Crossing.getRoadNextRYX(f, u,
                         Route.m_sw[li], Route.m_sw[li + 1]);
                     if (ir == null)

@@ -67,7 +67,7 @@ internal partial class MainCanvas : Canvas
 		int[] iaFrom = Rail.getAll_StartEnd( m_iFY, m_iFX );
 		int[] iaTo = Rail.getAll_StartEnd( m_sdwa[13], m_sdwa[14] );
 		int[] iaResult = new int[0];
-		if ( iaTo != null ) {
+		if ( iaFrom != null && iaTo != null ) {
 			for ( int i = 0; i < iaFrom.Length; ++i ) {
 				int rail = iaFrom[i];
 				for ( int j = 0; j < iaTo.Length; ++j ) {

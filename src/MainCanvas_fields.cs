@@ -762,9 +762,9 @@ internal partial class MainCanvas : Canvas {
 
     public byte buyTrain_main(int typ, int com, int num) {
         byte ok; int price = Train.getPrice(typ) * com;
-        m_la[3] = m_la[3] + price;
-        addFund(-price);
         if (Train.add(num, typ, com, getYM()) >= 0) {
+            m_la[3] = m_la[3] + price;
+            addFund(-price);
             ok = 1;
         } else {
             ok = 0; }

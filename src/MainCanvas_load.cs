@@ -14,9 +14,11 @@ partial class MainCanvas : Canvas
         }
         d.Filter = s;
         if (d.ShowDialog() != System.Windows.Forms.DialogResult.OK) {
+            d.Dispose();
             return 0;
         }
         sbyte[] sb = new J_String(d.FileName).getBytes();
+        d.Dispose();
         int i;
         for (i = 0; i < sb.Length && i < len - 1; i++) {
             fn[i] = sb[i];

@@ -241,7 +241,8 @@ partial class MainCanvas : Canvas
         return sz;
     }
 
-    // サーバーへセーブ: 見出し (ID, パスワード, "Train", "save", データのバイト数) とファイルと同じデータを POST する
+    // サーバーへセーブ: 見出し (ID, パスワード, "Train", "save", データのバイト数) とファイルと同じデータを POST する。
+    //  つながらない、OK と答えないなら 0
     public unsafe int saveGameNet()
     {
         int sz;
@@ -257,10 +258,21 @@ partial class MainCanvas : Canvas
             getPostHed(ref a, pa, pc, new J_String("" + sz));
         }
         hc = new HttpConnection(m_sServerURL);
-        dos = new DataOutputStream(hc.openOutputStream());
-        writeDOS(dos, a.getBytes());
-        writeDOS(dos, (sbyte[])(Array)ms.ToArray());
-        saveGameNet_read_close(hc);
+        try
+        {
+            dos = new DataOutputStream(hc.openOutputStream());
+            writeDOS(dos, a.getBytes());
+            writeDOS(dos, (sbyte[])(Array)ms.ToArray());
+            if (saveGameNet_read_close(hc) == 0)
+            {
+                sz = 0;
+            }
+        }
+        catch (Exception)
+        {
+            hc.close();
+            sz = 0;
+        }
         return sz;
     }
 
@@ -309,8 +321,7 @@ partial class MainCanvas : Canvas
             }
             else
             {
-                saveGameNet();
-                s = new J_String("サーバーへセーブしました");
+                s = new J_String(saveGameNet() != 0 ? "サーバーへセーブしました" : "サーバーへセーブできません");
             }
         }
         putMsg(s, 3000);

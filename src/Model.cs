@@ -25,7 +25,12 @@ class Model
             m_prQP.getColorArray()[n] = c;
         }else{
             if(m_prTN != null){
-                m_prTN.getColorArray()[n] = c;
+                int l = m_prTN.size();
+                if(n < l){
+                    m_prTN.getColorArray()[n] = c;
+                    return;
+                }
+                n -= l;
             }
             if(m_prQN != null){
                 m_prQN.getColorArray()[n] = c;
@@ -39,7 +44,7 @@ class Model
         for(n=0; n<m_clr.Length; n+=2){
             int a = m_clr[n]; int i = m_clr[n + 1];
             if(i < 0) useColor(n/2, a);
-            else useColor(n, a);
+            else useColor(i, a);
         }
     }
 }

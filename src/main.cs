@@ -88,6 +88,7 @@ internal partial class MainCanvas : Canvas
 			}else if((m_iBuyTrainP)<4 && iComType<255){
 				Train.m_BuyColor[iBuyCom]=Train.m_BuyColor[iBuyCom]+ (1<<iShift);
 			}
+			putBuyTrainPrm();
 			repaint();
 		}
 		if(m_sbaKey[4]==1 || (isMouseClickL()!=0 && m_iBuyTrainP ==4))
@@ -738,8 +739,10 @@ internal partial class MainCanvas : Canvas
 		if(ir1<0)
 			return -1;
 		ir2 = Transfer.add(2,fmy,fmx,my1,mx1,ir1,-2);
-		if(ir2<0)
+		if(ir2<0){
+			Route.remove(ir1);
 			return -1;
+		}
 		ir3 = Route.add(my1,mx1,cy1,cx1);
 		if(ir3<0){
 			Destination.removeTransfer(ir2);
@@ -767,6 +770,7 @@ internal partial class MainCanvas : Canvas
 		ir5 = Transfer.add(5,cy1,cx1,cy2,cx2,itrt);
 		if(ir5<0)
 		{
+			Transfer.removeRoute(itrt);
 			Destination.removeTransfer(ir2);
 			Destination.removeTransfer(ir4);
 			return -1;
@@ -775,6 +779,8 @@ internal partial class MainCanvas : Canvas
 		ir7 = Route.add(cy3,cx3,my2,mx2);
 		if(ir6<0 || ir7<0)
 		{
+			Route.remove(ir6);
+			Route.remove(ir7);
 			Destination.removeTransfer(ir2);
 			Destination.removeTransfer(ir4);
 			Destination.removeTransfer(ir5);
@@ -784,6 +790,8 @@ internal partial class MainCanvas : Canvas
 		ir8 = Transfer.add(4,cy2,cx2,my2,mx2,ir6,ir7);
 		if(ir8<0)
 		{
+			Route.remove(ir6);
+			Route.remove(ir7);
 			Destination.removeTransfer(ir2);
 			Destination.removeTransfer(ir4);
 			Destination.removeTransfer(ir5);
@@ -801,6 +809,7 @@ internal partial class MainCanvas : Canvas
 		ir10 = Transfer.add(2,my2,mx2,tmy,tmx,ir9,-2);
 		if(ir10<0)
 		{
+			Route.remove(ir9);
 			Destination.removeTransfer(ir2);
 			Destination.removeTransfer(ir4);
 			Destination.removeTransfer(ir5);

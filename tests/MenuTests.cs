@@ -438,6 +438,7 @@ public class MenuTests
         keys(c, SEL);                               // 01 未購入 → 型の一覧
         keys(c, DOWN, DOWN, SEL);                   // 車両80
         keys(c, RIGHT, RIGHT);                      // 3 両
+        Assert.Equal(" 3", text(c.m_iWndBuyTrainPrm, 7));
         keys(c, SEL);
         Assert.Equal(3 * Train.getPrice(2), c.m_sqwCost);
         long f = c.m_la[1];
@@ -453,6 +454,10 @@ public class MenuTests
         c.m_la[1] = -c.getAssets() - 1;             // 借金が資産より多いと買えない
         keys(c, DOWN, SEL, SEL, SEL, SEL);
         Assert.Equal(-1, Train.toIndex(1));
+        Train.m_max = 1;                            // 列車の数の上限なら買えず、払わない
+        f = c.m_la[1];
+        Assert.Equal(0, c.buyTrain_main(0, 1, 1));
+        Assert.Equal(new long[] { f, 3 * Train.getPrice(2) }, new long[] { c.m_la[1], c.m_la[3] });
     }
 
     // 線路と、買ってまだ置いていない列車 0 の窓

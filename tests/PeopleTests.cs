@@ -165,6 +165,25 @@ public class PeopleTests
         Assert.Equal(1, Destination.isValid(di));
     }
 
+    // 行より列の多い地図 (64 x 256): 64 列より東で建物から道路へ出た車は着く。次の乗り継ぎに経路が無ければ消える
+    [Fact]
+    public void CarsOnAWideMapArriveAndWithoutARouteLeave()
+    {
+        MainCanvas mc = new MainCanvas();
+        mc.setMapSize(64, 256);
+        setMax();
+        mc.setMapTyp(10, 101, 12);
+        int di = Destination.add(10, 100, 10, 101, new int[] { Transfer.add(2, 10, 100, 10, 101, Route.add(10, 100, 10, 101), -2) });
+        Assert.Equal(new int[] { Car.add(di, 0, 1) }, Car.advance(1000));
+        Car.remove(0);
+        di = Destination.add(10, 100, 10, 101, new int[] {
+            Transfer.add(2, 10, 100, 10, 101, Route.add(10, 100, 10, 101), -2), Transfer.add(3, 10, 101, 10, 120, new int[0]) });
+        int n = Car.add(di, 0, 1);
+        Assert.Empty(Car.advance(1000));
+        Assert.Equal(0, Car.isValid(n));
+        new WaitingRide().delTraveler(0);           // 送迎を待つ人がまだ無い
+    }
+
     [Fact]
     public void PassengerWalksToStationWaitsRidesGetsOffAndArrives()
     {

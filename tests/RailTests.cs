@@ -37,6 +37,11 @@ public class RailTests
         Bunki.m_sbaDia[1] = 1 << 2;                 // 区分 10 だけ分岐側
         Assert.Equal(0, Bunki.isStraight(Rail.getEndZYX(0), 10));
         Assert.Equal(1, Bunki.isStraight(Rail.getEndZYX(0), 11));
+        // 始点とカーソルの両方に端のある線路。始点に線路が無ければ無い
+        mc.m_iFY = 1000; mc.m_iFX = 1000; mc.m_sdwa[13] = 1000; mc.m_sdwa[14] = 1500;
+        Assert.Equal(new int[] { 0 }, mc.getAllRail_FR());
+        mc.m_iFX = 5000;
+        Assert.Empty(mc.getAllRail_FR());
     }
 
     [Fact]

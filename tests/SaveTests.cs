@@ -103,6 +103,9 @@ public class SaveTests
         MainCanvas mc = game();
         mc.saveGame();
         byte[] all = File.ReadAllBytes(MainCanvas.m_sSaveFile);
+        J_String s = null;
+        Assert.Equal(5, mc.readDIS(new DataInputStream(new MemoryStream(all)), ref s));   // 最初の配列の名前
+        Assert.Equal("m_sba", s.ToString());
         mc.addFund(-500);
         long fund = mc.m_la[1];
         int rails = Rail.size();
@@ -162,6 +165,13 @@ public class SaveTests
         Assert.StartsWith("id=tetsu&pass=pw1&apl=Train&cmd=save&prm=", hed);
         int sz = int.Parse(hed.Substring(41).Trim());
         Assert.Equal(hed.Length + sz, post.Length);
+        // つながらない (フォルダの所がファイル)、NG と答える (ID が無い) なら、できないと言う
+        HttpConnection.m_sFolder = Path.Combine(dir, "tetsu.save");
+        mc.execSystem(3);
+        Assert.Equal("サーバーへセーブできません", text(mc.m_iWndMsg, 0));
+        HttpConnection.m_sFolder = dir;
+        mc.LoginID[0] = 0;
+        Assert.Equal(0, mc.saveGameNet());
         // 送ったデータはファイルと同じ形で、読み戻せる
         long fund = mc.m_la[1];
         mc = new MainCanvas();

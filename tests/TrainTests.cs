@@ -135,6 +135,23 @@ public class TrainTests
         Assert.True(s0 > 0 && s1 > 0);
     }
 
+    // ダイヤの位置と乗り場の番号は別。出発はひとつ前の位置の発車、所要時間はダイヤの終わりから頭へ回って探す
+    [Fact]
+    public void TimetableLookupsReadPositionsAndWrapAround()
+    {
+        blank();
+        Form.resize(3);
+        Form.m_st[0] = 6; Form.m_st[1] = 7; Form.m_st[2] = 5;
+        Train.resize(1);
+        Train.clearDia(0);
+        Train.m_aDiaFo[0] = 2; Train.m_aDiaAr[0] = 600000; Train.m_aDiaLe[0] = 660000;     // 駅 5
+        Train.m_aDiaFo[1] = 0; Train.m_aDiaAr[1] = 900000; Train.m_aDiaLe[1] = 960000;     // 駅 6
+        Train.m_aDiaFo[2] = 1;                                                              // 終わり
+        Train.m_DiaIdx[0] = 1;
+        Assert.Equal(660000, Train.getStartMS(0));
+        Assert.Equal(600000 + 86400000 - 960000, Train.searchTimeRequired(0, 6, 5));
+    }
+
     [Fact]
     public void ValueHalvesEveryEightYears()
     {

@@ -50,5 +50,23 @@ public class View3DTests
         Assert.True(Train.m_SP[0] < Train.getMaxSP_um(0));
         Assert.Equal(new int[] { Train.getRCY(0, 0), Train.getRCX(0, 0) }, new int[] { c.m_gl.m_iaEye[0], c.m_gl.m_iaEye[1] });
         Assert.NotEqual(e[1], c.m_gl.m_iaEye[1]);
+        c.m_bDrive = 0;
+        c.m_swa[3] = 0;
+        frame(c, 0x00000200);                   // 9: 左へ回ると 0 度の次は 359 度
+        Assert.Equal(359, c.m_swa[3]);
+    }
+
+    // 模型の色の表は (色, 面) の組で、面が負なら組の番号の面。照らさない模型の面は三角形の後に四角形
+    [Fact]
+    public void ModelColoursGoToTheirFacesTrianglesThenQuads()
+    {
+        MainCanvas c = new MainCanvas();
+        c.m_sba[21] = 0;
+        Model m = c.createModel(24);
+        int l = m.m_prTN.size();
+        m.setColor(new int[] { 0x111111, -1, 0x222222, l + 1 });
+        m.useColor(0);
+        Assert.Equal(0x111111, m.m_prTN.getColorArray()[0]);
+        Assert.Equal(new int[] { 0, 0x222222 }, new int[] { m.m_prQN.getColorArray()[0], m.m_prQN.getColorArray()[1] });
     }
 }

@@ -833,7 +833,7 @@ internal partial class MainCanvas : Canvas
                 this.m_swa[3] = (short)(this.m_swa[3] - 1);
                 if (m == 0)
                 {
-                    this.m_swa[3] = (short)(this.m_swa[3] - 360);
+                    this.m_swa[3] = (short)(this.m_swa[3] + 360);
                 }
                 repaint();
             }

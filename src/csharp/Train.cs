@@ -179,7 +179,7 @@
 
         public static int getStartMS(int n)
         {
-            return getDiaLe(n, getStartForm(n));
+            return m_aDiaLe[getStartDiaIdx(n)];
         }
 
         public static byte isTestRun(int n)
@@ -856,7 +856,7 @@
                     return(idt % Sub.MILLSECPERDAY);
                 }
                 if(getDiaLe(n, i) < 0)
-                    i = 0;
+                    i = -1;
             }
 
             return int.MaxValue;

@@ -289,7 +289,7 @@ class Crossing
 			mx += vx;
 			if (Map.isRoad(my, mx) == 0)
 			{
-				setNI(n, d4, -1);
+				setNI(n, ofs, -1);
 				r = -1;
 				return r;
 			}
@@ -330,7 +330,9 @@ class Crossing
 			}
 			d4 = nei;
 		}
-		r = 0;
+		// 行き止まり
+		setNI(n, ofs, -1);
+		r = -1;
 		return r;
 	}
 

@@ -56,6 +56,10 @@ class WaitingRide
 
 	public int size()
 	{
+		if (m_swT == null)
+		{
+			return 0;
+		}
 		int r = m_swT.Length;
 		return r;
 	}

@@ -310,17 +310,29 @@ partial class MainCanvas : Canvas
         }
     }
 
-    public void saveGameNet_read_close(HttpConnection hc)
+    public byte saveGameNet_read_close(HttpConnection hc)
     {
         InputStream iStream;
         sbyte [] rb = null;
         iStream = null;
-        hc.connect();
-        rb = new sbyte [1024];
-        iStream = hc.openInputStream();
-        int i = iStream.read(rb);
-        iStream.close();
-        hc.close();
+        int i = 0;
+        try
+        {
+            hc.connect();
+            rb = new sbyte [1024];
+            iStream = hc.openInputStream();
+            i = iStream.read(rb);
+        }
+        finally
+        {
+            if(iStream != null)
+            {
+                iStream.close();
+            }
+            hc.close();
+        }
+        // サーバーの答えが OK ならセーブできた
+        return (byte)(i >= 2 && rb[0] == 'O' && rb[1] == 'K' ? 1 : 0);
     }
 
     public int SPRead(DataInputStream dis, MTP mtp)
@@ -329,7 +341,7 @@ partial class MainCanvas : Canvas
         J_String bfs = null;
         sz = 0;
         bfs = null;
-        sz = readDIS(dis, bfs) + 1;
+        sz = readDIS(dis, ref bfs) + 1;
         if(sz == 1)
         {
             return 0;

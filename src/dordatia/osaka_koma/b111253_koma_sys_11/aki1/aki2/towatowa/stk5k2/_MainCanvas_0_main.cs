@@ -1301,7 +1301,7 @@ partial class MainCanvas : Canvas
         }
     }
 
-    public int readDIS(DataInputStream dis, J_String s)
+    public int readDIS(DataInputStream dis, ref J_String s)
     {
         int u = 0;
         sbyte[] a_ = null;
