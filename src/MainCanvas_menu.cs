@@ -839,11 +839,7 @@ partial class MainCanvas : Canvas
         {
             if (m_bBuyTrain != 0) { TUWnd2.put(m_iWndTrainList); }
             if (m_bBuyTrainList != 0) { TUWnd2.put(m_iWndBuyTrainList); }
-            if (m_bBuyTrainPrm != 0)
-            {
-                putBuyTrainPrm();
-                TUWnd2.put(m_iWndBuyTrainPrm);
-            }
+            if (m_bBuyTrainPrm != 0) { TUWnd2.put(m_iWndBuyTrainPrm); }
             if (m_bTrainCmd != 0)
             {
                 putTrainPrm();
