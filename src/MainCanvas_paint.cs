@@ -41,7 +41,7 @@ partial class MainCanvas : Canvas
             {
                 drawArrow();
             }
-            // 開いている窓 (メニューは後の issue でここに足す)
+            // 開いている窓 (メニュー)
             putMenu();
             if (m_bPutDateTime != 0)
             {

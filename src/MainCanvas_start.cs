@@ -159,7 +159,7 @@ partial class MainCanvas : Canvas
         m_bPutDateTime = 1;
     }
 
-    // 遊んでいる間のキー。メニューの窓 (後の issue) はカーソルより先にここで見る
+    // 遊んでいる間のキー。メニューの窓はカーソルより先にここで見る
     public void checkGameKey(int ms)
     {
         if (checkMenuKey(ms) != 0) { return; }
