@@ -97,12 +97,12 @@ internal partial class MainCanvas : Canvas
 
 	public int[] getRailListM( int lo , int hi )
 	{
-		return getRailListM( (int)m_swa[4], (int)m_swa[5], lo, hi );
+		return getRailListM( m_swa[4], m_swa[5], lo, hi );
 	}
 
-	public int[] getRailListM( int lo , int hi , byte re )
+	public int[] getRailListM( int lo , int hi , byte region )
 	{
-		if ( re == 0 ) {
+		if ( region == 0 ) {
 			return getRailListM( lo, hi );
 		}
 
@@ -123,7 +123,7 @@ internal partial class MainCanvas : Canvas
 
 	public void setArrowPoint()
 	{
-		int[] iaEnd = Rail.searchRailEnd( (int)Bunki.m_z[m_iIdx], m_sdwa[13], m_sdwa[14] );
+		int[] iaEnd = Rail.searchRailEnd( Bunki.m_z[m_iIdx], m_sdwa[13], m_sdwa[14] );
 		int k = 0;
 		if ( Rail.getConnect( iaEnd[1], 1 ) >= 0 ) {
 			k = 1;
@@ -212,9 +212,9 @@ internal partial class MainCanvas : Canvas
 		return v;
 	}
 
-	public void startScenario( int st )
+	public void startScenario( int scenario )
 	{
-		m_sba[6] = (sbyte)st;
+		m_sba[6] = (sbyte)scenario;
 		m_iState = 13;
 		TUWnd2.endCmd( m_iWndTitleHajime );
 		setMapSize( 256, 256 );
