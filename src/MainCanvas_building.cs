@@ -4,88 +4,71 @@ partial class MainCanvas:Canvas
 {
     public Primitive createPrimitive(int t, int p, int no)
     {
-        int[] ia11 = null;
-        int[] ia12 = null;
-        int[] ia13 = null;
-
-        int[] ia20 = null;
-
-        int[] ia22 = null;
-
-        int[] ia24 = null;
-        int[] ia24_25 = null;
-
-        int[] ia26 = null;
-        int[] ia26_27 = null;
-
-        int[] ia37 = null;
-        int[] ia37_38 = null;
-
-        int[] ia38 = null;
-        int[] ia38_39 = null;
+        int[] ia = null;
+        int[] light = null;
 
         Primitive ret;
         if(t == 12)
         {
-            ia11 = new int[]{4, -50,-50,0, 50,-50,0, 50,50,0, -50,50,0};
-            ia12 = new int[]{-1};
-            ret = createPrimitive_Po(ia11,p,ia12,no);
+            ia = new int[]{4, -50,-50,0, 50,-50,0, 50,50,0, -50,50,0};
+            light = new int[]{-1};
+            ret = createPrimitive_Po(ia,p,light,no);
         }
         else if(t == 19)
         {
-            ia12 = new int[]{4, -50,-50,0, 50,-50,0, 50,50,0, -50,50,0};
-            ia13 = new int[]{-1};
-            ret = createPrimitive_Po(ia12,p,ia13,no);
+            ia = new int[]{4, -50,-50,0, 50,-50,0, 50,50,0, -50,50,0};
+            light = new int[]{-1};
+            ret = createPrimitive_Po(ia,p,light,no);
         }
         else if(t == 14)
         {
-            ia13 = new int[]{4, -50,-50,0, 50,-50,0, 50,50,0, -50,50,0};
-            ia20 = new int[]{-1};
-            ret = createPrimitive_Po(ia13,p,ia20,no);
+            ia = new int[]{4, -50,-50,0, 50,-50,0, 50,50,0, -50,50,0};
+            light = new int[]{-1};
+            ret = createPrimitive_Po(ia,p,light,no);
         }
         else if(t == 22)
         {
-            ia20 = new int[]{4, -50,-50,0, 50,-50,0, 50,50,0, -50,50,0};
-            ia22 = new int[]{-1};
-            ret = createPrimitive_Po(ia20,p,ia22,no);
+            ia = new int[]{4, -50,-50,0, 50,-50,0, 50,50,0, -50,50,0};
+            light = new int[]{-1};
+            ret = createPrimitive_Po(ia,p,light,no);
         }
         else if(t == 24)
         {
-            ia24 = new int[]{4,25,-8,19,-25,-8,19,-25,-8,0,25,-8,0,		4,25,-8,0,25,26,0,25,26,19,25,-8,19,		4,-25,26,0,-25,26,19,25,26,19,25,26,0,			4,-25,26,0,-25,-8,0,-25,-8,19,-25,26,19,
+            ia = new int[]{4,25,-8,19,-25,-8,19,-25,-8,0,25,-8,0,		4,25,-8,0,25,26,0,25,26,19,25,-8,19,		4,-25,26,0,-25,26,19,25,26,19,25,26,0,			4,-25,26,0,-25,-8,0,-25,-8,19,-25,26,19,
 						    3,0,10, 36,32,33,17,-32,33,17,3,-32,-15,17, 0,10, 36,-32,33,17,3,32,-15,17, 0,10, 36,-32,-15,17,3,32,-15,17,32,33,17, 0,10, 36,
 					    4,19,-5,41,-19,-5,41,-19,-5,25,19,-5,25,		4,19,23,25,19,23,41,19,-5,41,19,-5,25,
 					    4,-19,23,25,-19,23,41,19,23,41,19,23,25,		4,-19,-5,25,-19,-5,41,-19,23,41,-19,23,25,
 					    3,0,10, 54,25,29,40,-25,29,40,3,-25,-11,40, 0,10, 54,-25,29,40,3,25,-11,40, 0,10, 54,-25,-11,40,3,25,29,40,0,10, 54,25,-11,40};
-            ia24_25 = new int[]{-1,-1,-1,-1, -1,-1,-1,-1, -1,-1,-1,-1, -1,-1,-1,-1};
+            light = new int[]{-1,-1,-1,-1, -1,-1,-1,-1, -1,-1,-1,-1, -1,-1,-1,-1};
 
-            ret = createPrimitive_Po(ia24,p,ia24_25,no);
+            ret = createPrimitive_Po(ia,p,light,no);
         }
         else if(t == 26)
         {
-            ia26 = new int[]{4,48,-35,60, -48,-35,60, -48,-35,0, 48,-35,0,		4,-48,-35,60, -48,40,60, -48,40,0, -48,-35,0,		4,-48,40,60, 48,40,60, 48,40,0, -48,40,0,		4,48,40,60, 48,-35,60, 48,-35,0, 48,40,0,		4,-48,40,60, -48,-35,60, 48,-35,60, 48,40,60,
+            ia = new int[]{4,48,-35,60, -48,-35,60, -48,-35,0, 48,-35,0,		4,-48,-35,60, -48,40,60, -48,40,0, -48,-35,0,		4,-48,40,60, 48,40,60, 48,40,0, -48,40,0,		4,48,40,60, 48,-35,60, 48,-35,0, 48,40,0,		4,-48,40,60, -48,-35,60, 48,-35,60, 48,40,60,
 						    4,47,-34,59, -47,-34,59, -47,-34,0, 47,-34,0,		4,-47,-34,59, -47,39,59, -47,39,0, -47,-34,0,		4,-47,39,59, 47,39,59, 47,39,0, -47,39,0,			4,47,39,59, 47,-34,59, 47,-34,0, 47,39,0};
-            ia26_27 = new int[]{-1,-1,-1,-1,-1, 0,0,0,0};
+            light = new int[]{-1,-1,-1,-1,-1, 0,0,0,0};
 
-            ret = createPrimitive_Po(ia26,p,ia26_27,no);
+            ret = createPrimitive_Po(ia,p,light,no);
         }
         else if(t == 37)
         {
-            ia37 = new int[]{4,38,-10,28, -48,-10,28, -48,-10,0, 38,-10,0,		4,38,-10,28, 38,-10,0, 38,48,0, 38,48,28,
+            ia = new int[]{4,38,-10,28, -48,-10,28, -48,-10,0, 38,-10,0,		4,38,-10,28, 38,-10,0, 38,48,0, 38,48,28,
 						    4,-48,-10,0, -48,-10,28, -48,48,28, -48,48,0,		4,-48,48,0, -48,48,28, 38,48,28, 38,48,0,		4,38,48,28, -48,48,28, -48,-10,28, 38,-10,28,
 						    4,39,-11,29, -39,-11,29, -39,-11,23, 39,-11,23,		4,39,39,23, 39,39,29, 39,-11,29, 39,-11,23,
 						    4,37,-9,27, -47,-9,27, -47,-9,0, 37,-9,0,			4,-47,-9,27, -47,47,27, -47,47,0, -47,-9,0,
 						    4,-47,47,27, 37,47,27, 37,47,0, -47,47,0,			4,37,47,27, 37,-9,27, 37,-9,0, 37,47,0};
-            ia37_38 = new int[]{-1,-1,-1,-1,-1, 0,0,0,0,0,0};
+            light = new int[]{-1,-1,-1,-1,-1, 0,0,0,0,0,0};
 
-            ret = createPrimitive_Po(ia37,p,ia37_38,no);
+            ret = createPrimitive_Po(ia,p,light,no);
         }
         else if(t == 38)
         {
-            ia38 = new int[]{4,48,-45,60, -48,-45,60, -48,-45,0, 48,-45,0,		4,-48,-45,60, -48,47,60, -48,47,0, -48,-45,0,		4,-48,47,60, 48,47,60, 48,47,0, -48,47,0,		4,48,47,60, 48,-45,60, 48,-45,0, 48,47,0,		4,-48,47,60, -48,-45,60, 48,-45,60, 48,47,60,
+            ia = new int[]{4,48,-45,60, -48,-45,60, -48,-45,0, 48,-45,0,		4,-48,-45,60, -48,47,60, -48,47,0, -48,-45,0,		4,-48,47,60, 48,47,60, 48,47,0, -48,47,0,		4,48,47,60, 48,-45,60, 48,-45,0, 48,47,0,		4,-48,47,60, -48,-45,60, 48,-45,60, 48,47,60,
 						    4,47,-44,59, -47,-44,59, -47,-44,0, 47,-44,0,		4,-47,-44,59, -47,46,59, -47,46,0, -47,-44,0,		4,-47,46,59, 47,46,59, 47,46,0, -47,46,0,			4,47,46,59, 47,-44,59, 47,-44,0, 47,46,0};
-            ia38_39 = new int[]{-1,-1,-1,-1,-1, 0,0,0,0};
+            light = new int[]{-1,-1,-1,-1,-1, 0,0,0,0};
 
-            ret = createPrimitive_Po(ia38,p,ia38_39,no);
+            ret = createPrimitive_Po(ia,p,light,no);
         }
         else if(no == 0 && m_sba[21] != 0)
         {
@@ -103,7 +86,6 @@ partial class MainCanvas:Canvas
         int num = 0;
         //type=4は四角形，3は三角形
         int type2;
-        Primitive ret = null;
         
         int c2,c3,c4;
         Primitive pr;
@@ -154,7 +136,7 @@ partial class MainCanvas:Canvas
             return null;
         }
 
-        pr = ret = new Primitive(type,nor | 12304,num);
+        pr = new Primitive(type,nor | 12304,num);
 
         va = pr.getVertexArray();
         c2 = 0;
@@ -213,31 +195,26 @@ partial class MainCanvas:Canvas
 
     public int[] readBuildingColor(int t)
     {
-        int[] ia1 = null;
-        int[] ia2 = null;
-
         int[] ia,ia_1;
 
         int c1,c2;
 
         if(t == 25)
         {
-            ia1 = new int[]{
+            return new int[]{
 				14540219,-1,14540219,-1,14540219,-1,6693393,-1,8930355,-1,
 				14540260,-1,14540260,-1,14540260,-1,2236979,-1,4473941,-1,
 				
 				14540219,-1,14540219,-1,14540219,-1,6693393,-1,8930355,-1,
 				14540260,-1,14540260,-1,14540260,-1,2236979,-1,4473941,-1
             };
-            return ia1;
         }
         if(t == 36)
         {
-            ia2 = new int[]{
+            return new int[]{
                     13421772,-1,13421772,-1,13421772,-1,10066329,-1,3355545,-1,	
                     12298905,-1,12298905,-1,16777215,-1,16777215,-1,6706500,-1
             };
-            return ia2;
         }
 
         if(t < 36)
@@ -274,11 +251,8 @@ partial class MainCanvas:Canvas
 
     public Vector3D createNormalArray(int[] ia, int idx)
     {
-        Vector3D vec1 = null;
-        Vector3D vec2 = null;
-
-        vec1 = new Vector3D(ia[idx+3]-ia[idx],ia[idx+4]-ia[idx+1],ia[idx+5]-ia[idx+2]);
-        vec2 = new Vector3D(ia[idx+6]-ia[idx],ia[idx+7]-ia[idx+1],ia[idx+8]-ia[idx+2]);
+        Vector3D vec1 = new Vector3D(ia[idx+3]-ia[idx],ia[idx+4]-ia[idx+1],ia[idx+5]-ia[idx+2]);
+        Vector3D vec2 = new Vector3D(ia[idx+6]-ia[idx],ia[idx+7]-ia[idx+1],ia[idx+8]-ia[idx+2]);
 
         vec1.cross(vec2);
         return vec1;
@@ -332,14 +306,14 @@ partial class MainCanvas:Canvas
 
 	public void checkMapVal_byx(int by, int bx)
     {
-		int i = getMapVal_byx(by,bx);
+		int v = getMapVal_byx(by,bx);
 
-        if((i & 1) == 0)
+        if((v & 1) == 0)
         {
 			return;
         }
 
-		if(getNeiMapValMax_byx(by,bx) > (i+m_sba[17]))
+		if(getNeiMapValMax_byx(by,bx) > (v+m_sba[17]))
         {
 			addMapVal_byx(by,bx,1);
         }
@@ -357,14 +331,12 @@ partial class MainCanvas:Canvas
 	public void develop()
     {
 		int j, i;
-		int i1, j1, i2, j2, i3, j3, i4, j4;
-		int j5 , k;
-		int k1, i5;
-		int k2, l2;
-		int i6;
-		int l3;
-		int j8, j9, k9, i10;
-		int i11;
+		int my, mx, ty, tx, vy, vx;
+		int dy, dx, t;
+		int range, reach, demand;
+		int ev, roads, weight;
+		int size, bonus;
+		int bi, d;
 		i = 0;
 		while(i < Station.size())
         {
@@ -379,117 +351,117 @@ partial class MainCanvas:Canvas
                 i=i+1;
                 continue;
             }
-            i3 = Station.m_y[i];
-            i4 = Station.m_x[i];
+            my = Station.m_y[i];
+            mx = Station.m_x[i];
             if(RND_get(32) == 0)
             {
-                if(getMapVal_myx(i3, i4) < TUJLib.sqrt_sqw(Station.m_PLM[i] >> 5))
+                if(getMapVal_myx(my, mx) < TUJLib.sqrt_sqw(Station.m_PLM[i] >> 5))
                 {
-                    addMapVal_myx(i3, i4, 3);
+                    addMapVal_myx(my, mx, 3);
                 }
                 else
                 {
-                    addMapVal_myx(i3, i4, -1);
+                    addMapVal_myx(my, mx, -1);
                 }
             }
-            i5 = 30 - m_sba[17] * 2;
-            i5 = i5 * i5;
-            i10 = 7-m_sba[17];
-            j1 = Station.m_PDH[i];
+            range = 30 - m_sba[17] * 2;
+            range = range * range;
+            reach = 7-m_sba[17];
+            demand = Station.m_PDH[i];
 
-            if(j1 >= 16)
+            if(demand >= 16)
             {
-                 i11 = (RND_get(i5) * RND_get(i5)) / 4096 * (RND_get(2) * 2 - 1);
-                 k1 = (RND_get(i5) * RND_get(i5)) / 4096 * (RND_get(2) * 2 - 1);
-                 i2 = i11 + Station.m_y[i];
-                 i1 = k1 + Station.m_x[i];
-                 checkMapVal_myx(i2, i1);
-                 k9 = eviction(i2, i1);
-                 l2 = getRoadNeighbor(i2, i1);
-                 l3 = 5/(l2+1);
-                 if(j1 > 2386092)
+                 dy = (RND_get(range) * RND_get(range)) / 4096 * (RND_get(2) * 2 - 1);
+                 dx = (RND_get(range) * RND_get(range)) / 4096 * (RND_get(2) * 2 - 1);
+                 ty = dy + Station.m_y[i];
+                 tx = dx + Station.m_x[i];
+                 checkMapVal_myx(ty, tx);
+                 ev = eviction(ty, tx);
+                 roads = getRoadNeighbor(ty, tx);
+                 weight = 5/(roads+1);
+                 if(demand > 2386092)
                  {
-                     j1 = 2386092;
+                     demand = 2386092;
                  }
-                 j8 = TUJLib.sqrt_sqw(TUJLib.sqrt_sqw(RND_get(j1 * 500) + (j1 * 400))) / ((abs(i11) + abs(k1))*l3/i10+5) - k9;
-                 if(j8 >= 1 && ((j8 >= k9) || (getMapTyp(i2, i1) == 5)))
+                 size = TUJLib.sqrt_sqw(TUJLib.sqrt_sqw(RND_get(demand * 500) + (demand * 400))) / ((abs(dy) + abs(dx))*weight/reach+5) - ev;
+                 if(size >= 1 && ((size >= ev) || (getMapTyp(ty, tx) == 5)))
                  {
-                     if(j8 >= 12)
+                     if(size >= 12)
                      {
-                         j8 = 12;
+                         size = 12;
                      }
-                     Station.m_PDH[i] = Station.m_PDH[i] - (j8*j8*128);
+                     Station.m_PDH[i] = Station.m_PDH[i] - (size*size*128);
                      if(Station.m_PDH[i] < 0)
                      {
                           Station.m_PDH[i] = 0;
                      }
-                     constructBuilding(i2, i1, j8-1 + 24);
-                     addMapVal_myx(i2, i1, 2);
+                     constructBuilding(ty, tx, size-1 + 24);
+                     addMapVal_myx(ty, tx, 2);
                  }
             }
-            j = -1;
-            j1 = Station.m_PDO[i];
-            i5 /= 2;
-            if(j1 >= 16)
+            bonus = -1;
+            demand = Station.m_PDO[i];
+            range /= 2;
+            if(demand >= 16)
             {
-                 i6 = (RND_get(i5) * RND_get(i5)) / 4096 * (RND_get(2) * 2 - 1);
-                 k2 = (RND_get(i5) * RND_get(i5)) / 4096 * (RND_get(2) * 2 - 1);
-                 j4 = i6 + Station.m_y[i];
-                 j5 = k2 + Station.m_x[i];
-                 checkMapVal_myx(j4, j5);
-                 j2 = eviction(j4, j5);
-                 if(getMapTyp(j4-1, j5) >= 36)
+                 dy = (RND_get(range) * RND_get(range)) / 4096 * (RND_get(2) * 2 - 1);
+                 dx = (RND_get(range) * RND_get(range)) / 4096 * (RND_get(2) * 2 - 1);
+                 ty = dy + Station.m_y[i];
+                 tx = dx + Station.m_x[i];
+                 checkMapVal_myx(ty, tx);
+                 ev = eviction(ty, tx);
+                 if(getMapTyp(ty-1, tx) >= 36)
                  {
-                     j = 0;
+                     bonus = 0;
                  }
-                 if(getMapTyp(j4+1, j5) >= 36)
+                 if(getMapTyp(ty+1, tx) >= 36)
                  {
-                     j = 0;
+                     bonus = 0;
                  }
-                 if(getMapTyp(j4, j5-1) >= 36)
+                 if(getMapTyp(ty, tx-1) >= 36)
                  {
-                     j = 0;
+                     bonus = 0;
                  }
-                 if(getMapTyp(j4, j5+1) >= 36)
+                 if(getMapTyp(ty, tx+1) >= 36)
                  {
-                     j = 0;
+                     bonus = 0;
                  }
-                 if(getMapTyp(j4-1, j5) >= 37)
+                 if(getMapTyp(ty-1, tx) >= 37)
                  {
-                     j1 *= 2;
+                     demand *= 2;
                  }
-                 if(getMapTyp(j4+1, j5) >= 37)
+                 if(getMapTyp(ty+1, tx) >= 37)
                  {
-                     j1 *= 2;
+                     demand *= 2;
                  }
-                 if(getMapTyp(j4, j5-1) >= 37)
+                 if(getMapTyp(ty, tx-1) >= 37)
                  {
-                     j1 *= 2;
+                     demand *= 2;
                  }
-                 if(getMapTyp(j4, j5+1) >= 37)
+                 if(getMapTyp(ty, tx+1) >= 37)
                  {
-                     j1 *= 2;
+                     demand *= 2;
                  }
-                 l2 = getRoadNeighbor(j4, j5);
-                 l3 = 5/(l2+1);
-                 if(j1 > 2386092)
+                 roads = getRoadNeighbor(ty, tx);
+                 weight = 5/(roads+1);
+                 if(demand > 2386092)
                  {
-                     j1 = 2386092;
+                     demand = 2386092;
                  }
-                  j9 = TUJLib.sqrt_sqw(TUJLib.sqrt_sqw(RND_get(j1 * 500) + (j1 * 400))) / ((abs(i6) + abs(k2))*l3/i10+5) - j2 + j;
-                 if(j9 >= 1 && ((j9 >= j2) || (getMapTyp(j4, j5) == 5)))
+                  size = TUJLib.sqrt_sqw(TUJLib.sqrt_sqw(RND_get(demand * 500) + (demand * 400))) / ((abs(dy) + abs(dx))*weight/reach+5) - ev + bonus;
+                 if(size >= 1 && ((size >= ev) || (getMapTyp(ty, tx) == 5)))
                  {
-                     if(j9 >= 12)
+                     if(size >= 12)
                      {
-                         j9 = 12;
+                         size = 12;
                      }
-                     Station.m_PDO[i] = Station.m_PDO[i] - (j9*j9*128);
+                     Station.m_PDO[i] = Station.m_PDO[i] - (size*size*128);
                      if(Station.m_PDO[i] < 0)
                      {
                           Station.m_PDO[i] = 0;
                      }
-                     constructBuilding(j4, j5, j9-1 + 36);
-                     addMapVal_myx(j4, j5, 2);
+                     constructBuilding(ty, tx, size-1 + 36);
+                     addMapVal_myx(ty, tx, 2);
                  }
             }
             i=i+1;
@@ -502,29 +474,29 @@ partial class MainCanvas:Canvas
                 j=j+1;
                 continue;
             }
-			i1 = Road.m_my[j];
-			j1 = Road.m_mx[j];
-            j3 = Road.m_vy[j];
-            i3 = Road.m_vx[j];
-            k = getMapTyp(i1+j3,j1+i3);
-			if(k == 23 || k == 6 || RND_get(32) > 0)
+			my = Road.m_my[j];
+			mx = Road.m_mx[j];
+            vy = Road.m_vy[j];
+            vx = Road.m_vx[j];
+            t = getMapTyp(my+vy,mx+vx);
+			if(t == 23 || t == 6 || RND_get(32) > 0)
             {
 				j=j+1;
 				continue;
 			}
-            i2 = Road.m_sb[j];
-			if(getMapVal_myx(i1,j1) < abs(StBuild.m_my[i2] - i1) + abs(StBuild.m_mx[i2] - j1))
+            bi = Road.m_sb[j];
+			if(getMapVal_myx(my,mx) < abs(StBuild.m_my[bi] - my) + abs(StBuild.m_mx[bi] - mx))
             {
 				j=j+1;
 				continue;
 			}
-			if(extendRoad(i1,j1,Road.m_vy[j],Road.m_vx[j]) != 0)
+			if(extendRoad(my,mx,Road.m_vy[j],Road.m_vx[j]) != 0)
             {
 				Road.advance(j);
-                j2 = getNeiMapValMax_myx(i1,j1) - getMapVal_myx(i1,j1);
-                if(j2 > m_sba[17])
+                d = getNeiMapValMax_myx(my,mx) - getMapVal_myx(my,mx);
+                if(d > m_sba[17])
                 {
-                        addMapVal_myx(i1,j1, j2-m_sba[17]);
+                        addMapVal_myx(my,mx, d-m_sba[17]);
                 }
             }
             else
@@ -607,8 +579,7 @@ partial class MainCanvas:Canvas
 
 	public int rndID(int t)
 	{
-        int[] ia = null;
-		ia = getBuildingList(t);
+        int[] ia = getBuildingList(t);
 		return ia[RND_get(ia.Length)];
 	}
 }
