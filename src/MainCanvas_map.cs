@@ -16,8 +16,6 @@ internal partial class MainCanvas
 		int[] distMap=null, result=null;
 		int cell, step, row, col;
 
-		path=null;
-		routes=null;
 		fromY=fy/100;
 		fromX=fx/100;
 		toY=ty/100;
@@ -139,22 +137,22 @@ internal partial class MainCanvas
 		}
 		return result;
 	}
-	public int createRoute_len(int[] ma, int y, int x, int w, int v){
+	public int createRoute_len(int[] ma, int y, int x, int vy, int vx){
 		int count;
 		count=0;
-		while(createRoute_min(ma, y, x, w, v) !=0){
+		while(createRoute_min(ma, y, x, vy, vx) !=0){
 			count++;
-			y=y+w;
-			x=x+v;
+			y=y+vy;
+			x=x+vx;
 		}
 		return count;
 	}
-	public byte createRoute_min(int[] ma, int y, int x, int w, int v){
+	public byte createRoute_min(int[] ma, int y, int x, int vy, int vx){
 		int ny;
 		int nx;
 		int dist;
-		ny=y+w;
-		nx=x+v;
+		ny=y+vy;
+		nx=x+vx;
 		if((ny < 0) || (ny >= m_swa[0]) || (nx < 0) || (nx >= m_swa[1])){
 			return 0;
 		}
@@ -181,10 +179,10 @@ internal partial class MainCanvas
 	}
 	public void createMap(int by, int bx)
 	{
-		int[] s1A=null, railIds;
+		int[] ends=null, railIds;
 		int i, j;
 		int[] ia2;
-		int stationY, railY, ry, rx, centerY, centerX, railX, railEnd, x, y, dirX, safu, dirY, idx, foId;
+		int stationY, railY, my, mx, centerY, centerX, railX, railEnd, x, y, dirX, type, dirY, idx, foId;
 
 		setFund(10000*1000);
 		Block.init(by*bx);
@@ -216,32 +214,30 @@ internal partial class MainCanvas
 		ia2=TUJLib.arrayadd(ia2, createMap_extendRoadN(centerY+50, centerX, 1, 0));
 		ia2=TUJLib.arrayadd(ia2, createMap_extendRoadN(centerY, centerX-50, 0, -1));
 		ia2=TUJLib.arrayadd(ia2, createMap_extendRoadN(centerY-50, centerX, -1, 0));
-		s1A=createMap_extendRoadP(ia2, 0);
-		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadP(ia2, 4));
-		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadP(ia2, 8));
-		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadP(ia2, 12));
-		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, m_swa[0]/8, m_swa[1]/4, m_swa[1]/8));
-		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, 5*m_swa[0]/8, m_swa[1]/4, m_swa[1]/8));
-		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, m_swa[0]/8, m_swa[1]/4, 5*m_swa[1]/8));
-		s1A=TUJLib.arrayadd(s1A, createMap_extendRoadC(m_swa[0]/4, 5*m_swa[0]/8, m_swa[1]/4, 5*m_swa[1]/8));
+		ends=createMap_extendRoadP(ia2, 0);
+		ends=TUJLib.arrayadd(ends, createMap_extendRoadP(ia2, 4));
+		ends=TUJLib.arrayadd(ends, createMap_extendRoadP(ia2, 8));
+		ends=TUJLib.arrayadd(ends, createMap_extendRoadP(ia2, 12));
+		ends=TUJLib.arrayadd(ends, createMap_extendRoadC(m_swa[0]/4, m_swa[0]/8, m_swa[1]/4, m_swa[1]/8));
+		ends=TUJLib.arrayadd(ends, createMap_extendRoadC(m_swa[0]/4, 5*m_swa[0]/8, m_swa[1]/4, m_swa[1]/8));
+		ends=TUJLib.arrayadd(ends, createMap_extendRoadC(m_swa[0]/4, m_swa[0]/8, m_swa[1]/4, 5*m_swa[1]/8));
+		ends=TUJLib.arrayadd(ends, createMap_extendRoadC(m_swa[0]/4, 5*m_swa[0]/8, m_swa[1]/4, 5*m_swa[1]/8));
 		m_iIdx=0;
 		Building.resize(288);
 		createMap_building(y, x);
 		createMap_building(y, x);
 		for(j=0;j < 8;j++){
-			createMap_building(s1A[j*2], s1A[j*2+1]);
+			createMap_building(ends[j*2], ends[j*2+1]);
 		}
 		while(m_iIdx < 288){
-			ry=RND_get(m_swa[0]);
-			rx=RND_get(m_swa[1]);
-			if((getMapTyp(ry, rx) == 4) && (searchNeiRoad4(ry, rx, 0) >= 0)){
-				safu=24;
+			my=RND_get(m_swa[0]);
+			mx=RND_get(m_swa[1]);
+			if((getMapTyp(my, mx) == 4) && (searchNeiRoad4(my, mx, 0) >= 0)){
+				type=24;
 				if(RND_get(3) == 0){
-					safu=36;
+					type=36;
 				}
-				idx=m_iIdx;
-				m_iIdx++;
-				constructBuilding_main(ry, rx, safu, idx);
+				constructBuilding_main(my, mx, type, m_iIdx++);
 			}
 		}
 		if(m_sba[6] == 0){
@@ -289,52 +285,52 @@ internal partial class MainCanvas
 		return;
 	}
 	public int[] createMap_extendRoadN(int ry, int rx, int vy, int vx){
-		int u, v;
-		int y, x, h, w;
+		int dy, dx;
+		int y, x, ny, nx;
 		int i;
 		int r, s, t, my, mx;
 		byte go;
-		int[] n=null;
-		h=ry;
+		int[] ia=null;
+		y=ry;
 		x=rx;
-		v=vy;
-		u=vx;
+		dy=vy;
+		dx=vx;
 		go=1;
 		for(i=0;go != 0;i++){
 			s=9-m_sba[17];
 			r=RND_get(s*4)+s*2;
 			if(i > 1){
 				if(vy == 0){
-					if(v == 0){
-						v=v+(RND_get(3)-1);
+					if(dy == 0){
+						dy=dy+(RND_get(3)-1);
 					}else {
 						if((x%100 == 0) && (RND_get(2) == 0)){
-							v=0;
+							dy=0;
 						}
 					}
 				}else {
-					if(u == 0){
-						u=u+(RND_get(3)-1);
+					if(dx == 0){
+						dx=dx+(RND_get(3)-1);
 					}else {
-						if((h%100 == 0) && (RND_get(2) == 0)){
-							u=0;
+						if((y%100 == 0) && (RND_get(2) == 0)){
+							dx=0;
 						}
 					}
 				}
 			}
 			for(t=r;t > 0;t--){
-				y=h;
-				w=x;
-				if((v !=0) && (u !=0)){
-					y += v*50;
-					w += u*50;
+				ny=y;
+				nx=x;
+				if((dy !=0) && (dx !=0)){
+					ny += dy*50;
+					nx += dx*50;
 				}else {
-					y += v*100;
-					w += u*100;
+					ny += dy*100;
+					nx += dx*100;
 				}
-				my=(h+y)/2/100;
-				mx=(x+w)/2/100;
-				h=y;x=w;
+				my=(y+ny)/2/100;
+				mx=(x+nx)/2/100;
+				y=ny;x=nx;
 				createRoad(my, mx);
 				if((my == 5) || (my == m_swa[0]-6) || (mx == 5) || (mx == m_swa[1]-6)){
 					go=0;
@@ -342,19 +338,19 @@ internal partial class MainCanvas
 				}
 			}
 		}
-		n=new int[0];
-		n=TUJLib.arrayadd(n, h);
-		n=TUJLib.arrayadd(n, x);
-		n=TUJLib.arrayadd(n, v);
-		n=TUJLib.arrayadd(n, u);
-		return n;
+		ia=new int[0];
+		ia=TUJLib.arrayadd(ia, y);
+		ia=TUJLib.arrayadd(ia, x);
+		ia=TUJLib.arrayadd(ia, dy);
+		ia=TUJLib.arrayadd(ia, dx);
+		return ia;
 	}
 	public int[] createMap_extendRoadP(int[] p, int idx){
-		int x, y, h;
-		int[] n=null;
-		h=(idx+4)%p.Length;
-		y=(p[idx]+p[h])/2/100;
-		x=(p[idx+1]+p[h+1])/2/100;
+		int x, y, next;
+		int[] ia=null;
+		next=(idx+4)%p.Length;
+		y=(p[idx]+p[next])/2/100;
+		x=(p[idx+1]+p[next+1])/2/100;
 		if(y < m_swa[0]/2){
 			y=y-RND_get(m_swa[0]/4);
 			if(y < 3){
@@ -378,53 +374,53 @@ internal partial class MainCanvas
 			}
 		}
 		createMap_extendRoadP_main(curve(p, idx, 90), y, x);
-		createMap_extendRoadP_main(curve(p, h, -90), y, x);
-		n=new int[2];
-		n[0]=y;
-		n[1]=x;
-		return n;
+		createMap_extendRoadP_main(curve(p, next, -90), y, x);
+		ia=new int[2];
+		ia[0]=y;
+		ia[1]=x;
+		return ia;
 	}
-	public void createMap_extendRoadP_main(int[] p, int my, int mx){
-		int n, t, h;
-		int y, x, b, g=0;
-		int v;
-		int u;
-		n=p[g++];
-		u=p[g++];
-		v=p[g++];
-		t=p[g++];
-		for(h=0;;h++){
-			y=n;
-			x=u;
-			if(v == 0){
-				x += t*100;
-			}else if(t == 0){
-				y += v*100;
+	public void createMap_extendRoadP_main(int[] p, int ty, int tx){
+		int y, x, i;
+		int ny, nx, my, mx;
+		int dy;
+		int dx;
+		y=p[0];
+		x=p[1];
+		dy=p[2];
+		dx=p[3];
+		for(i=0;;i++){
+			ny=y;
+			nx=x;
+			if(dy == 0){
+				nx += dx*100;
+			}else if(dx == 0){
+				ny += dy*100;
 			}else {
-				y=y+v*50;
-				x=x+t*50;
+				ny=ny+dy*50;
+				nx=nx+dx*50;
 			}
-			b=(n+y)/2/100;
-			g=(u+x)/2/100;
-			createRoad(b, g);
-			if((b == my) && (g == mx)){
+			my=(y+ny)/2/100;
+			mx=(x+nx)/2/100;
+			createRoad(my, mx);
+			if((my == ty) && (mx == tx)){
 				break;
 			}
-			n=y;
-			u=x;
-			if(h < 2){
+			y=ny;
+			x=nx;
+			if(i < 2){
 				continue;
 			}
-			if((h < 10) && (b > 0) && (b < m_swa[0]-1) && (g > 0) && (g < m_swa[1]-1)){
+			if((i < 10) && (my > 0) && (my < m_swa[0]-1) && (mx > 0) && (mx < m_swa[1]-1)){
 				continue;
 			}
-			v=getSign(my-b);
-			t=getSign(mx-g);
+			dy=getSign(ty-my);
+			dx=getSign(tx-mx);
 		}
 	}
 	public int[] createMap_extendRoadC(int rmy, int smy, int rmx, int smx){
 		int y, x;
-		int[] n=null;
+		int[] ia=null;
 		do {
 			y=smy+RND_get(rmy);
 			x=smx+RND_get(rmx);
@@ -434,32 +430,32 @@ internal partial class MainCanvas
 		createMap_extendRoadC_main((y)*100+100, (x)*100+50, 1, 0);
 		createMap_extendRoadC_main((y)*100+50, (x)*100, 0, -1);
 		createMap_extendRoadC_main((y)*100, (x)*100+50, -1, 0);
-		n=new int[2];
-		n[0]=y;
-		n[1]=x;
-		return n;
+		ia=new int[2];
+		ia[0]=y;
+		ia[1]=x;
+		return ia;
 	}
 	public void createMap_extendRoadC_main(int ry, int rx, int vy, int vx){
-		int u, v, t, h;
-		int y, x, g, z;
-		u=vy;
-		v=vx;
-		for(z=0;;z++){
-			y=ry;
-			x=rx;
-			if(u == 0){
-				x += v*100;
-			}else if(v == 0){
-				y += u*100;
+		int dy, dx, my, mx;
+		int ny, nx, t, i;
+		dy=vy;
+		dx=vx;
+		for(i=0;;i++){
+			ny=ry;
+			nx=rx;
+			if(dy == 0){
+				nx += dx*100;
+			}else if(dx == 0){
+				ny += dy*100;
 			}else {
-				y=y+u*50;
-				x=x+v*50;
+				ny=ny+dy*50;
+				nx=nx+dx*50;
 			}
-			h=(ry+y)/2/100;
-			t=(rx+x)/2/100;
-			g=createRoad(h, t);
-			if(z > 0){
-				switch(g){
+			my=(ry+ny)/2/100;
+			mx=(rx+nx)/2/100;
+			t=createRoad(my, mx);
+			if(i > 0){
+				switch(t){
 					case 14:
 					case 18:
 					case 20:
@@ -468,48 +464,47 @@ internal partial class MainCanvas
 						return;
 				}
 			}
-			ry=y;
-			rx=x;
-			if((z > 5) && (z%4 == 0)){
+			ry=ny;
+			rx=nx;
+			if((i > 5) && (i%4 == 0)){
 				if(vy == 0){
-					if(u == 0){
-						u=u+(RND_get(3)-1);
+					if(dy == 0){
+						dy=dy+(RND_get(3)-1);
 					}else {
 						if((rx%100 == 0) && (RND_get(2) == 0)){
-							u=0;
+							dy=0;
 						}
 					}
 				}else {
-					if(v == 0){
-						v=v+(RND_get(3)-1);
+					if(dx == 0){
+						dx=dx+(RND_get(3)-1);
 					}else {
 						if((ry%100 == 0) && (RND_get(2) == 0)){
-							v=0;
+							dx=0;
 						}
 					}
 				}
 			}
-			if((h < 2) || (h > m_swa[0]-3) || (t < 2) || (t > m_swa[1]-3)){
+			if((my < 2) || (my > m_swa[0]-3) || (mx < 2) || (mx > m_swa[1]-3)){
 				break;
 			}
 		}
 	}
 	public int[] curve(int[] p, int idx, int an){
-		int[] n=null;
-		n=new int[4];
-		n[0]=p[idx]-p[idx+2]*50;
-		n[1]=p[idx+1]-p[idx+3]*50;
+		int[] ia=new int[4];
+		ia[0]=p[idx]-p[idx+2]*50;
+		ia[1]=p[idx+1]-p[idx+3]*50;
 		int t=TUJLib.getAngleYX360(p[idx+2], p[idx+3]);
 		int h=(t+360+an)%360;
-		n[2]=TUJLib.getSign(FastMath.sin(h));
-		n[3]=TUJLib.getSign(FastMath.cos(h));
-		n[0]=n[0]+n[2]*50;
-		n[1]=n[1]+n[3]*50;
-		return n;
+		ia[2]=TUJLib.getSign(FastMath.sin(h));
+		ia[3]=TUJLib.getSign(FastMath.cos(h));
+		ia[0]=ia[0]+ia[2]*50;
+		ia[1]=ia[1]+ia[3]*50;
+		return ia;
 	}
 	public int createRoad(int my, int mx){
-		int u, v;
-		int x, y;
+		int d4, ny;
+		int t, nx;
 
 		if((my < 0) || (my >= Map.m_my) || (mx < 0) || (mx >= Map.m_mx)){
 			return -2;
@@ -517,15 +512,15 @@ internal partial class MainCanvas
 		if(getMapTyp(my, mx) == 23){
 			return -1;
 		}
-		x=createRoad_main(my, mx);
-		for(u=0;u < 4;u++){
-			v=my+getVY4(u);
-			y=mx+getVX4(u);
-			if(isRoad(v, y) !=0){
-				createRoad_main(v, y);
+		t=createRoad_main(my, mx);
+		for(d4=0;d4 < 4;d4++){
+			ny=my+getVY4(d4);
+			nx=mx+getVX4(d4);
+			if(isRoad(ny, nx) !=0){
+				createRoad_main(ny, nx);
 			}
 		}
-		return x;
+		return t;
 	}
 	public void createRoad(){
 		if(m_sqwCost < 0){
@@ -559,9 +554,8 @@ internal partial class MainCanvas
 	public void createMap_hayashi(int sy, int sx)
 	{
 		int i, j;
-		int a, b, c, d;
+		int a, b, my, mx;
 		int cnt;
-		int sga=0;
 		{
 			a=sy+RND_get(124);
 			b=sx+RND_get(124);
@@ -575,13 +569,13 @@ internal partial class MainCanvas
 				if(cnt >= 128){
 					break;
 				}
-				for(d=sy;d < sy+128;d++){
-					for(c=sx;c < sx+128;c++){
-						if(getMapTyp(d, c) != 4){
+				for(my=sy;my < sy+128;my++){
+					for(mx=sx;mx < sx+128;mx++){
+						if(getMapTyp(my, mx) != 4){
 							continue;
 						}
-						if(((getMapTyp(d-1, c) == 5) && (RND_get(8) == 0)) || (((getMapTyp(d+1, c) == 5) && (RND_get(8) == 0)) || (((getMapTyp(d, c-1) == 5) && (RND_get(8) == 0)) || ((getMapTyp(d, c+1) == 5) && (RND_get(8) == 0))))){
-							setMapTyp(d, c, 5);
+						if(((getMapTyp(my-1, mx) == 5) && (RND_get(8) == 0)) || (((getMapTyp(my+1, mx) == 5) && (RND_get(8) == 0)) || (((getMapTyp(my, mx-1) == 5) && (RND_get(8) == 0)) || ((getMapTyp(my, mx+1) == 5) && (RND_get(8) == 0))))){
+							setMapTyp(my, mx, 5);
 							cnt++;
 						}
 					}
@@ -603,19 +597,19 @@ internal partial class MainCanvas
 			}
 		}
 		{
-			sga=0;
+			cnt=0;
 			for(j=8;j > 0;j--){
-				if(sga >= 1024){
+				if(cnt >= 1024){
 					break;
 				}
-				for(d=sy;d < sy+128;d++){
-					for(c=sx;c < sx+128;c++){
-						if(getMapTyp(d, c) != 4){
+				for(my=sy;my < sy+128;my++){
+					for(mx=sx;mx < sx+128;mx++){
+						if(getMapTyp(my, mx) != 4){
 							continue;
 						}
-						if(((getMapTyp(d-1, c) == 5) && (RND_get(8) == 0)) || (((getMapTyp(d+1, c) == 5) && (RND_get(8) == 0)) || (((getMapTyp(d, c-1) == 5) && (RND_get(8) == 0)) || ((getMapTyp(d, c+1) == 5) && (RND_get(8) == 0))))){
-							setMapTyp(d, c, 5);
-							sga++;
+						if(((getMapTyp(my-1, mx) == 5) && (RND_get(8) == 0)) || (((getMapTyp(my+1, mx) == 5) && (RND_get(8) == 0)) || (((getMapTyp(my, mx-1) == 5) && (RND_get(8) == 0)) || ((getMapTyp(my, mx+1) == 5) && (RND_get(8) == 0))))){
+							setMapTyp(my, mx, 5);
+							cnt++;
 						}
 					}
 				}
@@ -624,21 +618,20 @@ internal partial class MainCanvas
 		return;
 	}
 	public void createMap_building(int my, int mx){
-		int x4, y4;
-		int sy, sx;
+		int y, x;
 		int i;
 		for(i=0;i < 8;i++){
-			sy=my+RND_get(7)-3;
-			sx=mx+RND_get(7)-3;
-			if(getMapTyp(sy, sx) == 4){
-				constructBuilding_main(sy, sx, RND_get(5)/3+36, (m_iIdx++));
+			y=my+RND_get(7)-3;
+			x=mx+RND_get(7)-3;
+			if(getMapTyp(y, x) == 4){
+				constructBuilding_main(y, x, RND_get(5)/3+36, (m_iIdx++));
 			}
 		}
 		for(i=0;i < 16;i++){
-			y4=my+RND_get(11)-5;
-			x4=mx+RND_get(11)-5;
-			if(getMapTyp(y4, x4) == 4){
-				constructBuilding_main(y4, x4, RND_get(5)/3+24, (m_iIdx++));
+			y=my+RND_get(11)-5;
+			x=mx+RND_get(11)-5;
+			if(getMapTyp(y, x) == 4){
+				constructBuilding_main(y, x, RND_get(5)/3+24, (m_iIdx++));
 			}
 		}
 		return;
@@ -688,20 +681,20 @@ internal partial class MainCanvas
 	{
 		int d, b, c;
 		int i, j, k, l, cnt;
-		int[] s1A=null, s7A=null, s3A=null, s9A=null;
+		int[] tn=null, qp=null, qn=null, tp=null;
 		int ci;
 
 		if(m.m_prTN !=null){
-			s1A=m.m_prTN.getTextureCoordArray();
+			tn=m.m_prTN.getTextureCoordArray();
 		}
 		if(m.m_prTP !=null){
-			s9A=m.m_prTP.getTextureCoordArray();
+			tp=m.m_prTP.getTextureCoordArray();
 		}
 		if(m.m_prQN !=null){
-			s3A=m.m_prQN.getTextureCoordArray();
+			qn=m.m_prQN.getTextureCoordArray();
 		}
 		if(m.m_prQP !=null){
-			s7A=m.m_prQP.getTextureCoordArray();
+			qp=m.m_prQP.getTextureCoordArray();
 		}
 		ci=0;
 		c=0;
@@ -714,15 +707,15 @@ internal partial class MainCanvas
 				l += 10;
 				for(b=0;b < 6;b++){
 					if((li[cnt] < 0) && (m_sba[21] !=0)){
-						s9A[k]=co[ci++];
+						tp[k]=co[ci++];
 						if(b%2 !=0){
-							s9A[k]=m.m_prTP.m_iTexH-s9A[k]-1;
+							tp[k]=m.m_prTP.m_iTexH-tp[k]-1;
 						}
 						k++;
 					}else {
-						s1A[i]=co[ci++];
+						tn[i]=co[ci++];
 						if(b%2 !=0){
-							s1A[i]=m.m_prTN.m_iTexH-s1A[i]-1;
+							tn[i]=m.m_prTN.m_iTexH-tn[i]-1;
 						}
 						i++;
 					}
@@ -731,15 +724,15 @@ internal partial class MainCanvas
 				l += 13;
 				for(d=0;d < 8;d++){
 					if((li[cnt] < 0) && (m_sba[21] !=0)){
-						s7A[c]=co[ci++];
+						qp[c]=co[ci++];
 						if(d%2 !=0){
-							s7A[c]=m.m_prQP.m_iTexH-s7A[c]-1;
+							qp[c]=m.m_prQP.m_iTexH-qp[c]-1;
 						}
 						c++;
 					}else {
-						s3A[j]=co[ci++];
+						qn[j]=co[ci++];
 						if(d%2 !=0){
-							s3A[j]=m.m_prQN.m_iTexH-s3A[j]-1;
+							qn[j]=m.m_prQN.m_iTexH-qn[j]-1;
 						}
 						j++;
 					}
@@ -753,7 +746,6 @@ internal partial class MainCanvas
 		int i;
 		Primitive re=null;
 		int l;
-		Primitive p;
 		int[] v=null;
 		int cnt, j, cw;
 
@@ -779,18 +771,17 @@ internal partial class MainCanvas
 		re=new Primitive(type, l | 0x800, cnt);
 		v=re.getVertexArray();
 		j=0;
-		for(cnt=0;cnt < ia.Length;cnt++){
-			if(ia[cnt] != cw){
-				cnt += ia[cnt]*3;
+		for(i=0;i < ia.Length;i++){
+			if(ia[i] != cw){
+				i += ia[i]*3;
 				continue;
 			}
 			for(l=j*cw*3;l < (j+1)*cw*3;l++){
-				v[l]=ia[++cnt];
+				v[l]=ia[++i];
 			}
 			j++;
 		}
 		createNormalArray(re);
-		p=re;
-		return p;
+		return re;
 	}
 }
