@@ -171,7 +171,6 @@ partial class MainCanvas : Canvas
         int x;
         int[] rx_ = null;
         int[] rx = null;
-        rx = null;
         if (di < 0)
         {
             t = 0;
@@ -192,39 +191,25 @@ partial class MainCanvas : Canvas
                 z = rx[1] / 100 / 8;
                 if (isHouse(Destination.getTypeEnd(di)) != 0)
                 {
-                    int u3;
-                    if (p < Block.resHInRest(x, z))
+                    if (p > Block.resHInRest(x, z))
                     {
-                        u3 = p;
+                        p = Block.resHInRest(x, z);
                     }
-                    else
-                    {
-                        u3 = Block.resHInRest(x, z);
-                    }
-                    p = u3;
                     if (p <= 0)
                     {
-                        t = 0;
-                        return t;
+                        return 0;
                     }
                     Block.addHIn(x, z, p);
                 }
                 else
                 {
-                    int u4;
-                    if (p < Block.resOInRest(x, z))
+                    if (p > Block.resOInRest(x, z))
                     {
-                        u4 = p;
+                        p = Block.resOInRest(x, z);
                     }
-                    else
-                    {
-                        u4 = Block.resOInRest(x, z);
-                    }
-                    p = u4;
                     if (p <= 0)
                     {
-                        t = 0;
-                        return t;
+                        return 0;
                     }
                     Block.addOIn(x, z, p);
                 }
@@ -253,9 +238,7 @@ partial class MainCanvas : Canvas
     public int rndHouse(int bi)
     {
         int i;
-        int[] a_rn = null;
-        a_rn = Sub.RND_getAry(64);
-        int rf;
+        int[] a_rn = Sub.RND_getAry(64);
         int cx;
         int cy;
         int by = bi / Sub.m_iBX * 8;
@@ -266,27 +249,21 @@ partial class MainCanvas : Canvas
             cx = bx + a_rn[i] % 8;
             if (Map.isHouse(cy, cx) != 0)
             {
-                rf = Building.searchIndex(cy, cx);
-                return rf;
+                return Building.searchIndex(cy, cx);
             }
         }
-        rf = -1;
-        return rf;
+        return -1;
     }
 
     public int rndHouse()
     {
-        int rf;
-        rf = Building.nextHouse();
-        return rf;
+        return Building.nextHouse();
     }
 
     public int rndOffice(int bi)
     {
         int i;
-        int[] a_rn = null;
-        a_rn = Sub.RND_getAry(64);
-        int rf;
+        int[] a_rn = Sub.RND_getAry(64);
         int cx;
         int cy;
         int by = bi / Sub.m_iBX * 8;
@@ -297,19 +274,15 @@ partial class MainCanvas : Canvas
             cx = bx + a_rn[i] % 8;
             if (Map.isOffice(cy, cx) != 0)
             {
-                rf = Building.searchIndex(cy, cx);
-                return rf;
+                return Building.searchIndex(cy, cx);
             }
         }
-        rf = -1;
-        return rf;
+        return -1;
     }
 
     public int rndOffice()
     {
-        int rf;
-        rf = Building.nextOffice();
-        return rf;
+        return Building.nextOffice();
     }
 
     public byte isHouse(int t)
@@ -323,8 +296,7 @@ partial class MainCanvas : Canvas
         {
             u = 0;
         }
-        byte rb = u;
-        return rb;
+        return u;
     }
 
     public byte isOffice(int t)
@@ -338,8 +310,7 @@ partial class MainCanvas : Canvas
         {
             u = 0;
         }
-        byte rb = u;
-        return rb;
+        return u;
     }
 
     public void walk(int ms)
@@ -349,8 +320,7 @@ partial class MainCanvas : Canvas
 
     public void getTimeString(ref J_String a, long t)
     {
-        Calendar c = null;
-        c = Calendar.getInstance();
+        Calendar c = Calendar.getInstance();
         c.setTimeInMillis(t);
         getTimeString_main(ref a, c);
     }
@@ -399,14 +369,12 @@ partial class MainCanvas : Canvas
 
     public int getCursorY(int y)
     {
-        int u = (y - m_sdwa[15] / 100) * m_iBlockSize + getHeight() / 2;
-        return u;
+        return (y - m_sdwa[15] / 100) * m_iBlockSize + getHeight() / 2;
     }
 
     public int getCursorX(int x)
     {
-        int u = (x - m_sdwa[16] / 100) * m_iBlockSize + getWidth() / 2;
-        return u;
+        return (x - m_sdwa[16] / 100) * m_iBlockSize + getWidth() / 2;
     }
 
     public void putCursorR(Graphics g)
@@ -625,8 +593,7 @@ partial class MainCanvas : Canvas
                 break;
             }
         }
-        long re = ra;
-        return re;
+        return ra;
     }
 
     public byte isBuyLand(int y, int x)
@@ -655,24 +622,20 @@ partial class MainCanvas : Canvas
                 }
             }
         }
-        byte rb = u;
-        return rb;
+        return u;
     }
 
     public byte isPlugin(int n)
     {
         int i;
-        byte rb;
         for (i = 0; i < Plugin.Length; i = i + 1)
         {
             if (Plugin[i] == n)
             {
-                rb = 1;
-                return rb;
+                return 1;
             }
         }
-        rb = 0;
-        return rb;
+        return 0;
     }
 
     public int getMaxCompose()
@@ -686,8 +649,7 @@ partial class MainCanvas : Canvas
         {
             s = 8;
         }
-        int re = s;
-        return re;
+        return s;
     }
 
     public void putBuyTrainPrm()
@@ -753,40 +715,34 @@ partial class MainCanvas : Canvas
 
     public float get3DPosY()
     {
-        float u = (float)(FastMath.sin(m_swa[3]) * 13856d);
-        return u;
+        return (float)(FastMath.sin(m_swa[3]) * 13856d);
     }
 
     public float get3DPosX()
     {
-        float u = (float)(FastMath.cos(m_swa[3]) * 13856d);
-        return u;
+        return (float)(FastMath.cos(m_swa[3]) * 13856d);
     }
 
     public float get3DVY()
     {
-        float u = FastMath.sin(m_swa[3]);
-        return u;
+        return FastMath.sin(m_swa[3]);
     }
 
     public float get3DVX()
     {
-        float u = FastMath.cos(m_swa[3]);
-        return u;
+        return FastMath.cos(m_swa[3]);
     }
 
     public int getRailColor(int rn)
     {
         int c = 0x808000;
         c = c | (Rail.m_typ[rn] * 198672 + 1998335 & 0x7f7fff);
-        int re = c;
-        return re;
+        return c;
     }
 
     public void setRailColor(int c)
     {
-        int[] a = null;
-        a = m_prRail2.getColorArray();
+        int[] a = m_prRail2.getColorArray();
         a[2] = c;
         a[1] = c;
         a[0] = c;
@@ -794,10 +750,7 @@ partial class MainCanvas : Canvas
 
     public unsafe void putMsg(sbyte* s, int t)
     {
-        J_String ss;
-        ss = new J_String(s);
-        J_String s2 = new J_String(ss);
-        putMsg(s2, t);
+        putMsg(new J_String(s), t);
     }
 
     public void putMsg(J_String s, int t)
@@ -1092,7 +1045,6 @@ partial class MainCanvas : Canvas
     {
         int[] ryx = null;
         int z;
-        int iw;
         int si = Rail.getSignal(rn);
         if (si == -1)
         {
@@ -1105,8 +1057,7 @@ partial class MainCanvas : Canvas
         z = (z + 270) % 360;
         ryx[0] = ryx[0] + (int)((double)FastMath.sin(z) * m_iBlockSize / 5);
         ryx[1] = ryx[1] + (int)((double)FastMath.cos(z) * m_iBlockSize / 5);
-        iw = Signal.m_st[si];
-        switch (iw)
+        switch (Signal.m_st[si])
         {
         case 0:
             m_tug.setColor(0xff0000);
@@ -1163,8 +1114,7 @@ partial class MainCanvas : Canvas
 
     public int getMainHeight()
     {
-        int s = getHeight() - getFontSizeBig() * 3;
-        return s;
+        return getHeight() - getFontSizeBig() * 3;
     }
 
     public void setTakeTrainInf()
@@ -1184,8 +1134,7 @@ partial class MainCanvas : Canvas
 
     public long getAssets()
     {
-        long s = m_la[3] + m_la[4] + m_la[5] + m_la[6];
-        return s;
+        return m_la[3] + m_la[4] + m_la[5] + m_la[6];
     }
 
     public void setCursorTrain()
@@ -1205,8 +1154,7 @@ partial class MainCanvas : Canvas
 
     public void setCursorTraveler()
     {
-        int[] ryx = null;
-        ryx = Traveler.getRYX(m_iIdx);
+        int[] ryx = Traveler.getRYX(m_iIdx);
         if (ryx == null)
         {
             return;
@@ -1224,8 +1172,7 @@ partial class MainCanvas : Canvas
 
     public void setCursorCar()
     {
-        int[] ryx = null;
-        ryx = Car.getRYX(m_iIdx);
+        int[] ryx = Car.getRYX(m_iIdx);
         m_sdwa[15] = ryx[0];
         m_sdwa[16] = ryx[1];
         m_sdwa[13] = m_sdwa[15];
@@ -1269,7 +1216,7 @@ partial class MainCanvas : Canvas
         {
             if (Building.isValid(i) != 0)
             {
-                setMapIdx((int)Building.m_my[i], (int)Building.m_mx[i], i);
+                setMapIdx(Building.m_my[i], Building.m_mx[i], i);
                 addBlockP(Building.m_my[i] / 8, Building.m_mx[i] / 8, Building.m_type[i]);
             }
         }
@@ -1297,15 +1244,14 @@ partial class MainCanvas : Canvas
             {
                 continue;
             }
-            setMapIdx((int)StBuild.m_my[i], (int)StBuild.m_mx[i], i);
+            setMapIdx(StBuild.m_my[i], StBuild.m_mx[i], i);
         }
     }
 
     public int readDIS(DataInputStream dis, ref J_String s)
     {
         int u = 0;
-        sbyte[] a_ = null;
-        a_ = new sbyte[4096];
+        sbyte[] a_ = new sbyte[4096];
         try
         {
             for (; u < a_.Length; u = u + 1)
@@ -1321,7 +1267,6 @@ partial class MainCanvas : Canvas
         catch (Exception)
         {
         }
-        int re = u;
-        return re;
+        return u;
     }
 }
