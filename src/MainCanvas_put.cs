@@ -315,7 +315,7 @@ partial class MainCanvas : Canvas
 
     public void walk(int ms)
     {
-        Traveler.advance(ms, (int)(m_la[0] % 86400000));
+        Traveler.advance(ms, (int)(m_la[0] % Sub.MILLSECPERDAY));
     }
 
     public void getTimeString(ref J_String a, long t)
@@ -707,8 +707,8 @@ partial class MainCanvas : Canvas
             IntToHex(ref nb, d_p[i], 2, 48);
             TUWnd.setString(m_iWndBuyTrainPrm, i + 8, nb);
         }
-        TUWnd.setTextFC(m_iWndBuyTrainPrm, 6, x | 0x2000000);
-        TUWnd.setTextFC(m_iWndBuyTrainPrm, 11, x | 0x2000000);
+        TUWnd.setTextFC(m_iWndBuyTrainPrm, 6, x | TUW_Text.FILL);
+        TUWnd.setTextFC(m_iWndBuyTrainPrm, 11, x | TUW_Text.FILL);
         LongToFundString(ref hx, Train.getPrice(f) * (m_iBuyTrainCom + 1), 13);
         TUWnd.setString(m_iWndBuyTrainPrm, 11, hx);
     }
