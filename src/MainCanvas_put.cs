@@ -2,163 +2,163 @@ using System;
 
 partial class MainCanvas : Canvas
 {
-    public void departH(int i, int p)
+    public void departH(int bi, int p)
     {
         int c;
-        int f;
+        int di;
         int n = 0;
         while (n < 4 && p > 0)
         {
-            f = Block.getDestinationH(i);
-            if (f < -1)
+            di = Block.getDestinationH(bi);
+            if (di < -1)
             {
-                Block.setDestinationH(i, f + 1);
+                Block.setDestinationH(bi, di + 1);
                 return;
             }
             else
             {
-                if (f < 0)
+                if (di < 0)
                 {
-                    c = Block.getDestinationIdxH(i);
+                    c = Block.getDestinationIdxH(bi);
                     if (n > 0 && c > 2)
                     {
                         return;
                     }
-                    int u;
+                    int bu;
                     if (c == 3)
                     {
-                        u = rndHouse();
+                        bu = rndHouse();
                         p = p / 2 + 1;
                     }
                     else
                     {
-                        u = rndOffice();
+                        bu = rndOffice();
                     }
-                    f = searchDestinationH(i, toBl_Bu(u));
-                    if (f < 0)
+                    di = searchDestinationH(bi, toBl_Bu(bu));
+                    if (di < 0)
                     {
-                        byte c1;
-                        byte c2;
-                        byte c3;
-                        if (c == 0 && Block.isHouse(i) != 0)
+                        byte car;
+                        byte walk;
+                        byte force;
+                        if (c == 0 && Block.isHouse(bi) != 0)
                         {
-                            c3 = 1;
+                            force = 1;
                         }
                         else
                         {
-                            c3 = 0;
+                            force = 0;
                         }
                         if (c == 2)
                         {
-                            c2 = 1;
+                            walk = 1;
                         }
                         else
                         {
-                            c2 = 0;
+                            walk = 0;
                         }
                         if (c == 1)
                         {
-                            c1 = 1;
+                            car = 1;
                         }
                         else
                         {
-                            c1 = 0;
+                            car = 0;
                         }
-                        f = createDestination(rndHouse(i), u, c1, c2, c3);
-                        if (f < 0)
+                        di = createDestination(rndHouse(bi), bu, car, walk, force);
+                        if (di < 0)
                         {
-                            Block.setDestinationH(i, -8);
+                            Block.setDestinationH(bi, -8);
                             return;
                         }
-                        Block.setDestinationH(i, f);
+                        Block.setDestinationH(bi, di);
                     }
                 }
-                if (Destination.isTrain(f) == 0)
+                if (Destination.isTrain(di) == 0)
                 {
                     p = p / 2 + 1;
                 }
-                p = p - createTraveler(f, -RND_get(3600000), p);
+                p = p - createTraveler(di, -RND_get(3600000), p);
                 n = n + 1;
             }
         }
     }
 
-    public void departO(int i, int p)
+    public void departO(int bi, int p)
     {
         int c;
-        int f;
+        int di;
         int n = 0;
         while (n < 8 && p > 0)
         {
-            f = Block.getDestinationO(i);
-            if (f < -1)
+            di = Block.getDestinationO(bi);
+            if (di < -1)
             {
-                Block.setDestinationO(i, f + 1);
+                Block.setDestinationO(bi, di + 1);
                 return;
             }
             else
             {
-                if (f < 0)
+                if (di < 0)
                 {
-                    c = Block.getDestinationIdxO(i);
+                    c = Block.getDestinationIdxO(bi);
                     if (n > 0 && c > 2)
                     {
                         return;
                     }
-                    int l;
+                    int bu;
                     if (c == 3)
                     {
-                        l = rndOffice();
+                        bu = rndOffice();
                         p = p / 2 + 1;
                     }
                     else
                     {
-                        l = rndHouse();
+                        bu = rndHouse();
                     }
-                    f = searchDestinationO(i, toBl_Bu(l));
-                    if (f < 0)
+                    di = searchDestinationO(bi, toBl_Bu(bu));
+                    if (di < 0)
                     {
-                        byte c1;
-                        byte c2;
-                        byte c3;
-                        if (c == 0 && Block.isHouse(i) == 0)
+                        byte car;
+                        byte walk;
+                        byte force;
+                        if (c == 0 && Block.isHouse(bi) == 0)
                         {
-                            c3 = 1;
+                            force = 1;
                         }
                         else
                         {
-                            c3 = 0;
+                            force = 0;
                         }
                         if (c == 2)
                         {
-                            c2 = 1;
+                            walk = 1;
                         }
                         else
                         {
-                            c2 = 0;
+                            walk = 0;
                         }
                         if (c == 1)
                         {
-                            c1 = 1;
+                            car = 1;
                         }
                         else
                         {
-                            c1 = 0;
+                            car = 0;
                         }
-                        f = createDestination(rndOffice(i), l, c1, c2, c3);
-                        if (f < 0)
+                        di = createDestination(rndOffice(bi), bu, car, walk, force);
+                        if (di < 0)
                         {
-                            Block.setDestinationO(i, -8);
+                            Block.setDestinationO(bi, -8);
                             return;
                         }
-                        Block.setDestinationO(i, f);
+                        Block.setDestinationO(bi, di);
                     }
                 }
-                if (Destination.isTrain(f) == 0)
+                if (Destination.isTrain(di) == 0)
                 {
                     p = p / 2 + 1;
                 }
-                p = p - createTraveler(f, -RND_get(3600000), p);
+                p = p - createTraveler(di, -RND_get(3600000), p);
                 n = n + 1;
             }
         }
@@ -167,59 +167,59 @@ partial class MainCanvas : Canvas
     public int createTraveler(int di, int ms, int p)
     {
         int t;
-        int z;
-        int x;
-        int[] rx_ = null;
-        int[] rx = null;
+        int tbx;
+        int tby;
+        int[] start = null;
+        int[] end = null;
         if (di < 0)
         {
             t = 0;
         }
         else
         {
-            rx_ = Destination.getRYXStart(di);
-            rx = Destination.getRYXEnd(di);
-            if (rx_ == null || rx == null)
+            start = Destination.getRYXStart(di);
+            end = Destination.getRYXEnd(di);
+            if (start == null || end == null)
             {
                 t = 0;
             }
             else
             {
-                int y_ = rx_[0] / 100 / 8;
-                int x_ = rx_[1] / 100 / 8;
-                x = rx[0] / 100 / 8;
-                z = rx[1] / 100 / 8;
+                int fby = start[0] / 100 / 8;
+                int fbx = start[1] / 100 / 8;
+                tby = end[0] / 100 / 8;
+                tbx = end[1] / 100 / 8;
                 if (isHouse(Destination.getTypeEnd(di)) != 0)
                 {
-                    if (p > Block.resHInRest(x, z))
+                    if (p > Block.resHInRest(tby, tbx))
                     {
-                        p = Block.resHInRest(x, z);
+                        p = Block.resHInRest(tby, tbx);
                     }
                     if (p <= 0)
                     {
                         return 0;
                     }
-                    Block.addHIn(x, z, p);
+                    Block.addHIn(tby, tbx, p);
                 }
                 else
                 {
-                    if (p > Block.resOInRest(x, z))
+                    if (p > Block.resOInRest(tby, tbx))
                     {
-                        p = Block.resOInRest(x, z);
+                        p = Block.resOInRest(tby, tbx);
                     }
                     if (p <= 0)
                     {
                         return 0;
                     }
-                    Block.addOIn(x, z, p);
+                    Block.addOIn(tby, tbx, p);
                 }
                 if (isHouse(Destination.getTypeStart(di)) != 0)
                 {
-                    Block.addHOut(y_, x_, p);
+                    Block.addHOut(fby, fbx, p);
                 }
                 else
                 {
-                    Block.addOOut(y_, x_, p);
+                    Block.addOOut(fby, fbx, p);
                 }
                 if (Destination.isWalk(di) != 0)
                 {
@@ -238,18 +238,18 @@ partial class MainCanvas : Canvas
     public int rndHouse(int bi)
     {
         int i;
-        int[] a_rn = Sub.RND_getAry(64);
-        int cx;
-        int cy;
+        int[] order = Sub.RND_getAry(64);
+        int mx;
+        int my;
         int by = bi / Sub.m_iBX * 8;
         int bx = bi % Sub.m_iBX * 8;
         for (i = 0; i < 64; i = i + 1)
         {
-            cy = by + a_rn[i] / 8;
-            cx = bx + a_rn[i] % 8;
-            if (Map.isHouse(cy, cx) != 0)
+            my = by + order[i] / 8;
+            mx = bx + order[i] % 8;
+            if (Map.isHouse(my, mx) != 0)
             {
-                return Building.searchIndex(cy, cx);
+                return Building.searchIndex(my, mx);
             }
         }
         return -1;
@@ -263,18 +263,18 @@ partial class MainCanvas : Canvas
     public int rndOffice(int bi)
     {
         int i;
-        int[] a_rn = Sub.RND_getAry(64);
-        int cx;
-        int cy;
+        int[] order = Sub.RND_getAry(64);
+        int mx;
+        int my;
         int by = bi / Sub.m_iBX * 8;
         int bx = bi % Sub.m_iBX * 8;
         for (i = 0; i < 64; i = i + 1)
         {
-            cy = by + a_rn[i] / 8;
-            cx = bx + a_rn[i] % 8;
-            if (Map.isOffice(cy, cx) != 0)
+            my = by + order[i] / 8;
+            mx = bx + order[i] % 8;
+            if (Map.isOffice(my, mx) != 0)
             {
-                return Building.searchIndex(cy, cx);
+                return Building.searchIndex(my, mx);
             }
         }
         return -1;
@@ -350,9 +350,9 @@ partial class MainCanvas : Canvas
         J_String sh = null;
         createTimeString(ref sh, h, m, s);
         sh.op_AdditionAssignment(".");
-        J_String m6 = null;
-        IntToString(ref m6, ms / 100, 1, 48);
-        sh.op_AdditionAssignment(m6);
+        J_String tenths = null;
+        IntToString(ref tenths, ms / 100, 1, 48);
+        sh.op_AdditionAssignment(tenths);
         a = new J_String(sh);
     }
 
@@ -361,9 +361,9 @@ partial class MainCanvas : Canvas
         J_String sh = null;
         createTimeString(ref sh, h, m);
         sh.op_AdditionAssignment(":");
-        J_String m7 = null;
-        IntToString(ref m7, s, 2, 48);
-        sh.op_AdditionAssignment(m7);
+        J_String secs = null;
+        IntToString(ref secs, s, 2, 48);
+        sh.op_AdditionAssignment(secs);
         a = new J_String(sh);
     }
 
@@ -379,7 +379,7 @@ partial class MainCanvas : Canvas
 
     public void putCursorR(Graphics g)
     {
-        int hs;
+        int fy;
         int y;
         int x;
         if (m_sba[5] < 2)
@@ -406,13 +406,13 @@ partial class MainCanvas : Canvas
         {
             if (m_sba[5] < 2)
             {
-                hs = getPYfromRY(m_iFY);
-                int cs = getSXfromRX(m_iFX);
+                fy = getPYfromRY(m_iFY);
+                int fx = getSXfromRX(m_iFX);
                 m_tug.setColor(0xff0000);
-                g.drawRect(cs - 5, hs - 5, 11, 11);
-                g.drawRect(cs - 3, hs - 3, 7, 7);
+                g.drawRect(fx - 5, fy - 5, 11, 11);
+                g.drawRect(fx - 3, fy - 3, 7, 7);
                 m_tug.setColor(0x000000);
-                g.drawRect(cs - 4, hs - 4, 9, 9);
+                g.drawRect(fx - 4, fy - 4, 9, 9);
             }
             if (m_iFT == 0 || m_iFT == 10)
             {
@@ -442,21 +442,21 @@ partial class MainCanvas : Canvas
             }
             if (m_iFT == 300)
             {
-                int u32 = 0xffff00;
+                int c = 0xffff00;
                 if (m_sqwCost == -1)
                 {
-                    u32 = 0xff0000;
+                    c = 0xff0000;
                 }
-                putRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14], u32, 0);
+                putRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14], c, 0);
             }
             if (m_iFT == 301)
             {
-                int u33 = 0xff;
+                int c = 0xff;
                 if (m_sqwCost == -1)
                 {
-                    u33 = 0xff0000;
+                    c = 0xff0000;
                 }
-                putRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14], u33, 0);
+                putRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14], c, 0);
             }
             putCoordinateR();
         }
@@ -508,7 +508,7 @@ partial class MainCanvas : Canvas
         return pc;
     }
 
-    public long selectRegion(int y, int x, int w, int v, int s)
+    public long selectRegion(int y, int x, int ty, int tx, int s)
     {
         int i;
         int j;
@@ -522,9 +522,9 @@ partial class MainCanvas : Canvas
         }
         m_sqwCost = 0;
         m_tug.setColor(0x666666);
-        for (i = y; ; i = i + getSign(w - y))
+        for (i = y; ; i = i + getSign(ty - y))
         {
-            for (j = x; ; j = j + getSign(v - x))
+            for (j = x; ; j = j + getSign(tx - x))
             {
                 if (s >= -1)
                 {
@@ -583,12 +583,12 @@ partial class MainCanvas : Canvas
                         }
                     }
                 }
-                if (j == v)
+                if (j == tx)
                 {
                     break;
                 }
             }
-            if (i == w)
+            if (i == ty)
             {
                 break;
             }
@@ -654,13 +654,13 @@ partial class MainCanvas : Canvas
 
     public void putBuyTrainPrm()
     {
-        J_String hx = null;
-        J_String nb = null;
-        J_String lh = null;
+        J_String price = null;
+        J_String hex = null;
+        J_String num = null;
         int i;
-        int[] d_p = null;
-        int x;
-        int f;
+        int[] rgb = null;
+        int c;
+        int typ;
         int ic = getMaxCompose();
         if (m_iBuyTrainCom > 0)
         {
@@ -678,17 +678,17 @@ partial class MainCanvas : Canvas
         {
             TUWnd.setTextFC(m_iWndBuyTrainPrm, 13, 0x666666);
         }
-        IntToString(ref lh, m_iBuyTrainCom + 1, 2, 32);
-        TUWnd.setString(m_iWndBuyTrainPrm, 7, lh);
-        f = m_iBuyTrainS + m_iBuyTrainC;
-        x = Train.m_BuyColor[f];
-        d_p = new int[3];
-        d_p[0] = getClrR(x);
-        d_p[1] = getClrG(x);
-        d_p[2] = getClrB(x);
+        IntToString(ref num, m_iBuyTrainCom + 1, 2, 32);
+        TUWnd.setString(m_iWndBuyTrainPrm, 7, num);
+        typ = m_iBuyTrainS + m_iBuyTrainC;
+        c = Train.m_BuyColor[typ];
+        rgb = new int[3];
+        rgb[0] = getClrR(c);
+        rgb[1] = getClrG(c);
+        rgb[2] = getClrB(c);
         for (i = 0; i < 3; i = i + 1)
         {
-            if (d_p[i] > 0)
+            if (rgb[i] > 0)
             {
                 TUWnd.setTextFC(m_iWndBuyTrainPrm, i * 2 + 14, 0xffffff);
             }
@@ -696,7 +696,7 @@ partial class MainCanvas : Canvas
             {
                 TUWnd.setTextFC(m_iWndBuyTrainPrm, i * 2 + 14, 0x666666);
             }
-            if (d_p[i] < 255)
+            if (rgb[i] < 255)
             {
                 TUWnd.setTextFC(m_iWndBuyTrainPrm, i * 2 + 15, 0xffffff);
             }
@@ -704,13 +704,13 @@ partial class MainCanvas : Canvas
             {
                 TUWnd.setTextFC(m_iWndBuyTrainPrm, i * 2 + 15, 0x666666);
             }
-            IntToHex(ref nb, d_p[i], 2, 48);
-            TUWnd.setString(m_iWndBuyTrainPrm, i + 8, nb);
+            IntToHex(ref hex, rgb[i], 2, 48);
+            TUWnd.setString(m_iWndBuyTrainPrm, i + 8, hex);
         }
-        TUWnd.setTextFC(m_iWndBuyTrainPrm, 6, x | TUW_Text.FILL);
-        TUWnd.setTextFC(m_iWndBuyTrainPrm, 11, x | TUW_Text.FILL);
-        LongToFundString(ref hx, Train.getPrice(f) * (m_iBuyTrainCom + 1), 13);
-        TUWnd.setString(m_iWndBuyTrainPrm, 11, hx);
+        TUWnd.setTextFC(m_iWndBuyTrainPrm, 6, c | TUW_Text.FILL);
+        TUWnd.setTextFC(m_iWndBuyTrainPrm, 11, c | TUW_Text.FILL);
+        LongToFundString(ref price, Train.getPrice(typ) * (m_iBuyTrainCom + 1), 13);
+        TUWnd.setString(m_iWndBuyTrainPrm, 11, price);
     }
 
     public float get3DPosY()
@@ -943,8 +943,8 @@ partial class MainCanvas : Canvas
         {
             c = getRailColor(rn);
         }
-        int c1;
-        int z;
+        int w;
+        int ti;
         if (hs != 0)
         {
             if (m_sba[12] != 0)
@@ -962,19 +962,19 @@ partial class MainCanvas : Canvas
             putRail2D(Rail.m_iFY[rn], Rail.m_iFX[rn], Rail.m_iTY[rn], Rail.m_iTX[rn], c, el, hs);
             if (m_sba[12] != 0)
             {
-                z = Heisoku.m_ti[Rail.m_iHS[rn]];
-                if (z >= 0)
+                ti = Heisoku.m_ti[Rail.m_iHS[rn]];
+                if (ti >= 0)
                 {
-                    m_tug.setColor(Train.m_Clr[z]);
+                    m_tug.setColor(Train.m_Clr[ti]);
                     if (2 > m_iBlockSize * 3 / 10)
                     {
-                        c1 = 2;
+                        w = 2;
                     }
                     else
                     {
-                        c1 = m_iBlockSize * 3 / 10;
+                        w = m_iBlockSize * 3 / 10;
                     }
-                    m_tug.drawLineD(getSXfromRX(Rail.m_iFX[rn]), getPYfromRY(Rail.m_iFY[rn]), getSXfromRX(Rail.m_iTX[rn]), getPYfromRY(Rail.m_iTY[rn]), c1);
+                    m_tug.drawLineD(getSXfromRX(Rail.m_iFX[rn]), getPYfromRY(Rail.m_iFY[rn]), getSXfromRX(Rail.m_iTX[rn]), getPYfromRY(Rail.m_iTY[rn]), w);
                 }
             }
         }
@@ -982,9 +982,9 @@ partial class MainCanvas : Canvas
 
     public void putRail2D(int fy, int fx, int ty, int tx, int c, byte el, byte hs)
     {
-        int s;
-        int hs_2;
-        int hs_1;
+        int w3;
+        int w2;
+        int w1;
         fy = getPYfromRY(fy);
         fx = getSXfromRX(fx);
         ty = getPYfromRY(ty);
@@ -1010,53 +1010,53 @@ partial class MainCanvas : Canvas
                 m_tug.setColor(0xaa4422);
                 if (6 > m_iBlockSize * 2 / 3)
                 {
-                    hs_1 = 6;
+                    w1 = 6;
                 }
                 else
                 {
-                    hs_1 = m_iBlockSize * 2 / 3;
+                    w1 = m_iBlockSize * 2 / 3;
                 }
-                m_tug.drawLineD(fx, fy, tx, ty, hs_1);
+                m_tug.drawLineD(fx, fy, tx, ty, w1);
             }
             m_tug.setColor(c);
             if (4 > m_iBlockSize * 3 / 5)
             {
-                hs_2 = 4;
+                w2 = 4;
             }
             else
             {
-                hs_2 = m_iBlockSize * 3 / 5;
+                w2 = m_iBlockSize * 3 / 5;
             }
-            m_tug.drawLineD(fx, fy, tx, ty, hs_2);
+            m_tug.drawLineD(fx, fy, tx, ty, w2);
             m_tug.setColor(0x000000);
             if (3 > m_iBlockSize * 3 / 10)
             {
-                s = 3;
+                w3 = 3;
             }
             else
             {
-                s = m_iBlockSize * 3 / 10;
+                w3 = m_iBlockSize * 3 / 10;
             }
-            m_tug.drawLineD(fx, fy, tx, ty, s);
+            m_tug.drawLineD(fx, fy, tx, ty, w3);
         }
     }
 
     public void putSignal2D(int rn)
     {
         int[] ryx = null;
-        int z;
+        int deg;
         int si = Rail.getSignal(rn);
         if (si == -1)
         {
             return;
         }
         ryx = Rail.getStartRYX(rn);
-        z = 360 - (int)(double)Rail.getAngle(rn);
-        ryx[0] = getPYfromRY(ryx[0]) + (int)((double)FastMath.sin(z) * m_iBlockSize / 8);
-        ryx[1] = getSXfromRX(ryx[1]) + (int)((double)FastMath.cos(z) * m_iBlockSize / 8);
-        z = (z + 270) % 360;
-        ryx[0] = ryx[0] + (int)((double)FastMath.sin(z) * m_iBlockSize / 5);
-        ryx[1] = ryx[1] + (int)((double)FastMath.cos(z) * m_iBlockSize / 5);
+        deg = 360 - (int)(double)Rail.getAngle(rn);
+        ryx[0] = getPYfromRY(ryx[0]) + (int)((double)FastMath.sin(deg) * m_iBlockSize / 8);
+        ryx[1] = getSXfromRX(ryx[1]) + (int)((double)FastMath.cos(deg) * m_iBlockSize / 8);
+        deg = (deg + 270) % 360;
+        ryx[0] = ryx[0] + (int)((double)FastMath.sin(deg) * m_iBlockSize / 5);
+        ryx[1] = ryx[1] + (int)((double)FastMath.cos(deg) * m_iBlockSize / 5);
         switch (Signal.m_st[si])
         {
         case 0:
@@ -1066,16 +1066,16 @@ partial class MainCanvas : Canvas
             m_tug.setColor(0x00ff00);
             break;
         }
-        int hs;
+        int w;
         if (1 > m_iBlockSize / 6)
         {
-            hs = 1;
+            w = 1;
         }
         else
         {
-            hs = m_iBlockSize / 6;
+            w = m_iBlockSize / 6;
         }
-        m_tug.m_g.fillRect(ryx[1] - m_iBlockSize / 10, ryx[0] - m_iBlockSize / 10, hs, hs);
+        m_tug.m_g.fillRect(ryx[1] - m_iBlockSize / 10, ryx[0] - m_iBlockSize / 10, w, w);
     }
 
     public void putRail3D(int fy, int fx, int ty, int tx, int c)
@@ -1211,7 +1211,7 @@ partial class MainCanvas : Canvas
     public void setMapIdxAll()
     {
         int i;
-        int jx;
+        int j;
         for (i = 0; i < Building.size(); i = i + 1)
         {
             if (Building.isValid(i) != 0)
@@ -1222,11 +1222,11 @@ partial class MainCanvas : Canvas
         }
         for (i = 0; i < m_swa[0]; i = i + 1)
         {
-            for (jx = 0; jx < m_swa[1]; jx = jx + 1)
+            for (j = 0; j < m_swa[1]; j = j + 1)
             {
-                if (getMapTyp(i, jx) == 6)
+                if (getMapTyp(i, j) == 6)
                 {
-                    setMapIdx(i, jx, -1);
+                    setMapIdx(i, j, -1);
                 }
             }
         }
@@ -1250,23 +1250,23 @@ partial class MainCanvas : Canvas
 
     public int readDIS(DataInputStream dis, ref J_String s)
     {
-        int u = 0;
-        sbyte[] a_ = new sbyte[4096];
+        int n = 0;
+        sbyte[] a = new sbyte[4096];
         try
         {
-            for (; u < a_.Length; u = u + 1)
+            for (; n < a.Length; n = n + 1)
             {
-                a_[u] = dis.readByte();
-                if (a_[u] == 0)
+                a[n] = dis.readByte();
+                if (a[n] == 0)
                 {
                     break;
                 }
             }
-            s = new J_String(a_, 0, u);
+            s = new J_String(a, 0, n);
         }
         catch (Exception)
         {
         }
-        return u;
+        return n;
     }
 }
