@@ -40,32 +40,31 @@ class Car
     public static int[] advance(int ms)
     {
         int n;
-        int[] ia = null, ru = null;
-        ia = new int[0];
+        int[] ia = new int[0], ru = null;
         for (n = 0; n < size(); n++)
         {
             if (isValid(n) == 0) continue;
             m_RP[n] -= m_timesc * 400L * ms;
             while (m_RP[n] < 0)
             {
-                int u, f;
+                int my, mx;
                 int[] ir = null;
-                f = getMY(n); u = getMX(n);
-                if (f < 0 || f >= Map.m_my || u < 0 || u >= Map.m_mx) { delDestination(n); break; }
-                if (Map.isRoad(f, u) == 0 && getGoalLen(n) != 0) delDestination(n);
+                my = getMY(n); mx = getMX(n);
+                if (my < 0 || my >= Map.m_my || mx < 0 || mx >= Map.m_mx) { delDestination(n); break; }
+                if (Map.isRoad(my, mx) == 0 && getGoalLen(n) != 0) delDestination(n);
                 if (isToCrossing(n) != 0)
                 {
                     int li;
                     li = getRouteTYXAddress(n);
                     if (li < 0 || li >= Route.m_sw.Length) { delDestination(n); break; }
-                    ir = Crossing.getRoadNextRYX(f, u,
+                    ir = Crossing.getRoadNextRYX(my, mx,
                         Route.m_sw[li], Route.m_sw[li + 1]);
                     if (ir == null)
                     {
                         nextRoute(n);
                         ru = getRouteTYX(n);
                         if (ru == null) { delDestination(n); break; }
-                        ir = Crossing.getRoadNextRYX(f, u, ru[0], ru[1]);
+                        ir = Crossing.getRoadNextRYX(my, mx, ru[0], ru[1]);
                         if (ir == null)
                         {
                             int di, ii, ti, li2;
@@ -85,7 +84,7 @@ class Car
                         }
                     }
                     else
-                        Map.isRoadCross(f, u);
+                        Map.isRoadCross(my, mx);
                 }
                 else
                 {
@@ -104,17 +103,17 @@ class Car
                     else if (gl == 1)
                     {
                         int li = getRouteTYXAddress(n);
-                        ir = Map.getRoadRTYX(f, u, Route.m_sw[li], Route.m_sw[li + 1]);
+                        ir = Map.getRoadRTYX(my, mx, Route.m_sw[li], Route.m_sw[li + 1]);
                         if (m_ty[n] == ir[0] && m_tx[n] == ir[1])
                         {
-                            m_fy[n] = f * 100 + 50; m_fx[n] = u * 100 + 50;
+                            m_fy[n] = my * 100 + 50; m_fx[n] = mx * 100 + 50;
                             continue;
                         }
                     }
                     else
                     {
-                        if (Map.isRoadCross(f, u) != 0) { delDestination(n); break; }
-                        ir = Map.getRoadNextRYX(f, u, getD4(n));
+                        if (Map.isRoadCross(my, mx) != 0) { delDestination(n); break; }
+                        ir = Map.getRoadNextRYX(my, mx, getD4(n));
                     }
                 }
                 if (m_ty[n] == ir[0] && m_tx[n] == ir[1]) { delDestination(n); break; }
@@ -151,14 +150,12 @@ class Car
 
     public static float getAngle(int n)
     {
-        float r = TUJLib.getAngle(getVY(n), getVX(n));
-        return r;
+        return TUJLib.getAngle(getVY(n), getVX(n));
     }
 
     public static int getAngleZ(int n)
     {
-        int r = 0;
-        return r;
+        return 0;
     }
 
     public static int getD4(int n)
@@ -178,38 +175,32 @@ class Car
 
     public static int getMY(int n)
     {
-        int r = ((m_ty[n] + getVYS(n)) / 100);
-        return r;
+        return (m_ty[n] + getVYS(n)) / 100;
     }
 
     public static int getMX(int n)
     {
-        int r = ((m_tx[n] + getVXS(n)) / 100);
-        return r;
+        return (m_tx[n] + getVXS(n)) / 100;
     }
 
     public static int getVY(int n)
     {
-        int r = m_ty[n] - m_fy[n];
-        return r;
+        return m_ty[n] - m_fy[n];
     }
 
     public static int getVX(int n)
     {
-        int r = m_tx[n] - m_fx[n];
-        return r;
+        return m_tx[n] - m_fx[n];
     }
 
     public static int getVYS(int n)
     {
-        int r = TUJLib.getSign(getVY(n));
-        return r;
+        return TUJLib.getSign(getVY(n));
     }
 
     public static int getVXS(int n)
     {
-        int r = TUJLib.getSign(getVX(n));
-        return r;
+        return TUJLib.getSign(getVX(n));
     }
 
     public static byte nextRoute(int n)
@@ -229,9 +220,8 @@ class Car
 
     public static int getGoalLen(int n)
     {
-        int[] ia = null;
+        int[] ia = getRouteTYX(n);
         int r;
-        ia = getRouteTYX(n);
         if (ia == null) r = -1;
         else r = TUJLib.abs(ia[0] - getMY(n)) + TUJLib.abs(ia[1] - getMX(n));
         return r;
@@ -240,54 +230,46 @@ class Car
     public static int[] getRouteTYX(int n)
     {
         int a;
-        int[] ir = null;
         a = getRouteTYXAddress(n);
         int[] r;
         if (a < 0 || a >= Route.m_sw.Length) r = null;
         else
         {
-            ir = new int[2];
-            ir[0] = Route.m_sw[a];
-            ir[1] = Route.m_sw[a + 1];
-            r = ir;
+            r = new int[2];
+            r[0] = Route.m_sw[a];
+            r[1] = Route.m_sw[a + 1];
         }
         return r;
     }
 
     public static int getRouteIndex(int n)
     {
-        int r = Destination.getRouteIndex(m_swDI[n], m_sbDTI[n], m_sbTRI[n]);
-        return r;
+        return Destination.getRouteIndex(m_swDI[n], m_sbDTI[n], m_sbTRI[n]);
     }
 
     public static int getRouteTYXAddress(int n)
     {
-        int r = Destination.getRouteTYXAddress(m_swDI[n], m_sbDTI[n], m_sbTRI[n]);
-        return r;
+        return Destination.getRouteTYXAddress(m_swDI[n], m_sbDTI[n], m_sbTRI[n]);
     }
 
     public static int getTransferIndex(int n)
     {
-        int r = Destination.getTI(m_swDI[n], m_sbDTI[n]);
-        return r;
+        return Destination.getTI(m_swDI[n], m_sbDTI[n]);
     }
 
     public static int getTransferTyp(int n)
     {
-        int r = Destination.getTransferTyp(m_swDI[n], m_sbDTI[n]);
-        return r;
+        return Destination.getTransferTyp(m_swDI[n], m_sbDTI[n]);
     }
 
     public static long getLength_um(int n)
     {
-        long r = Sub.getLength_um(m_fy[n], m_fx[n], m_ty[n], m_tx[n]);
-        return r;
+        return Sub.getLength_um(m_fy[n], m_fx[n], m_ty[n], m_tx[n]);
     }
 
     public static int[] getRYX(int n)
     {
-        int[] ir = null;
-        ir = new int[2];
+        int[] ir = new int[2];
         ir[0] = m_ty[n]; ir[1] = m_tx[n];
         float a = (float)m_RP[n] / getLength_um(n);
         ir[0] = (int)(ir[0] - (m_ty[n] - m_fy[n]) * a);
@@ -352,8 +334,7 @@ class Car
     public static int[] searchIndex(int y, int x, int s)
     {
         int n;
-        int[] ir = null, ya = null;
-        ir = new int[0];
+        int[] ir = new int[0], ya = null;
         for (n = size() - 1; n >= 0; n--)
         {
             if (isValid(n) == 0) continue;
@@ -369,7 +350,6 @@ class Car
 
     public static int size()
     {
-        int r = m_swDI.Length;
-        return r;
+        return m_swDI.Length;
     }
 }
