@@ -6,7 +6,6 @@ internal partial class MainCanvas : Canvas {
         int[] wl = null;
         var th = 0;
         var te = 0;
-        th = 0;
         if (t >= 36) {
             th = t - 36 + 1;
         }
@@ -37,15 +36,12 @@ internal partial class MainCanvas : Canvas {
         return diff;
     }
     public float distance(int p, int q) {
-        float dist;
         var dy = Station.m_y[p] - Station.m_y[q];
         var dx = Station.m_x[p] - Station.m_x[q];
-        dist = TUJLib.sqrt_f(dy * dy + dx * dx);
-        return dist;
+        return TUJLib.sqrt_f(dy * dy + dx * dx);
     }
     public int getScheduledSpeed(float l, long ms) {
-        var s = (int)((double)(float)l * (double)(float)pow_2(this.m_sba[17] - 1) * 360000d / (float)ms);
-        return s;
+        return (int)((double)l * (double)(float)pow_2(this.m_sba[17] - 1) * 360000d / (float)ms);
     }
     public void drawArrow () {
         if (this.m_sba[5] > 1) { return; }
@@ -97,10 +93,9 @@ internal partial class MainCanvas : Canvas {
         return n;
     }
     public int getDiffAngle(int z, int y, int x, int pvectorY, int pvectorX) {
-        int[] allRZYX = null;
+        int[] allRZYX = Rail.getAll_RZYX(z, y, x);
         int ret;
 
-        allRZYX = Rail.getAll_RZYX(z, y, x);
         if (allRZYX == null) {
             ret = -1;
         }
@@ -325,12 +320,10 @@ internal partial class MainCanvas : Canvas {
         this.m_la[12] += wx * 100 * 10;
     }
     public int getRailCost(int len, int typ) {
-        var cost = (len * Rail.getCost(typ)) / 100;
-        return cost;
+        return (len * Rail.getCost(typ)) / 100;
     }
     public int getRailCost(int z, int y, int x, int typ) {
-        var cst = this.getRailCost(TUJLib.sqrt_sqw(z * z + y * y + x * x), typ);
-        return cst;
+        return this.getRailCost(TUJLib.sqrt_sqw(z * z + y * y + x * x), typ);
     }
 
     /**
@@ -422,8 +415,7 @@ internal partial class MainCanvas : Canvas {
                 tary = TUJLib.arrayadd(tary, am[i + 1]);
             }
         }
-        var ret = tary;
-        return ret;
+        return tary;
     }
 
     public int getAngle(int pa, int pb){
@@ -465,28 +457,23 @@ internal partial class MainCanvas : Canvas {
     public int getDiaRecordTime()
     {
         // 1週間分。
-        var i = (int) (this.m_la[0] % (7L * 24 * 60 * 60 * 1000));
-        return i;
+        return (int) (this.m_la[0] % (7L * 24 * 60 * 60 * 1000));
     }
 
     public int getMfU (long a) {
-        var i = (int)((a + 626065408L) / 18432000000L) ;
-        return i;
+        return (int)((a + 626065408L) / 18432000000L) ;
     }
 
     public int getRfU (long a) {
-        var i = (int) ((a + 144000000L) / 288000000L);
-        return i;
+        return (int) ((a + 144000000L) / 288000000L);
     }
 
     public long getUfM (int a) {
-        var l = (long) a * 1152 * 1000 * 1000 * 16 + 9216000000L;
-        return l;
+        return (long) a * 1152 * 1000 * 1000 * 16 + 9216000000L;
     }
 
     public long getUfR (int a) {
-        var l = (long) a * 1152 * 1000 * 250;
-        return l;
+        return (long) a * 1152 * 1000 * 250;
     }
 
     // SYをMYへ変えるだけだが、 SYとRYでは同じY座標だが、ブロック座標系と実座標系の違いでややこしいので、
@@ -628,12 +615,10 @@ internal partial class MainCanvas : Canvas {
 
     public long getLandValue(int v) { return (pow_2_16(v / 2) / 4); }
     public long getLandValue_myx(int my, int mx) {
-        var v = (long) this.getLandValue(this.getMapVal_byx(my / 8, mx / 8));
-        return v;
+        return this.getLandValue(this.getMapVal_byx(my / 8, mx / 8));
     }
     public long getLandValue_byx(int by, int bx) {
-        var v = (long) this.getLandValue(this.getMapVal_byx(by, bx));
-        return v;
+        return this.getLandValue(this.getMapVal_byx(by, bx));
     }
     public int getTextWidth() { return (this.getWidth() << 1) / this.getFontSize(); }
 
@@ -733,8 +718,7 @@ internal partial class MainCanvas : Canvas {
             j += l;
             k++;
         }
-        float f2 = (float) ((double)(float)j / (double)(float)k);
-        return f2;
+        return (float) ((double)(float)j / (double)(float)k);
     }
 
     /**
@@ -751,8 +735,7 @@ internal partial class MainCanvas : Canvas {
         if (l > max) { max = l; }
         l = this.getMapVal_byx(by + 1, bx);
         if (l > max) { max = l; }
-        var ret = max;
-        return ret;
+        return max;
     }
     public int getNeiMapValMax_myx(int my, int mx) { return this.getNeiMapValMax_byx(my / 8, mx / 8) ; }
     public int getMapTyp(int y, int x) {
@@ -793,8 +776,7 @@ internal partial class MainCanvas : Canvas {
         return num;
     }
     public int[] getArrowVYX() {
-        var ret = TUJLib.getVector_Len(this.m_iArrowY, this.m_iArrowX, 100);
-        return ret;
+        return TUJLib.getVector_Len(this.m_iArrowY, this.m_iArrowX, 100);
     }
     public void startGame_main1() {
         Heisoku.resize(0);
