@@ -46,23 +46,23 @@ internal partial class MainCanvas : Canvas {
     public void drawArrow () {
         if (this.m_sba[5] > 1) { return; }
 
-        var x2 = this.m_iBlockSize + 1 >> 1;
+        var half = this.m_iBlockSize + 1 >> 1;
         var vyx = this.getArrowVYX();
-        var x = vyx[0] * x2 / 50;
-        var yy = vyx[1] * x2 / 50;
-        var y2 = this.getPYfromRY(this.m_sdwa[13]);
-        var x3 = this.getSXfromRX(this.m_sdwa[14]);
+        var vy = vyx[0] * half / 50;
+        var vx = vyx[1] * half / 50;
+        var py = this.getPYfromRY(this.m_sdwa[13]);
+        var px = this.getSXfromRX(this.m_sdwa[14]);
         var sx = new int[3];
         var sy = new int[3];
 
-        sy[0] = y2 - x * 2;
-        sx[0] = x3 + yy * 2;
-        y2 += x / 4;
-        x3 -= yy / 4;
-        sx[1] = x3 + x / 2;
-        sy[1] = y2 + yy / 2;
-        sx[2] = x3 - x / 2;
-        sy[2] = y2 - yy / 2;
+        sy[0] = py - vy * 2;
+        sx[0] = px + vx * 2;
+        py += vy / 4;
+        px -= vx / 4;
+        sx[1] = px + vy / 2;
+        sy[1] = py + vx / 2;
+        sx[2] = px - vy / 2;
+        sy[2] = py - vx / 2;
 
         this.m_tug.setColor(255 << 16);
         this.m_tug.m_g.fillPolygon(sx, sy, 3);
@@ -117,16 +117,16 @@ internal partial class MainCanvas : Canvas {
      */
     public void extendRail(int s)
     {
-        int z, y, x, toY, i, tmp, ed, cnt, cny;
-        var ax = 0; var ay = 0; int[] arr = null; int dex = 0; int wy, wx;
-        int[] arrFunc = null;
+        int z, y, x, angle, i, my, mx, vy, vx;
+        var ax = 0; var ay = 0; int[] ends = null; int j = 0; int wz, wy, wx;
+        int[] rails = null;
         int fromY, fromX;
         int distY, distX;
-        int gcd, pos, cxi;
-        int[] tary = null;
+        int gcd, diff, k;
+        int[] am = null;
         int param = 0;
-        int allPX, allPY;
-        int n;
+        int toX, toY;
+        int dz;
         byte sgType;
 
         param = this.m_iCmdPrm;
@@ -135,34 +135,34 @@ internal partial class MainCanvas : Canvas {
         // 線路を引く元のブロックの座標だけ算出しておく
         fromY = this.m_iFY / 100;
         fromX = this.m_iFX / 100;
-        // allPY,allPXが目的地のブロック
-        allPY = this.m_sdwa[13] / 100;
-        allPX = this.m_sdwa[14] / 100;
-        distY = allPY - fromY;
-        distX = allPX - fromX;
+        // toY,toXが目的地のブロック
+        toY = this.m_sdwa[13] / 100;
+        toX = this.m_sdwa[14] / 100;
+        distY = toY - fromY;
+        distX = toX - fromX;
 
         // 1ブロックごとの進み方
         gcd = TUJLib.getGCD(distY, distX);
-        cnt = distY / gcd;
-        cny = distX / gcd;
-        toY = TUJLib.getAngleYX360(cnt, cny);
+        vy = distY / gcd;
+        vx = distX / gcd;
+        angle = TUJLib.getAngleYX360(vy, vx);
 
         // 始点のレールと向きが合わなければ引かない.
-        pos = getDiffAngle(this.m_iFZ, this.m_iFY, this.m_iFX, cnt, cny);
-        if ((27 < pos) && (pos < 153)) {
+        diff = getDiffAngle(this.m_iFZ, this.m_iFY, this.m_iFX, vy, vx);
+        if ((27 < diff) && (diff < 153)) {
             return;
         }
 
-        n = 0;  // 1ブロックごとの高さの変化
+        dz = 0;  // 1ブロックごとの高さの変化
 
         if (param != 32767) {
-            n = (int)((double)(float)param * (double)FastMath.sqrt(cnt * cnt + cny * cny));
+            dz = (int)((double)(float)param * (double)FastMath.sqrt(vy * vy + vx * vx));
         }
         else {
             distY = this.m_sdwa[13] - this.m_iFY;
             distX = this.m_sdwa[14] - this.m_iFX;
-            n = (int)((double)(float)(m_sdwa[12] - m_iFZ) *
-                (double)TUJLib.sqrt_f(cnt * 100 * cnt * 100 + cny * 100 * cny * 100) /
+            dz = (int)((double)(float)(m_sdwa[12] - m_iFZ) *
+                (double)TUJLib.sqrt_f(vy * 100 * vy * 100 + vx * 100 * vx * 100) /
                 TUJLib.sqrt_f(distY * distY + distX * distX));
         }
 
@@ -171,13 +171,13 @@ internal partial class MainCanvas : Canvas {
         x = this.m_iFX;
         this.m_sqwCost = 0;
 
-        if (z + n < 0) {
+        if (z + dz < 0) {
             return;
         }
 
-        tmp = fromY + cnt;
-        ed = fromX + cny;
-        if ((tmp < 0) || (tmp >= Map.m_my) || (ed < 0) || (ed >= Map.m_mx)) {
+        my = fromY + vy;
+        mx = fromX + vx;
+        if ((my < 0) || (my >= Map.m_my) || (mx < 0) || (mx >= Map.m_mx)) {
             // マップ配列参照エラー防止
             return;
         }
@@ -187,28 +187,28 @@ internal partial class MainCanvas : Canvas {
         while (true) {
             y = fromY * 100;
             x = fromX * 100;
-            ay += cnt;
-            ax += cny;
+            ay += vy;
+            ax += vx;
 
-            arr = Rail.searchRailEnd(z, y, x);
-            if (arr != null) {
-                if (arr.Length > 2) {
+            ends = Rail.searchRailEnd(z, y, x);
+            if (ends != null) {
+                if (ends.Length > 2) {
                     // 目的位置に分岐が複数あるのでやめる
                     if (i > 0) {
-                        fromY -= cnt;
-                        fromX -= cny;
+                        fromY -= vy;
+                        fromX -= vx;
                     }
                     break;
                 }
 
-                for (dex = 0; dex < arr.Length; ++dex) {
+                for (j = 0; j < ends.Length; ++j) {
                     // 向いている方向の確認
-                    if (TUJLib.diffAngle90(toY, Rail.getAngleYX360(arr[dex])) <= 30) { continue; }
+                    if (TUJLib.diffAngle90(angle, Rail.getAngleYX360(ends[j])) <= 30) { continue; }
 
                     // 向いているのと反対方向に分岐がつながっている
                     if (i != 0) {
-                        fromY -= cnt;
-                        fromX -= cny;
+                        fromY -= vy;
+                        fromX -= vx;
                     }
                     break;
                 }
@@ -218,12 +218,12 @@ internal partial class MainCanvas : Canvas {
             }
 
             // 始点または目的地で既存のレールとつながるかチェック
-            if (((i == 0) && (arr == null)) || ((fromY == allPY) && (fromX == allPX))) {
-                arrFunc = Rail.getAll_RZYX(z, y, x);
-                if ((arrFunc != null) && (Bunki.isSet(z, y, x, toY, Rail.getVectorY(arrFunc[0]), Rail.getVectorX(arrFunc[0])) == 0)) {
+            if (((i == 0) && (ends == null)) || ((fromY == toY) && (fromX == toX))) {
+                rails = Rail.getAll_RZYX(z, y, x);
+                if ((rails != null) && (Bunki.isSet(z, y, x, angle, Rail.getVectorY(rails[0]), Rail.getVectorX(rails[0])) == 0)) {
                     if (i != 0) {
-                        fromY -= cnt;
-                        fromX -= cny;
+                        fromY -= vy;
+                        fromX -= vx;
                     }
                     break;
                 }
@@ -231,47 +231,47 @@ internal partial class MainCanvas : Canvas {
 
             if (i != 0) {
                 // 通る土地にタイプ23があればそこで止める
-                tary = getUseMeshRail_Buy(this.m_iFY, this.m_iFX, y, x);
-                cxi = tary.Length;
-                while ((cxi > 0) && (getMapTyp(tary[cxi - 2], tary[cxi - 1]) != 23)) {
-                    cxi -= 2;
+                am = getUseMeshRail_Buy(this.m_iFY, this.m_iFX, y, x);
+                k = am.Length;
+                while ((k > 0) && (getMapTyp(am[k - 2], am[k - 1]) != 23)) {
+                    k -= 2;
                 }
-                if (cxi != 0) {
-                    fromY -= cnt;
-                    fromX -= cny;
+                if (k != 0) {
+                    fromY -= vy;
+                    fromX -= vx;
                     break;
                 }
 
                 // 目的地に着いた
-                if ((fromY == allPY) && (fromX == allPX)) {
+                if ((fromY == toY) && (fromX == toX)) {
                     break;
                 }
                 if ((Math.Abs(ay) >= 128) || (Math.Abs(ax) >= 128)) {
                     break;
                 }
-                if (z + n < 0) {
+                if (z + dz < 0) {
                     break;
                 }
-                tmp = fromY + cnt;
-                ed = fromX + cny;
-                if ((tmp < 0) || (tmp >= Map.m_my) || (ed < 0) || (ed >= Map.m_mx)) {
+                my = fromY + vy;
+                mx = fromX + vx;
+                if ((my < 0) || (my >= Map.m_my) || (mx < 0) || (mx >= Map.m_mx)) {
                     break;
                 }
             }
 
             i++;
-            z += n;
-            fromY += cnt;
-            fromX += cny;
+            z += dz;
+            fromY += vy;
+            fromX += vx;
         }
 
         this.m_sdwa[12] = z;
         y = fromY * 100;
         x = fromX * 100;
-        dex = z - this.m_iFZ;
+        wz = z - this.m_iFZ;
         wy = y - this.m_iFY;
         wx = x - this.m_iFX;
-        this.m_sqwCost += this.getRailCost(dex, wy, wx, this.m_iRailTyp);
+        this.m_sqwCost += this.getRailCost(wz, wy, wx, this.m_iRailTyp);
 
         // 計算だけの時はそこで帰る。
         if (s == 0) {
@@ -292,7 +292,7 @@ internal partial class MainCanvas : Canvas {
         this.m_iFY = y;
         this.m_iFX = x;
 
-        this.m_sdwa[12] = z + dex;
+        this.m_sdwa[12] = z + wz;
         this.m_sdwa[13] = y + wy;
         this.m_sdwa[14] = x + wx;
 
@@ -339,14 +339,14 @@ internal partial class MainCanvas : Canvas {
      */
     public void addRail(int typ, int fz, int fy, int fx, int tz, int ty, int tx)
     {
-        int va, da, yh, tYH, xi, tXH;
-        yh = ty - fy;
-        xi = tx - fx;
-        da = TUJLib.getGCD(yh, xi);
-        yh = yh / da;
-        xi = xi / da;
-        tYH = yh * 4;
-        tXH = xi * 4;
+        int va, gcd, vy, tYH, vx, tXH;
+        vy = ty - fy;
+        vx = tx - fx;
+        gcd = TUJLib.getGCD(vy, vx);
+        vy = vy / gcd;
+        vx = vx / gcd;
+        tYH = vy * 4;
+        tXH = vx * 4;
         va = TUJLib.getAngleYX360(ty - fy, tx - fx);
 
         // 接続
@@ -696,29 +696,29 @@ internal partial class MainCanvas : Canvas {
 
     public float getNeiMapValAvg_myx(int my, int mx) { return this.getNeiMapValAvg_byx(my / 8, mx / 8); }
     public float getNeiMapValAvg_byx(int by, int bx) {
-        var j = 0;
-        var k = 0;
+        var sum = 0;
+        var n = 0;
         var l = this.getMapVal_byx(by - 1, bx);
         if (l >= 0) {
-            j += l;
-            k++;
+            sum += l;
+            n++;
         }
         l = this.getMapVal_byx(by, bx - 1);
         if (l >= 0) {
-            j += l;
-            k++;
+            sum += l;
+            n++;
         }
         l = this.getMapVal_byx(by, bx + 1);
         if (l >= 0) {
-            j += l;
-            k++;
+            sum += l;
+            n++;
         }
         l = this.getMapVal_byx(by + 1, bx);
         if (l >= 0) {
-            j += l;
-            k++;
+            sum += l;
+            n++;
         }
-        return (float) ((double)(float)j / (double)(float)k);
+        return (float) ((double)(float)sum / (double)(float)n);
     }
 
     /**
@@ -1008,24 +1008,24 @@ internal partial class MainCanvas : Canvas {
         byte flag;
         int m;
 
-        var x = Sub.m_iBY * Sub.m_iBX;
+        var n = Sub.m_iBY * Sub.m_iBX;
 
-        m = this.RND_get(x);
+        m = this.RND_get(n);
 
         this.checkMapVal(m);
 
-        var getdest = Block.getDestination(m, this.RND_get(2));
+        var di = Block.getDestination(m, this.RND_get(2));
 
-        if (getdest < 0) {
+        if (di < 0) {
             flag = 0;
         }
-        else if (Traveler.isUseDestination(getdest) != 0 || Car.isUseDestination(getdest) != 0) {
+        else if (Traveler.isUseDestination(di) != 0 || Car.isUseDestination(di) != 0) {
             // 使用中
             flag = 0;
         }
         else {
-            Destination.del(getdest);
-            Block.eraseDestiantion(getdest);
+            Destination.del(di);
+            Block.eraseDestiantion(di);
             flag = 1;
         }
         return flag;
