@@ -457,7 +457,7 @@ internal partial class MainCanvas : Canvas {
     public int getDiaRecordTime()
     {
         // 1週間分。
-        return (int) (this.m_la[0] % (7L * 24 * 60 * 60 * 1000));
+        return (int) (this.m_la[0] % (7L * Sub.MILLSECPERDAY));
     }
 
     public int getMfU (long a) {
@@ -915,7 +915,7 @@ internal partial class MainCanvas : Canvas {
             long h;
             while ((h = 7808400000L - this.m_la[0]) > 0) {
                 this.m_iIdx = (int) (h / 24 / 60 / 60 / 1000) - 32;
-                long w = h < (24L * 60 * 60 * 1000) ? h : (24L * 60 * 60 * 1000);
+                long w = h < Sub.MILLSECPERDAY ? h : Sub.MILLSECPERDAY;
                 this.nextFrame((int)w, 1);
             }
             this.setFund(400000L - this.m_sba[6] * 300000);
