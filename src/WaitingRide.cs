@@ -60,7 +60,6 @@ class WaitingRide
 		{
 			return 0;
 		}
-		int r = m_swT.Length;
-		return r;
+		return m_swT.Length;
 	}
 }
