@@ -42,9 +42,9 @@ class Model
     {
         int n;
         for(n=0; n<m_clr.Length; n+=2){
-            int a = m_clr[n]; int i = m_clr[n + 1];
-            if(i < 0) useColor(n/2, a);
-            else useColor(i, a);
+            int c = m_clr[n]; int i = m_clr[n + 1];
+            if(i < 0) useColor(n/2, c);
+            else useColor(i, c);
         }
     }
 }
