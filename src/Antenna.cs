@@ -45,9 +45,7 @@ class Antenna
 
 	public static int getType(int z, int y, int x)
 	{
-		int r = getType(searchIndex(z, y, x));
-
-		return r;
+		return getType(searchIndex(z, y, x));
 	}
 
 	public static int getType(int n)
@@ -101,35 +99,35 @@ class Antenna
 		int fz, int fy, int fx,		// 変更元基準地点
 		int tz, int ty, int tx)		// 変更先基準地点
 	{
-		int ind, cnd;
+		int src, dst;
 		int r;
 
-		ind = searchIndex(fz, fy, fx);
-		if (ind < 0)
+		src = searchIndex(fz, fy, fx);
+		if (src < 0)
 		{
 			r = -1;
 		}
-		else if (m_t[ind] != 0)
+		else if (m_t[src] != 0)
 		{
 			r = -2;
 		}
 		else
 		{
-			cnd = searchIndex(tz, ty, tx);
-			if (cnd >= 0)
+			dst = searchIndex(tz, ty, tx);
+			if (dst >= 0)
 			{
 				// 移動先が埋まっていれば移動元を削除し、移動先も種類0なら削除
-				remove(ind);
-				if (m_t[cnd] == 0) remove(cnd);
+				remove(src);
+				if (m_t[dst] == 0) remove(dst);
 				r =  -3;
 			}
 			else
 			{
-				m_z[ind] = (short) tz;
-				m_y[ind] = ty;
-				m_x[ind] = tx;
+				m_z[src] = (short) tz;
+				m_y[src] = ty;
+				m_x[src] = tx;
 
-				r = ind;
+				r = src;
 			}
 		}
 
@@ -139,14 +137,12 @@ class Antenna
 	// Z-Y-Xからアンテナを削除する
 	public static byte remove(int z, int y, int x)
 	{
-		byte r = remove(searchIndex(z, y, x));
-		return r;
+		return remove(searchIndex(z, y, x));
 	}
 
 	public static byte remove(int[] zyx)
 	{
-		byte r = remove(searchIndex(zyx));
-		return r;
+		return remove(searchIndex(zyx));
 	}
 
 	// n番地を場所(全地表)から取り除く
@@ -180,26 +176,22 @@ class Antenna
 	//   見つからなかったら -1 を返す
 	public static int searchIndex(int z, int y, int x)
 	{
-		int r;
 		for (int i=size()-1; i>=0; i--)
 		{
 			// データが無ければ素通りする
 			//  また、探している x,y,zが引っかかるまで無視する
 			if (isValid(i)!=0 && m_z[i]==z && m_y[i]==y && m_x[i]==x)
 			{
-				r = i;
-				return r;
+				return i;
 			}
 		}
-		r = -1;
-		return r;
+		return -1;
 	}
 
 	// Z-Y-X 配列指定での searchIndex
 	public static int searchIndex(int[] zyx)
 	{
-		int r = searchIndex(zyx[0], zyx[1], zyx[2]);
-		return r;
+		return searchIndex(zyx[0], zyx[1], zyx[2]);
 	}
 
 	// アンテナの種類を設定
