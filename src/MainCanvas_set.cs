@@ -119,7 +119,7 @@ partial class MainCanvas : Canvas
     public void removeRail(byte be, int my, int mx)
     {
         int i, rt, sy, sx, ty, tx;
-        int [] aary = null;
+        int [] myx = null;
         removeFoBuild(my, mx);
         Bunki.removeM(my, mx, be);
         int rm, bm;
@@ -146,13 +146,13 @@ partial class MainCanvas : Canvas
             ty = Rail.m_iTY[rt];
             tx = Rail.m_iTX[rt];
             Rail.erase(rt);
-            aary = Sub.getUseMeshRail(sy, sx, ty, tx);
-            for(int j = 0; j < aary.Length; j += 2)
+            myx = Sub.getUseMeshRail(sy, sx, ty, tx);
+            for(int j = 0; j < myx.Length; j += 2)
             {
-                removeFoBuild_setIdx_main(aary[j], aary[j + 1]);
-                if(Rail.getAllM_main(aary[j], aary[j + 1], -32768, 32767).Length == 0)
+                removeFoBuild_setIdx_main(myx[j], myx[j + 1]);
+                if(Rail.getAllM_main(myx[j], myx[j + 1], -32768, 32767).Length == 0)
                 {
-                    setMapTyp(aary[j], aary[j + 1], 2);
+                    setMapTyp(myx[j], myx[j + 1], 2);
                 }
             }
         }
@@ -192,10 +192,10 @@ partial class MainCanvas : Canvas
     public void removeFoBuild()
     {
         int si = Station.searchStIndex_myx(m_iFY / 100, m_iFX / 100);
-        int fr = Heisoku.removeFoBuild(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX);
-        fr = fr / 100 + 1;
-        removeFoBuild_setIdx(m_iFY / 100, m_iFX / 100, fr);
-        removeFoBuild_setIdx(m_iNY / 100, m_iNX / 100, fr);
+        int len = Heisoku.removeFoBuild(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX);
+        len = len / 100 + 1;
+        removeFoBuild_setIdx(m_iFY / 100, m_iFX / 100, len);
+        removeFoBuild_setIdx(m_iNY / 100, m_iNX / 100, len);
         if(Station.isValid(si) == 0)
         {
             Traveler.remove_Station(si);
@@ -204,16 +204,16 @@ partial class MainCanvas : Canvas
 
     public void removeFoBuild(int my, int mx)
     {
-        int i, j, md, si;
-        int [] aary = null;
+        int i, len, md, si;
+        int [] ra = null;
         si = Station.searchStIndex_myx(my, mx);
-        aary = Rail.getAllM(my, mx, 0, 32767);
+        ra = Rail.getAllM(my, mx, 0, 32767);
         md = 0;
-        j = 0;
-        for(i = 0; i < aary.Length; i += 1)
+        len = 0;
+        for(i = 0; i < ra.Length; i += 1)
         {
-            md |= Heisoku.removeFoBuild_rail(aary[i]);
-            j = j > Rail.length_cm(aary[i]) / 100 + 1 ? j : Rail.length_cm(aary[i]) / 100 + 1;
+            md |= Heisoku.removeFoBuild_rail(ra[i]);
+            len = len > Rail.length_cm(ra[i]) / 100 + 1 ? len : Rail.length_cm(ra[i]) / 100 + 1;
         }
         if(md == 0)
         {
@@ -223,7 +223,7 @@ partial class MainCanvas : Canvas
         {
             Traveler.remove_Station(si);
         }
-        removeFoBuild_setIdx(my, mx, j);
+        removeFoBuild_setIdx(my, mx, len);
     }
 
     public void removeFoBuild_setIdx(int my, int mx, int s)
@@ -271,28 +271,28 @@ partial class MainCanvas : Canvas
 
     public void renewPassenger(int nt)
     {
-        int ry, rx;
-        int st, sx, hin, oin;
+        int my, mx;
+        int by, bx, hin, oin;
         Block.restore();
         if(nt != 0)
         {
             return;
         }
-        ry = RND_get(m_swa[0]);
-        rx = RND_get(m_swa[1]);
-        st = ry / 8;
-        sx = rx / 8;
-        hin = Block.getHIn(st, sx);
-        oin = Block.getOIn(st, sx);
+        my = RND_get(m_swa[0]);
+        mx = RND_get(m_swa[1]);
+        by = my / 8;
+        bx = mx / 8;
+        hin = Block.getHIn(by, bx);
+        oin = Block.getOIn(by, bx);
         if(hin < 0)
         {
             if(oin < 0 || hin < oin)
             {
-                int tp = getMapTyp(ry, rx);
+                int tp = getMapTyp(my, mx);
                 if(tp >= 24 && tp <= 35)
                 {
-                    setMapTyp(ry, rx, 3);
-                    addMapVal_myx(ry, rx, -2);
+                    setMapTyp(my, mx, 3);
+                    addMapVal_myx(my, mx, -2);
                 }
             }
         }
@@ -300,11 +300,11 @@ partial class MainCanvas : Canvas
         {
             if(hin < 0 || oin < hin)
             {
-                int tp = getMapTyp(ry, rx);
+                int tp = getMapTyp(my, mx);
                 if(tp >= 36 && tp <= 47)
                 {
-                    setMapTyp(ry, rx, 3);
-                    addMapVal_myx(ry, rx, -2);
+                    setMapTyp(my, mx, 3);
+                    addMapVal_myx(my, mx, -2);
                 }
             }
         }
@@ -338,10 +338,10 @@ partial class MainCanvas : Canvas
     public int SPRead(DataInputStream dis, MTP mtp)
     {
         int sz;
-        J_String bfs = null;
+        J_String name = null;
         sz = 0;
-        bfs = null;
-        sz = readDIS(dis, ref bfs) + 1;
+        name = null;
+        sz = readDIS(dis, ref name) + 1;
         if(sz == 1)
         {
             return 0;
@@ -368,7 +368,7 @@ partial class MainCanvas : Canvas
     public int SPWrite(DataOutputStream dos, MTP mtp, int idx)
     {
         int sz, res;
-        int ds = 0;
+        int next = 0;
         res = 0;
         try
         {
@@ -382,7 +382,7 @@ partial class MainCanvas : Canvas
             }
             if(mtp.sw != null)
             {
-                ds = writeDOSAry(dos, mtp.sw, idx);
+                next = writeDOSAry(dos, mtp.sw, idx);
             }
             if(mtp.sdw != null)
             {
@@ -398,7 +398,7 @@ partial class MainCanvas : Canvas
         }
         if(idx >= 0)
         {
-            sz = ds;
+            sz = next;
         }
         else
         {
@@ -531,16 +531,16 @@ partial class MainCanvas : Canvas
     public void takeTrain(int n)
     {
         int si;
-        int [] i_i_i = null;
+        int [] ia = null;
         if(Train.isTestRun(n) != 0)
         {
             return;
         }
-        i_i_i = Traveler.takeTrain(n);
+        ia = Traveler.takeTrain(n);
         si = Form.m_st[Train.m_NF[n]];
-        Station.m_PTM[si] = Station.m_PTM[si] + i_i_i[0];
-        Station.m_PDH[si] = Station.m_PDH[si] + i_i_i[1];
-        Station.m_PDO[si] = Station.m_PDO[si] + i_i_i[2];
+        Station.m_PTM[si] = Station.m_PTM[si] + ia[0];
+        Station.m_PDH[si] = Station.m_PDH[si] + ia[1];
+        Station.m_PDO[si] = Station.m_PDO[si] + ia[2];
         if(Train.getTakeRate(n) > 128)
         {
             Station.m_PDO[si] = 128 - Train.getTakeRate(n);
@@ -937,16 +937,16 @@ partial class MainCanvas : Canvas
 
     public void setTrainStateC(int ti, int fo)
     {
-        J_String fs = null;
+        J_String name = null;
         if(ti != m_iTrainIdx || m_iPutTrainStC == fo)
         {
             return;
         }
         m_bPutTrainStC = 1;
         m_iPutTrainStC = fo;
-        fs = Station.getName(Form.m_st[fo]);
-        TUWnd.acg(m_iWndTrainStateC, 0, fs);
-        TUWnd.m_iaX[m_iWndTrainStateC] = getWidth() - 2 - getFontSize() * fs.getBytes().Length / 2;
+        name = Station.getName(Form.m_st[fo]);
+        TUWnd.acg(m_iWndTrainStateC, 0, name);
+        TUWnd.m_iaX[m_iWndTrainStateC] = getWidth() - 2 - getFontSize() * name.getBytes().Length / 2;
         TUWnd.m_iaY[m_iWndTrainStateC] = getHeight() - getFontSize() * ((m_sba[4] & 3) * 13 + 6) / 6;
     }
 
