@@ -339,8 +339,6 @@ partial class MainCanvas : Canvas
     {
         int sz;
         J_String name = null;
-        sz = 0;
-        name = null;
         sz = readDIS(dis, ref name) + 1;
         if(sz == 1)
         {
@@ -557,13 +555,11 @@ partial class MainCanvas : Canvas
 
     public int writeDOS(DataOutputStream dos, J_String s)
     {
-        int sz;
         sbyte [] sa = null;
         sa = s.getBytes();
         writeDOS(dos, sa);
         dos.writeByte(0);
-        sz = sa.Length + 4;
-        return sz;
+        return sa.Length + 4;
     }
 
     public void writeDOS(DataOutputStream dos, long [] dt)
@@ -620,13 +616,11 @@ partial class MainCanvas : Canvas
 
     public int writeDOSAry(DataOutputStream dos, short [] dt, int idx)
     {
-        int ret;
         if(idx <= 0)
         {
             dos.writeInt(dt.Length * 2);
         }
-        ret = writeDOS(dos, dt, idx);
-        return ret;
+        return writeDOS(dos, dt, idx);
     }
 
     public void writeDOSAry(DataOutputStream dos, sbyte [] dt)
