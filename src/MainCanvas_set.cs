@@ -702,15 +702,15 @@ partial class MainCanvas : Canvas
     {
         if(l < 0)
         {
-            m_sdwa[6] = (int)(int)(m_sdwa[6] - l);
-            m_sdwa[7] = (int)(int)(m_sdwa[7] - l);
-            m_sdwa[8] = (int)(int)(m_sdwa[8] - l);
+            m_sdwa[6] = (int)(m_sdwa[6] - l);
+            m_sdwa[7] = (int)(m_sdwa[7] - l);
+            m_sdwa[8] = (int)(m_sdwa[8] - l);
         }
         else
         {
-            m_sdwa[0] = (int)(int)(m_sdwa[0] + l);
-            m_sdwa[1] = (int)(int)(m_sdwa[1] + l);
-            m_sdwa[2] = (int)(int)(m_sdwa[2] + l);
+            m_sdwa[0] = (int)(m_sdwa[0] + l);
+            m_sdwa[1] = (int)(m_sdwa[1] + l);
+            m_sdwa[2] = (int)(m_sdwa[2] + l);
         }
         setFund(m_la[1] + l);
     }
@@ -771,7 +771,7 @@ partial class MainCanvas : Canvas
         {
             Block.addOP(y / 8, x / 8, -5);
         }
-        Map.m_aTyp[y * m_swa[1] + x] = (sbyte)(sbyte)t;
+        Map.m_aTyp[y * m_swa[1] + x] = (sbyte)t;
         m_sdwaMapIdx[y * m_swa[1] + x] = p;
         addBlockP(y / 8, x / 8, t);
     }
@@ -965,7 +965,7 @@ partial class MainCanvas : Canvas
                     m_iCmdPrm = ra[i];
                     m_iFZ = Rail.getZ(ra[i], m_iFY, m_iFX);
                     m_sdwa[12] = Rail.getZ(ra[i], m_sdwa[13], m_sdwa[14]);
-                    m_sqwCost = TUJLib.getLength((int)m_iFZ, (int)m_iFY, (int)m_iFX, (int)m_sdwa[12], (int)m_sdwa[13], (int)m_sdwa[14]) * 100;
+                    m_sqwCost = TUJLib.getLength(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]) * 100;
                     if(yard != 0)
                     {
                         m_sqwCost = m_sqwCost / 100;
