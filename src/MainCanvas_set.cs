@@ -118,7 +118,7 @@ partial class MainCanvas : Canvas
 
     public void removeRail(byte be, int my, int mx)
     {
-        int i, rt, sy, sx, ty, tx;
+        int i, rt, fy, fx, ty, tx;
         int [] myx = null;
         removeFoBuild(my, mx);
         Bunki.removeM(my, mx, be);
@@ -141,12 +141,12 @@ partial class MainCanvas : Canvas
             {
                 continue;
             }
-            sy = Rail.m_iFY[rt];
-            sx = Rail.m_iFX[rt];
+            fy = Rail.m_iFY[rt];
+            fx = Rail.m_iFX[rt];
             ty = Rail.m_iTY[rt];
             tx = Rail.m_iTX[rt];
             Rail.erase(rt);
-            myx = Sub.getUseMeshRail(sy, sx, ty, tx);
+            myx = Sub.getUseMeshRail(fy, fx, ty, tx);
             for(int j = 0; j < myx.Length; j += 2)
             {
                 removeFoBuild_setIdx_main(myx[j], myx[j + 1]);
