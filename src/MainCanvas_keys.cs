@@ -23,7 +23,7 @@ internal partial class MainCanvas : Canvas
 				repaint();
 			}
 		}
-		int iY,iP,iComType,iBuyCom,iShift,iX;
+		int iY,iP,comp,typ,iShift,iX;
 		iY = TUWnd.m_iaY[m_iWndBuyTrainPrm];
 		iX = TUWnd.m_iaX[m_iWndBuyTrainPrm];
 		iP = (m_iMouseY-iY-getFontSize()/6) / (getFontSize()*13/12);
@@ -62,10 +62,10 @@ internal partial class MainCanvas : Canvas
 			}
 		}
 
-		iBuyCom = m_iBuyTrainS+m_iBuyTrainC;
-		iComType = Train.m_BuyColor[iBuyCom];
+		typ = m_iBuyTrainS+m_iBuyTrainC;
+		comp = Train.m_BuyColor[typ];
 		iShift = (3-m_iBuyTrainP)*8;
-		iComType = ((iComType>>iShift))&0xff;
+		comp = ((comp>>iShift))&0xff;
 
 		if((m_sbaKey[2]&1)==1)
 		{
@@ -73,8 +73,8 @@ internal partial class MainCanvas : Canvas
 			{
 				if(m_iBuyTrainCom>0)
 					m_iBuyTrainCom--;
-			}else if(m_iBuyTrainP<4 && iComType>0){
-				Train.m_BuyColor[iBuyCom]=Train.m_BuyColor[iBuyCom]- (1<<iShift);
+			}else if(m_iBuyTrainP<4 && comp>0){
+				Train.m_BuyColor[typ]=Train.m_BuyColor[typ]- (1<<iShift);
 			}
 			putBuyTrainPrm();
 			repaint();
@@ -85,8 +85,8 @@ internal partial class MainCanvas : Canvas
 			{
 				if(m_iBuyTrainCom<getMaxCompose()-1)
 					m_iBuyTrainCom++;
-			}else if((m_iBuyTrainP)<4 && iComType<255){
-				Train.m_BuyColor[iBuyCom]=Train.m_BuyColor[iBuyCom]+ (1<<iShift);
+			}else if((m_iBuyTrainP)<4 && comp<255){
+				Train.m_BuyColor[typ]=Train.m_BuyColor[typ]+ (1<<iShift);
 			}
 			putBuyTrainPrm();
 			repaint();
@@ -102,7 +102,7 @@ internal partial class MainCanvas : Canvas
 	}
 	public int checkBuyTrainListKey()
 	{
-		int	iTy,iTIdx,iBuyCom,iX;
+		int	iTy,iTIdx,row,iX;
 		int iBcNum = Train.m_swSpecSpeed.Length;
 		if((m_sbaKey[0]&1)==1)
 		{
@@ -162,11 +162,11 @@ internal partial class MainCanvas : Canvas
 				iX = TUWnd.m_iaX[m_iWndBuyTrainList];
 				if(iX< m_iMouseX && m_iMouseX<iX+getFontSize()*58/6)
 				{
-					iBuyCom = (m_iMouseY-iTy-getFontSize()/6) / (getFontSize()*13/12);
-					if(TUWnd.getText(m_iWndBuyTrainList,iBuyCom)!=-1)
+					row = (m_iMouseY-iTy-getFontSize()/6) / (getFontSize()*13/12);
+					if(TUWnd.getText(m_iWndBuyTrainList,row)!=-1)
 					{
 						TUW_Text.swapColor(TUWnd.getText(m_iWndBuyTrainList,m_iBuyTrainC));
-						m_iBuyTrainC = iBuyCom;
+						m_iBuyTrainC = row;
 						TUW_Text.swapColor(TUWnd.getText(m_iWndBuyTrainList,m_iBuyTrainC));
 						repaint();
 					}
@@ -231,20 +231,19 @@ internal partial class MainCanvas : Canvas
 			}
 			repaint();
 		}
-		int iDia,iRet;
+		int iDia,iOff;
 		if(m_bMouseMove!=0)
 		{
 			iDia = getDiaPos_Mouse();
 			if(iDia>=0)
 			{
-				iRet = iDia-m_iDiaPos;
-				iRet = (iRet/m_iDiaPS)*m_iDiaPS;
-				m_iDiaPos += iRet;
+				iOff = iDia-m_iDiaPos;
+				iOff = (iOff/m_iDiaPS)*m_iDiaPS;
+				m_iDiaPos += iOff;
 				repaint();
 			}
 		}
-		iRet = checkWndKey(iWnd,(byte)1);
-		return iRet;
+		return checkWndKey(iWnd,1);
 	}
 
 	public int getDiaPos_Mouse()
@@ -474,24 +473,24 @@ internal partial class MainCanvas : Canvas
 
 	public void constructRail()
 	{
-		extendRail((byte)1);
+		extendRail(1);
 		m_la[6] += m_sqwCost;
 		addFund(-m_sqwCost);
 	}
 
 	public int constructStation(byte yard,int my,int mx,int si)
 	{
-		int si2;
+		int sb;
 		if(my<0 || mx<0)
 			return -1;
-		si2 = Station.addStBuild(yard,my,mx,si,getYM());
-		if(si2==-1)
-			return si2;
+		sb = Station.addStBuild(yard,my,mx,si,getYM());
+		if(sb==-1)
+			return sb;
 
 		if(getMapTyp(my,mx)!=2)
 			buyAssetsL(getLandValue_myx(my,mx));
 
-		setMapTyp(my,mx,23,si2);
+		setMapTyp(my,mx,23,sb);
 		m_la[4] += StBuild.getCost();
 		addFund(-StBuild.getCost());
 		clearGroundID(my,mx);
@@ -505,11 +504,11 @@ internal partial class MainCanvas : Canvas
 		else if(getMapTyp(my,mx-1)==6)
 			mx++;
 
-		Road.add(si2,my,mx,-1,0);
-		Road.add(si2,my,mx,0,-1);
-		Road.add(si2,my,mx,1,0);
-		Road.add(si2,my,mx,0,1);
-		return si2;
+		Road.add(sb,my,mx,-1,0);
+		Road.add(sb,my,mx,0,-1);
+		Road.add(sb,my,mx,1,0);
+		Road.add(sb,my,mx,0,1);
+		return sb;
 	}
 
 	public int constructStation(byte yard,int my,int mx)
@@ -584,7 +583,7 @@ internal partial class MainCanvas : Canvas
 				return -1;
 			}
 		}
-		long	bCost;
+		long	cost;
 		int		iS = (m_sba[17]>=6)?3:2;
 		fob = Heisoku.addFoBuild(yard,ri,fz,fy,fx,tz,ty,tx,si,getYM(),iS);
 
@@ -597,9 +596,9 @@ internal partial class MainCanvas : Canvas
 		}
 		setMapIdx(iM,fob);
 
-		bCost = FoBuild.getCost(fob);
-		m_la[4] += bCost;
-		addFund(-bCost);
+		cost = FoBuild.getCost(fob);
+		m_la[4] += cost;
+		addFund(-cost);
 
 		return fob;
 	}
@@ -620,23 +619,23 @@ internal partial class MainCanvas : Canvas
 
 	public int searchDestinationH(int bf,int bt)
 	{
-		int i,bd;
+		int i,di;
 		for(i=0;i<8;i++)
 		{
-			bd = Block.m_swaDH[bf*8+i];
-			if(bt == Destination.getBI(bd,1))
-				return bd;
+			di = Block.m_swaDH[bf*8+i];
+			if(bt == Destination.getBI(di,1))
+				return di;
 		}
 		return -1;
 	}
 	public int searchDestinationO(int bf,int bt)
 	{
-		int i,bd;
+		int i,di;
 		for(i=0;i<8;i++)
 		{
-			bd = Block.m_swaDO[bf*8+i];
-			if(bt == Destination.getBI(bd,1))
-				return bd;
+			di = Block.m_swaDO[bf*8+i];
+			if(bt == Destination.getBI(di,1))
+				return di;
 		}
 		return -1;
 	}
@@ -646,16 +645,16 @@ internal partial class MainCanvas : Canvas
 		int di;
 		int[] iTrans	= null;
 		int irt			= 0;
-		int[] itr		= null;
+		int[] via		= null;
 		int ir1,ir2,ir3,ir4,ir5,ir6,ir7,ir8,ir9,ir10;
 		int[] iRi;
 		int[] itrt		= null;
 		int mx1,my1,mx2,my2;
 		int cy1,cx1,cy2,cx2,cy3,cx3;
 		int[] ia1;
-		int iSJr,iSJt,iSJpr;
+		int d4,cf,ct;
 		int iSTf,iSTt;
-		int iNSf,iNSt;
+		int d4f,d4t;
 
 		iTrans = createTransferW(0,fmy*100,fmx*100,tmy*100,tmx*100,walk);
 		if(iTrans!=null)
@@ -668,12 +667,12 @@ internal partial class MainCanvas : Canvas
 		int[] iStlf = Station.getStList(fmy,fmx,iRpro);
 		int[] iStlt = Station.getStList(tmy,tmx,iRpro);
 
-		for(int bfi=0;bfi<iStlf.Length;bfi++)
+		for(int i=0;i<iStlf.Length;i++)
 		{
-			for(int bti=0;bti<iStlt.Length;bti++)
+			for(int j=0;j<iStlt.Length;j++)
 			{
-				iSTf = iStlf[bfi];
-				iSTt = iStlt[bti];
+				iSTf = iStlf[i];
+				iSTt = iStlt[j];
 				iRi = Train.searchRoute(iSTf,iSTt);
 				if(iRi==null)
 					continue;
@@ -712,28 +711,28 @@ internal partial class MainCanvas : Canvas
 		}
 		if(car==0)
 			return -1;
-		iNSf = Map.searchRoadNei4(fmy,fmx,0);
-		iNSt = Map.searchRoadNei4(tmy,tmx,0);
-		if(iNSf<0)
+		d4f = Map.searchRoadNei4(fmy,fmx,0);
+		d4t = Map.searchRoadNei4(tmy,tmx,0);
+		if(d4f<0)
 			return -1;
-		if(iNSt<0)
+		if(d4t<0)
 			return -1;
-		my1 = fmy + Sub.getVY4(iNSf);
-		mx1 = fmx + Sub.getVX4(iNSf);
-		my2 = tmy + Sub.getVY4(iNSt);
-		mx2 = tmx + Sub.getVX4(iNSt);
-		itr = Crossing.getViaList(my1,mx1,my2,mx2);
-		if(itr == null)
+		my1 = fmy + Sub.getVY4(d4f);
+		mx1 = fmx + Sub.getVX4(d4f);
+		my2 = tmy + Sub.getVY4(d4t);
+		mx2 = tmx + Sub.getVX4(d4t);
+		via = Crossing.getViaList(my1,mx1,my2,mx2);
+		if(via == null)
 			return -1;
-		iSJr = itr[itr.Length-1];
-		iSJt = itr[1];
-		iSJpr = itr[itr.Length-2];
-		cy1 = Crossing.m_my[iSJt];
-		cx1 = Crossing.m_mx[iSJt];
-		cy2 = Crossing.m_my[iSJpr];
-		cx2 = Crossing.m_mx[iSJpr];
-		cy3 = cy2+Sub.getVY4(iSJr);
-		cx3 = cx2+Sub.getVX4(iSJr);
+		d4 = via[via.Length-1];
+		cf = via[1];
+		ct = via[via.Length-2];
+		cy1 = Crossing.m_my[cf];
+		cx1 = Crossing.m_mx[cf];
+		cy2 = Crossing.m_my[ct];
+		cx2 = Crossing.m_mx[ct];
+		cy3 = cy2+Sub.getVY4(d4);
+		cx3 = cx2+Sub.getVX4(d4);
 
 		ir1 = Route.add(fmy,fmx,my1,mx1);
 		if(ir1<0)
@@ -756,9 +755,9 @@ internal partial class MainCanvas : Canvas
 			return -1;
 		}
 		itrt=new int[0];
-		for(int i=1;i<itr.Length-2;i++)
+		for(int i=1;i<via.Length-2;i++)
 		{
-			irt = Route.add(Crossing.m_my[itr[i]],Crossing.m_mx[itr[i]],Crossing.m_my[itr[i+1]],Crossing.m_mx[itr[i+1]]);
+			irt = Route.add(Crossing.m_my[via[i]],Crossing.m_mx[via[i]],Crossing.m_my[via[i+1]],Crossing.m_mx[via[i+1]]);
 			if(irt<0){
 				Transfer.removeRoute(itrt);
 				Destination.removeTransfer(ir2);
@@ -822,15 +821,14 @@ internal partial class MainCanvas : Canvas
 		itrt[2] = ir5;
 		itrt[3] = ir8;
 		itrt[4] = ir10;
-		di = Destination.add(fmy,fmx,tmy,tmx,itrt);
-		return di;
+		return Destination.add(fmy,fmx,tmy,tmx,itrt);
 	}
 
 	public int createDestination(int f,int t,byte car,byte walk,byte force)
 	{
 		if(f==t || f<0 || t< 0)
 			return -1;
-		return createDestination((int)Building.m_my[f],(int)Building.m_mx[f],(int)Building.m_my[t],(int)Building.m_mx[t],car,walk,force);
+		return createDestination(Building.m_my[f],Building.m_mx[f],Building.m_my[t],Building.m_mx[t],car,walk,force);
 	}
 
 
