@@ -330,9 +330,9 @@ internal partial class MainCanvas : Canvas {
         } else { size = getWidth(); }
 
         byte result;
-        int scr = size; if (scr == 0) { result = 0; } else {
-        if (DJFont.m_iScr == scr) { result = 1; } else {
-        DJFont.m_iScr = scr;
+        if (size == 0) { result = 0; } else {
+        if (DJFont.m_iScr == size) { result = 1; } else {
+        DJFont.m_iScr = size;
         m_fontM = DJFont.getFont(3);
         m_fontS = DJFont.getFont(2);
         m_fontT = DJFont.getFont(1); result = 1; } } return result; }
@@ -357,7 +357,7 @@ internal partial class MainCanvas : Canvas {
                     if (m_swaKey[k] >= 144) {
                         m_swaKey[k] = 128;
                         m_sbaKey[k] = 3; } } } }
-        int result = state; return result; }
+        return state; }
 
     public int m_strlen(sbyte[] a) {
         int len = 0;
@@ -373,11 +373,9 @@ internal partial class MainCanvas : Canvas {
         if (RND_type < 0 || RND_type > 4095) {
             RND_type = RND_type % 4095; }
         RND_count = RND_count + 1;
-        int result;
         int value = (1561650090 - RND_type) / RND_count;
         RND_count = RND_count + n;
-        result = value % n;
-        return result; }
+        return value % n; }
 
     public int abs(int n) {
         int result; if (n > 0) { result = n; } else { result = -n; }
@@ -400,7 +398,7 @@ internal partial class MainCanvas : Canvas {
         else { digits = 12; }
         return digits; }
 
-    public int getKeta(int n) { int digits = getKeta((long)n); return digits; }
+    public int getKeta(int n) { return getKeta((long)n); }
 
     public int getSign(int n) {
         int sign;
@@ -419,7 +417,7 @@ internal partial class MainCanvas : Canvas {
         if ((a & 32) == 32) { count = count + 1; }
         if ((a & 64) == 64) { count = count + 1; }
         if ((a & 128) == 128) { count = count + 1; }
-        int result = count; return result; }
+        return count; }
 
     public int getKetaHex(long n) {
         if (n < 0L) { n = -n; }
@@ -439,7 +437,7 @@ internal partial class MainCanvas : Canvas {
         while (true) { n = n - 1;
             if (n < 0) { break; }
             value = value * 2; }
-        int result = value; return result; }
+        return value; }
 
     public int pow_2_8(int n) {
         int result;
@@ -458,8 +456,7 @@ internal partial class MainCanvas : Canvas {
     public int pow_2_16(int n) {
         float factor = 1.0f;
         if ((n & 1) != 0) { factor = 1.0442737f; }
-        int result = (int)((double)(float)pow_2_8(n / 2) * factor);
-        return result; }
+        return (int)((double)(float)pow_2_8(n / 2) * factor); }
 
     public void setABit(sbyte[] asb, int ib, int d) {
         int idx = ib / 8;
@@ -471,8 +468,7 @@ internal partial class MainCanvas : Canvas {
         sbyte[] a, int off, int len, J_String s
     ) {
         int k;
-        sbyte[] bytes = null;
-        bytes = s.getBytes();
+        sbyte[] bytes = s.getBytes();
         for (k = 0; k < a.Length && len > 0; k = k + 1) {
             if (k < bytes.Length) { a[k + off] = bytes[k]; }
             else { a[k + off] = 0; }
@@ -480,16 +476,14 @@ internal partial class MainCanvas : Canvas {
     }
 
     public void setSByteA(sbyte[] a, J_String s) {
-        J_String copy = new J_String(s);
-        setSByteA(a, 0, 65535, copy); }
+        setSByteA(a, 0, 65535, new J_String(s)); }
 
     public sbyte[] toASBFromABit(sbyte[] asb, int i, int n) {
         int k;
-        sbyte[] bits = null;
-        bits = new sbyte[n * 8];
+        sbyte[] bits = new sbyte[n * 8];
         for (k = 0; k < n; k = k + 1) {
             toASBFromBit(bits, k * 8, asb[k + i]); }
-        sbyte[] result = bits; return result; }
+        return bits; }
 
     public void toASBFromBit(sbyte[] asb, int i, int bt) {
         for (int k = 0; k < 8; k = k + 1) {
@@ -497,15 +491,15 @@ internal partial class MainCanvas : Canvas {
 
     public int toBitFromByte(int bt, int i) {
         int mask = 1 << i;
-        int bit = (bt & mask) / mask; return bit; }
+        return (bt & mask) / mask; }
 
     public J_String toString(sbyte[] a) {
-        J_String str = new J_String(a, 0, m_strlen(a)); return str; }
+        return new J_String(a, 0, m_strlen(a)); }
 
     public static unsafe int openFile(
         sbyte* fn, sbyte* filter
     ) {
-        int result = openFile(fn, filter, 260, 0, 0); return result; }
+        return openFile(fn, filter, 260, 0, 0); }
 
     public readonly J_String m_sCopyData = new J_String();
     public readonly J_String m_sCSV = new J_String();
@@ -585,7 +579,7 @@ internal partial class MainCanvas : Canvas {
 
     public int advanceTrain(int ms) {
         int t, dd, diaTime, form, elapsed, railIdx, next0; int[] counts = null; elapsed = 0;
-        int cost, next1, result;
+        int cost, next1;
         while (elapsed < ms) {
             if (elapsed > 0 && Module1.timeGetTime() - m_dwLastRefresh >= 500) {
                 m_bRepaint = 1;
@@ -629,7 +623,7 @@ internal partial class MainCanvas : Canvas {
                         diaTime = diaTime + 1;
                     } while (dd < 2);
                     if (dd == 4) { diaTime = diaTime - 1; }
-                    Train.m_SP[t] = (int)(m_la[0] % 86400000L - diaTime * 1000 * 60 * 10);
+                    Train.m_SP[t] = (int)(m_la[0] % Sub.MILLSECPERDAY - diaTime * 1000 * 60 * 10);
                     if (dd == 2) { Train.m_SP[t] = Train.m_SP[t] + 570000; }
                     if (dd == 3) { Train.m_SP[t] = Train.m_SP[t] + 300000; }
                     if (Train.m_SP[t] > -30000) {
@@ -652,7 +646,7 @@ internal partial class MainCanvas : Canvas {
         addFund(-cost);
         m_la[8] = m_la[8] + cost;
         m_la[2] = m_la[2] % 300000L;
-        result = elapsed; return result; }
+        return elapsed; }
 
     public void moveRail(int ti, int rb) {
         Train.moveRail(ti, rb ^ 1 << 14);
@@ -667,9 +661,9 @@ internal partial class MainCanvas : Canvas {
     }
 
     public int[] advanceTrain_nextCount(int ms) {
-        int t, step, count, cost; int[] result = null;
+        int t, step, count, cost;
         count = 0;
-        result = new int[Train.size() + 1];
+        int[] result = new int[Train.size() + 1];
         while (ms > 0) {
             step = Train.researchNextCount(ms);
             ms = ms - step;
@@ -708,7 +702,7 @@ internal partial class MainCanvas : Canvas {
                 Train.m_IncomeM[t] = Train.m_IncomeM[t] - cost * step;
                 Train.m_IncomeY[t] = Train.m_IncomeY[t] - cost * step; }
             if (count > 0 || m_la[0] % 10000 == 0) { break; } }
-        int[] resized = TUJLib.arrayresize(result, count + 1); return resized; }
+        return TUJLib.arrayresize(result, count + 1); }
 
     public int advanceTrain_timeRequired(int v, int s) {
         int result; if ((v & 1) == 1) { result = 814587 / s;
@@ -730,7 +724,7 @@ internal partial class MainCanvas : Canvas {
             m_la[5] = m_la[5] + landValue;
             m_la[8] = m_la[8] + (price - landValue);
             addFund(-price); }
-        int[] result = am; return result; }
+        return am; }
 
     public void buyTochi() {
         long value = selectRegion(m_iFY, m_iFX,
@@ -757,8 +751,7 @@ internal partial class MainCanvas : Canvas {
             m_iBuyTrainCom + 1,
             m_iTrainC + m_iTrainS);
         }
-        byte result = ok;
-        return result; }
+        return ok; }
 
     public byte buyTrain_main(int typ, int com, int num) {
         byte ok; int price = Train.getPrice(typ) * com;
@@ -768,16 +761,14 @@ internal partial class MainCanvas : Canvas {
             ok = 1;
         } else {
             ok = 0; }
-        byte result = ok;
-        return result; }
+        return ok; }
 
     public void buyAssetsL(long l) {
         m_la[5] = m_la[5] + l;
         addFund(-l); }
 
     public int getYM() {
-        int ym = m_iBeforeYear * 12 + m_iBeforeMonth - 1;
-        return ym; }
+        return m_iBeforeYear * 12 + m_iBeforeMonth - 1; }
 
     public void sellTrain(int n) {
         int value = Train.getValue(n, getYM());
