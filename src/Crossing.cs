@@ -10,8 +10,6 @@ class Crossing
 	// ※すでに登録されている場合は空き箇所には追加しない。
 	public static int add(int my, int mx)
 	{
-		int r;
-
 		// 登録済みならその値を返す。
 		for (int i=0; i<size(); i++)
 		{
@@ -45,9 +43,8 @@ class Crossing
 		m_mx[n] = (short)mx;
 
 		scanNeighbor(n);
-		r = n;
 
-		return r;
+		return n;
 	}
 
 	// 可変交差点数を返す
@@ -150,41 +147,38 @@ class Crossing
 
 	public static int[] getViaList(int fmy, int fmx, int tmy, int tmx)
 	{
-		int[] fd, td;
-		int[] fr;
+		int[] fc, tc;
+		int[] best;
 		int i, j;
 
-		fd = null;
-		td = null;
+		fc = Map.getCrossingShortest(fmy, fmx);
+		tc = Map.getCrossingShortest(tmy, tmx);
 
-		fd = Map.getCrossingShortest(fmy, fmx);
-		td = Map.getCrossingShortest(tmy, tmx);
-
-		fr = null;
+		best = null;
 		for (i=0; i<2; i++)
 		{
-			if (fd[i]<0) continue;
+			if (fc[i]<0) continue;
 			for (j=0; j<2; j++)
 			{
-				if (td[j]<0) continue;
-				int[] tr = getTimeNeed(fd[i], td[j]);
-				if (tr != null)
+				if (tc[j]<0) continue;
+				int[] via = getTimeNeed(fc[i], tc[j]);
+				if (via != null)
 				{
-					if (fr == null || tr[0] < fr[0])
+					if (best == null || via[0] < best[0])
 					{
-						fr = TUJLib.arrayadd(tr, searchNI(td[j], td[1-j]));
+						best = TUJLib.arrayadd(via, searchNI(tc[j], tc[1-j]));
 					}
 				}
 			}
 		}
 
-		return fr;
+		return best;
 	}
 
 	public static int[] getTimeNeed(int si, int di)
 	{
-		int[] r = null;
-		int[] tN=null, nI=null;
+		int[] r;
+		int[] tN, nI;
 		int i, j, k, m;
 
 		if (size() == 0) return null;	// ガード
@@ -276,8 +270,6 @@ class Crossing
 	//  NI の値と所要時間(NT)を設定していく
 	public static int scanNeighbor_main(int n, int d4)
 	{
-		int r;
-
 		int my = m_my[n];
 		int mx = m_mx[n];
 		int ofs = d4;
@@ -290,8 +282,7 @@ class Crossing
 			if (Map.isRoad(my, mx) == 0)
 			{
 				setNI(n, ofs, -1);
-				r = -1;
-				return r;
+				return -1;
 			}
 
 			// 交差点を見つけた！
@@ -311,8 +302,7 @@ class Crossing
 				setNI(cc, d4, n);
 				setNT(cc, d4, nt);
 
-				r = (cc<<2) | d4;
-				return r;
+				return (cc<<2) | d4;
 			}
 
 			int nei = Map.searchRoadNei4(my, mx, d4);
@@ -332,8 +322,7 @@ class Crossing
 		}
 		// 行き止まり
 		setNI(n, ofs, -1);
-		r = -1;
-		return r;
+		return -1;
 	}
 
 	// 指定されたマスにある交差点 No を返す
@@ -429,10 +418,6 @@ class Crossing
 
 	public static int size()
 	{
-		int r;
-
-		r = m_my.Length;
-
-		return r;
+		return m_my.Length;
 	}
 }
