@@ -3,7 +3,6 @@ internal partial class MainCanvas : Canvas
     public int checkCursorKeyM(int ms)
     {
         int a, b, c, d, f, g, h, i, l;
-        long m, n, o, p;
         if (this.m_sba[5] < 3)
         {
             if ((m_sbaKey[0] & 1) == 1)
@@ -66,44 +65,22 @@ internal partial class MainCanvas : Canvas
                     this.m_bMouseMove = 0;
                     this.m_swa[4] = (short)getMYfromSY(getHeight() - this.m_iMouseY - 1);
                     this.m_swa[5] = (short)getMXfromSX(this.m_iMouseX);
-                    short r, s;
-                    int t, v;
-                    if (this.m_swa[4] > 0)
+                    if (this.m_swa[4] < 0)
                     {
-                        v = this.m_swa[4];
+                        this.m_swa[4] = 0;
                     }
-                    else
+                    if (this.m_swa[5] < 0)
                     {
-                        v = 0;
+                        this.m_swa[5] = 0;
                     }
-                    this.m_swa[4] = (short)v;
-                    if (this.m_swa[5] > 0)
+                    if (this.m_swa[4] > (short)Map.m_my)
                     {
-                        t = this.m_swa[5];
+                        this.m_swa[4] = (short)Map.m_my;
                     }
-                    else
+                    if (this.m_swa[5] > (short)Map.m_mx)
                     {
-                        t = 0;
+                        this.m_swa[5] = (short)Map.m_mx;
                     }
-                    this.m_swa[5] = (short)t;
-                    if (this.m_swa[4] < (short)Map.m_my)
-                    {
-                        s = this.m_swa[4];
-                    }
-                    else
-                    {
-                        s = (short)Map.m_my;
-                    }
-                    this.m_swa[4] = s;
-                    if (this.m_swa[5] < (short)Map.m_mx)
-                    {
-                        r = this.m_swa[5];
-                    }
-                    else
-                    {
-                        r = (short)Map.m_mx;
-                    }
-                    this.m_swa[5] = r;
                 }
                 repaint();
             }
@@ -154,40 +131,20 @@ internal partial class MainCanvas : Canvas
                 this.m_iMsgWait = 0;
                 if (0L > this.m_la[11])
                 {
-                    p = 0L;
+                    this.m_la[11] = 0L;
                 }
-                else
-                {
-                    p = this.m_la[11];
-                }
-                this.m_la[11] = p;
                 if (0L > this.m_la[12])
                 {
-                    o = 0L;
+                    this.m_la[12] = 0L;
                 }
-                else
-                {
-                    o = this.m_la[12];
-                }
-                this.m_la[12] = o;
                 if ((long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L < this.m_la[11])
                 {
-                    n = (long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L;
+                    this.m_la[11] = (long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L;
                 }
-                else
-                {
-                    n = this.m_la[11];
-                }
-                this.m_la[11] = n;
                 if ((long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L < this.m_la[12])
                 {
-                    m = (long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L;
+                    this.m_la[12] = (long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L;
                 }
-                else
-                {
-                    m = this.m_la[12];
-                }
-                this.m_la[12] = m;
                 this.m_la[13] = this.m_la[11];
                 this.m_la[14] = this.m_la[12];
                 this.m_sdwa[15] = (int)(this.m_la[11] / 1000L);
@@ -306,7 +263,6 @@ internal partial class MainCanvas : Canvas
     public int checkCursorKeyR(int ms)
     {
         int a, b, c, d, f, g, h, i, l, m, n;
-        long o, p, r, s, t, v, w, x;
         if (this.m_sba[5] < 3)
         {
             m = 0;
@@ -374,47 +330,27 @@ internal partial class MainCanvas : Canvas
                 if (this.m_sba[5] < 2)
                 {
                     this.m_bMouseMove = 0;
-                    int y, z, am, an, ao;
+                    int ao;
                     int bc = getRYfromSY(getHeight() - this.m_iMouseY - 1);
                     ao = getRXfromSX(this.m_iMouseX);
                     this.m_sdwa[13] = (bc + this.m_swMeshSize / 2) / this.m_swMeshSize * this.m_swMeshSize;
                     this.m_sdwa[14] = (ao + this.m_swMeshSize / 2) / this.m_swMeshSize * this.m_swMeshSize;
-                    if (this.m_sdwa[13] > 0)
+                    if (this.m_sdwa[13] < 0)
                     {
-                        an = this.m_sdwa[13];
+                        this.m_sdwa[13] = 0;
                     }
-                    else
+                    if (this.m_sdwa[14] < 0)
                     {
-                        an = 0;
+                        this.m_sdwa[14] = 0;
                     }
-                    this.m_sdwa[13] = an;
-                    if (this.m_sdwa[14] > 0)
+                    if (this.m_sdwa[13] > Map.getRYMax())
                     {
-                        am = this.m_sdwa[14];
+                        this.m_sdwa[13] = Map.getRYMax();
                     }
-                    else
+                    if (this.m_sdwa[14] > Map.getRXMax())
                     {
-                        am = 0;
+                        this.m_sdwa[14] = Map.getRXMax();
                     }
-                    this.m_sdwa[14] = am;
-                    if (this.m_sdwa[13] < Map.getRYMax())
-                    {
-                        z = this.m_sdwa[13];
-                    }
-                    else
-                    {
-                        z = Map.getRYMax();
-                    }
-                    this.m_sdwa[13] = z;
-                    if (this.m_sdwa[14] < Map.getRXMax())
-                    {
-                        y = this.m_sdwa[14];
-                    }
-                    else
-                    {
-                        y = Map.getRXMax();
-                    }
-                    this.m_sdwa[14] = y;
                 }
                 repaint();
             }
@@ -454,42 +390,22 @@ internal partial class MainCanvas : Canvas
             {
                 this.m_la[13] = this.m_la[13] + b;
                 this.m_la[14] = this.m_la[14] + a;
-                if (this.m_la[13] < Map.m_my * 100 * this.m_swMeshSize * 10)
+                if (this.m_la[13] > Map.m_my * 100 * this.m_swMeshSize * 10)
                 {
-                    x = this.m_la[13];
+                    this.m_la[13] = Map.m_my * 100 * this.m_swMeshSize * 10;
                 }
-                else
+                if (this.m_la[14] > Map.m_mx * 100 * this.m_swMeshSize * 10)
                 {
-                    x = Map.m_my * 100 * this.m_swMeshSize * 10;
+                    this.m_la[14] = Map.m_mx * 100 * this.m_swMeshSize * 10;
                 }
-                this.m_la[13] = x;
-                if (this.m_la[14] < Map.m_mx * 100 * this.m_swMeshSize * 10)
+                if (this.m_la[13] < 0L)
                 {
-                    w = this.m_la[14];
+                    this.m_la[13] = 0L;
                 }
-                else
+                if (this.m_la[14] < 0L)
                 {
-                    w = Map.m_mx * 100 * this.m_swMeshSize * 10;
+                    this.m_la[14] = 0L;
                 }
-                this.m_la[14] = w;
-                if (this.m_la[13] > 0L)
-                {
-                    v = this.m_la[13];
-                }
-                else
-                {
-                    v = 0L;
-                }
-                this.m_la[13] = v;
-                if (this.m_la[14] > 0L)
-                {
-                    t = this.m_la[14];
-                }
-                else
-                {
-                    t = 0L;
-                }
-                this.m_la[14] = t;
                 this.m_la[11] = this.m_la[13];
                 this.m_la[12] = this.m_la[14];
                 this.m_sdwa[15] = (int)(this.m_la[11] / 1000L);
@@ -510,40 +426,20 @@ internal partial class MainCanvas : Canvas
             {
                 if (0L > this.m_la[11])
                 {
-                    s = 0L;
+                    this.m_la[11] = 0L;
                 }
-                else
-                {
-                    s = this.m_la[11];
-                }
-                this.m_la[11] = s;
                 if (0L > this.m_la[12])
                 {
-                    r = 0L;
+                    this.m_la[12] = 0L;
                 }
-                else
-                {
-                    r = this.m_la[12];
-                }
-                this.m_la[12] = r;
                 if ((long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L < this.m_la[11])
                 {
-                    p = (long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L;
+                    this.m_la[11] = (long)this.m_swa[0] * (long)this.m_swMeshSize * 1000L - 1L;
                 }
-                else
-                {
-                    p = this.m_la[11];
-                }
-                this.m_la[11] = p;
                 if ((long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L < this.m_la[12])
                 {
-                    o = (long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L;
+                    this.m_la[12] = (long)this.m_swa[1] * (long)this.m_swMeshSize * 1000L - 1L;
                 }
-                else
-                {
-                    o = this.m_la[12];
-                }
-                this.m_la[12] = o;
                 this.m_swa[4] = (short)(this.m_la[11] / this.m_swMeshSize / 1000L);
                 this.m_swa[5] = (short)(this.m_la[12] / this.m_swMeshSize / 1000L);
                 this.m_sdwa[13] = (int)((this.m_la[11] / 10L / this.m_swMeshSize + 50L) / 100L * 100L);
@@ -731,9 +627,7 @@ internal partial class MainCanvas : Canvas
         if (this.m_bDrive != 0)
         {
             int a = pow_2(this.m_sba[17] - 1);
-            int b, c, d, f, g;
-            int h = pow_2(this.m_sba[3] - 1);
-            ms *= h;
+            ms *= pow_2(this.m_sba[3] - 1);
             if ((m_sbaKey[0] & 1) == 1)
             {
                 this.m_iDriveMaxSpeed += ms * 2;
@@ -751,28 +645,18 @@ internal partial class MainCanvas : Canvas
             if (m_sbaKey[2] > 0)
             {
                 this.m_iDriveHandle += ms * 2;
-                if (this.m_iDriveHandle < a * 2000)
+                if (this.m_iDriveHandle > a * 2000)
                 {
-                    f = this.m_iDriveHandle;
+                    this.m_iDriveHandle = a * 2000;
                 }
-                else
-                {
-                    f = a * 2000;
-                }
-                this.m_iDriveHandle = f;
             }
             else if (m_sbaKey[3] > 0)
             {
                 this.m_iDriveHandle -= ms * 2;
-                if (this.m_iDriveHandle > a * -2000)
+                if (this.m_iDriveHandle < a * -2000)
                 {
-                    d = this.m_iDriveHandle;
+                    this.m_iDriveHandle = a * -2000;
                 }
-                else
-                {
-                    d = a * -2000;
-                }
-                this.m_iDriveHandle = d;
             }
             else
             {
@@ -785,34 +669,23 @@ internal partial class MainCanvas : Canvas
                 {
                     i = abs(this.m_iDriveHandle);
                 }
-                g = i;
-                this.m_iDriveHandle -= g * getSign(this.m_iDriveHandle);
+                this.m_iDriveHandle -= i * getSign(this.m_iDriveHandle);
             }
             if (abs(this.m_iDriveHandle) == a * 2000 && this.m_iDriveSpeed > a * 100)
             {
                 this.m_iDriveSpeed -= ms;
-                if (this.m_iDriveSpeed > a * 100)
+                if (this.m_iDriveSpeed < a * 100)
                 {
-                    c = this.m_iDriveSpeed;
+                    this.m_iDriveSpeed = a * 100;
                 }
-                else
-                {
-                    c = a * 100;
-                }
-                this.m_iDriveSpeed = c;
             }
             if (m_sbaKey[4] > 0)
             {
                 this.m_iDriveSpeed -= ms * 4;
-                if (this.m_iDriveSpeed > 0)
+                if (this.m_iDriveSpeed < 0)
                 {
-                    b = this.m_iDriveSpeed;
+                    this.m_iDriveSpeed = 0;
                 }
-                else
-                {
-                    b = 0;
-                }
-                this.m_iDriveSpeed = b;
             }
         }
         else
