@@ -2,7 +2,7 @@ internal partial class MainCanvas : Canvas
 {
     public int checkCursorKeyM(int ms)
     {
-        int a, b, c, d, f, g, h, i, l;
+        int dx, dy, r, min, max, cx, cy, top, idx;
         if (this.m_sba[5] < 3)
         {
             if ((m_sbaKey[0] & 1) == 1)
@@ -23,9 +23,9 @@ internal partial class MainCanvas : Canvas
                 if (this.m_swa[4] > 0)
                 {
                     this.m_swa[4] = (short)(this.m_swa[4] - 1);
-                    i = this.m_sba[4] & 3;
-                    i = i * (getFontSize() * 2);
-                    if (getCursorY(this.m_swa[4]) < i + getFontSize())
+                    top = this.m_sba[4] & 3;
+                    top = top * (getFontSize() * 2);
+                    if (getCursorY(this.m_swa[4]) < top + getFontSize())
                     {
                         this.m_sdwa[15] = this.m_sdwa[15] - 100;
                     }
@@ -94,40 +94,40 @@ internal partial class MainCanvas : Canvas
         }
         else
         {
-            b = 0;
-            a = 0;
+            dy = 0;
+            dx = 0;
             if (m_sbaKey[0] > 0)
             {
-                b = b - (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
-                a = a - (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
+                dy = dy - (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
+                dx = dx - (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
                 this.m_iMsgWait = 0;
                 repaint();
             }
             if (m_sbaKey[1] > 0)
             {
-                b = b + (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
-                a = a + (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
+                dy = dy + (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
+                dx = dx + (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
                 this.m_iMsgWait = 0;
                 repaint();
             }
             if (m_sbaKey[2] > 0)
             {
-                b = b - (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
-                a = a + (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
+                dy = dy - (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
+                dx = dx + (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
                 this.m_iMsgWait = 0;
                 repaint();
             }
             if (m_sbaKey[3] > 0)
             {
-                b = b + (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
-                a = a - (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
+                dy = dy + (int)((float)(this.m_swa[2] * ms) * (double)get3DVX() * 50d);
+                dx = dx - (int)((float)(this.m_swa[2] * ms) * (double)get3DVY() * 50d);
                 this.m_iMsgWait = 0;
                 repaint();
             }
-            if (b != 0 || a != 0)
+            if (dy != 0 || dx != 0)
             {
-                this.m_la[11] = this.m_la[11] + b;
-                this.m_la[12] = this.m_la[12] + a;
+                this.m_la[11] = this.m_la[11] + dy;
+                this.m_la[12] = this.m_la[12] + dx;
                 this.m_iMsgWait = 0;
                 if (0L > this.m_la[11])
                 {
@@ -164,18 +164,18 @@ internal partial class MainCanvas : Canvas
         {
             if (Module1.GetKeyState(16) < 0)
             {
-                h = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 5 * 100 / this.m_iBlockSize;
-                g = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 5 * 100 / this.m_iBlockSize;
+                cy = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 5 * 100 / this.m_iBlockSize;
+                cx = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 5 * 100 / this.m_iBlockSize;
             }
             else
             {
-                h = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 100 / this.m_iBlockSize;
-                g = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 100 / this.m_iBlockSize;
+                cy = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 100 / this.m_iBlockSize;
+                cx = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 100 / this.m_iBlockSize;
             }
-            if (this.m_sdwa[15] != h || this.m_sdwa[16] != g)
+            if (this.m_sdwa[15] != cy || this.m_sdwa[16] != cx)
             {
-                this.m_sdwa[15] = h;
-                this.m_sdwa[16] = g;
+                this.m_sdwa[15] = cy;
+                this.m_sdwa[16] = cx;
                 repaint();
             }
         }
@@ -193,50 +193,50 @@ internal partial class MainCanvas : Canvas
         }
         if (this.m_bRailTyp != 0)
         {
-            f = 19;
-            d = 11;
+            max = 19;
+            min = 11;
             if (isPlugin(7) != 0)
             {
-                f = 100;
-                d = 3;
+                max = 100;
+                min = 3;
             }
             if ((m_sbaKey[6] & 1) == 1)
             {
                 this.m_iRailTyp--;
-                if (this.m_iRailTyp < d)
+                if (this.m_iRailTyp < min)
                 {
-                    this.m_iRailTyp = f;
+                    this.m_iRailTyp = max;
                 }
                 repaint();
             }
             if ((m_sbaKey[7] & 1) == 1)
             {
                 this.m_iRailTyp++;
-                if (this.m_iRailTyp > f)
+                if (this.m_iRailTyp > max)
                 {
-                    this.m_iRailTyp = d;
+                    this.m_iRailTyp = min;
                 }
                 repaint();
             }
             if (isMouseClickL() != 0)
             {
-                l = TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
-                if (l == 0)
+                idx = TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
+                if (idx == 0)
                 {
                     this.m_iRailTyp--;
-                    if (this.m_iRailTyp < d)
+                    if (this.m_iRailTyp < min)
                     {
-                        this.m_iRailTyp = f;
+                        this.m_iRailTyp = max;
                     }
                     repaint();
                     return 0;
                 }
-                if (l == 1)
+                if (idx == 1)
                 {
                     this.m_iRailTyp++;
-                    if (this.m_iRailTyp > f)
+                    if (this.m_iRailTyp > max)
                     {
-                        this.m_iRailTyp = d;
+                        this.m_iRailTyp = min;
                     }
                     repaint();
                     return 0;
@@ -246,33 +246,33 @@ internal partial class MainCanvas : Canvas
         if (m_sbaKey[4] == 1 || isMouseClickL() != 0)
         {
             this.m_iMsgWait = 0;
-            c = 1;
+            r = 1;
         }
         else if (m_sbaKey[5] == 1 || this.m_iMouseR == 1)
         {
             this.m_iMsgWait = 0;
-            c = -1;
+            r = -1;
         }
         else
         {
             checkFunctionKey(ms);
-            c = 0;
+            r = 0;
         }
-        return c;
+        return r;
     }
     public int checkCursorKeyR(int ms)
     {
-        int a, b, c, d, f, g, h, i, l, m, n;
+        int dx, dy, r, min, max, top, cx, cy, idx;
         if (this.m_sba[5] < 3)
         {
-            m = 0;
-            l = 0;
+            dy = 0;
+            dx = 0;
             if ((m_sbaKey[0] & 1) == 1)
             {
                 if (this.m_sdwa[13] + this.m_swMeshSize <= Map.getRYMax())
                 {
                     this.m_sdwa[13] = this.m_sdwa[13] + this.m_swMeshSize;
-                    m = this.m_swMeshSize;
+                    dy = this.m_swMeshSize;
                     if (getSYfromRY(this.m_sdwa[13]) >= getHeight() - getFontSize() - this.m_iBlockSize)
                     {
                         this.m_sdwa[15] = this.m_sdwa[15] + this.m_swMeshSize;
@@ -286,11 +286,11 @@ internal partial class MainCanvas : Canvas
                 if (this.m_sdwa[13] > 0)
                 {
                     this.m_sdwa[13] = this.m_sdwa[13] - this.m_swMeshSize;
-                    m = -this.m_swMeshSize;
-                    g = this.m_sba[4] & 3;
-                    g = g * (getFontSize() * 2 * 13);
-                    g = g / 12;
-                    if (getSYfromRY(this.m_sdwa[13]) < g + getFontSize())
+                    dy = -this.m_swMeshSize;
+                    top = this.m_sba[4] & 3;
+                    top = top * (getFontSize() * 2 * 13);
+                    top = top / 12;
+                    if (getSYfromRY(this.m_sdwa[13]) < top + getFontSize())
                     {
                         this.m_sdwa[15] = this.m_sdwa[15] - this.m_swMeshSize;
                     }
@@ -303,7 +303,7 @@ internal partial class MainCanvas : Canvas
                 if (this.m_sdwa[14] > 0)
                 {
                     this.m_sdwa[14] = this.m_sdwa[14] - this.m_swMeshSize;
-                    l = -this.m_swMeshSize;
+                    dx = -this.m_swMeshSize;
                     if (getSXfromRX(this.m_sdwa[14]) < this.m_iBlockSize)
                     {
                         this.m_sdwa[16] = this.m_sdwa[16] - this.m_swMeshSize;
@@ -317,7 +317,7 @@ internal partial class MainCanvas : Canvas
                 if (this.m_sdwa[14] + this.m_swMeshSize / 2 < Map.getRXMax())
                 {
                     this.m_sdwa[14] = this.m_sdwa[14] + this.m_swMeshSize;
-                    l = this.m_swMeshSize;
+                    dx = this.m_swMeshSize;
                     if (getSXfromRX(this.m_sdwa[14]) > getWidth() - this.m_iBlockSize * 2)
                     {
                         this.m_sdwa[16] = this.m_sdwa[16] + this.m_swMeshSize;
@@ -330,11 +330,10 @@ internal partial class MainCanvas : Canvas
                 if (this.m_sba[5] < 2)
                 {
                     this.m_bMouseMove = 0;
-                    int ao;
-                    int bc = getRYfromSY(getHeight() - this.m_iMouseY - 1);
-                    ao = getRXfromSX(this.m_iMouseX);
-                    this.m_sdwa[13] = (bc + this.m_swMeshSize / 2) / this.m_swMeshSize * this.m_swMeshSize;
-                    this.m_sdwa[14] = (ao + this.m_swMeshSize / 2) / this.m_swMeshSize * this.m_swMeshSize;
+                    int ry = getRYfromSY(getHeight() - this.m_iMouseY - 1);
+                    int rx = getRXfromSX(this.m_iMouseX);
+                    this.m_sdwa[13] = (ry + this.m_swMeshSize / 2) / this.m_swMeshSize * this.m_swMeshSize;
+                    this.m_sdwa[14] = (rx + this.m_swMeshSize / 2) / this.m_swMeshSize * this.m_swMeshSize;
                     if (this.m_sdwa[13] < 0)
                     {
                         this.m_sdwa[13] = 0;
@@ -356,7 +355,7 @@ internal partial class MainCanvas : Canvas
             }
             this.m_swa[4] = (short)(this.m_sdwa[13] / this.m_swMeshSize);
             this.m_swa[5] = (short)(this.m_sdwa[14] / this.m_swMeshSize);
-            if (m != 0 || l != 0)
+            if (dy != 0 || dx != 0)
             {
                 this.m_la[11] = (long)this.m_swa[4] * (long)this.m_swMeshSize * 1000L;
                 this.m_la[12] = (long)this.m_swa[5] * (long)this.m_swMeshSize * 1000L;
@@ -364,32 +363,32 @@ internal partial class MainCanvas : Canvas
         }
         else
         {
-            b = 0;
-            a = 0;
+            dy = 0;
+            dx = 0;
             if (m_sbaKey[0] > 0)
             {
-                b = (int)(b + (float)(-this.m_swa[2] * ms) * (double)get3DVY() * 100d);
-                a = (int)(a + (float)(-this.m_swa[2] * ms) * (double)get3DVX() * 100d);
+                dy = (int)(dy + (float)(-this.m_swa[2] * ms) * (double)get3DVY() * 100d);
+                dx = (int)(dx + (float)(-this.m_swa[2] * ms) * (double)get3DVX() * 100d);
             }
             if (m_sbaKey[1] > 0)
             {
-                b = (int)(b + (float)(this.m_swa[2] * ms) * (double)get3DVY() * 100d);
-                a = (int)(a + (float)(this.m_swa[2] * ms) * (double)get3DVX() * 100d);
+                dy = (int)(dy + (float)(this.m_swa[2] * ms) * (double)get3DVY() * 100d);
+                dx = (int)(dx + (float)(this.m_swa[2] * ms) * (double)get3DVX() * 100d);
             }
             if (m_sbaKey[2] > 0)
             {
-                b = (int)(b + (float)(-this.m_swa[2] * ms) * (double)get3DVX() * 100d);
-                a = (int)(a + (float)(this.m_swa[2] * ms) * (double)get3DVY() * 100d);
+                dy = (int)(dy + (float)(-this.m_swa[2] * ms) * (double)get3DVX() * 100d);
+                dx = (int)(dx + (float)(this.m_swa[2] * ms) * (double)get3DVY() * 100d);
             }
             if (m_sbaKey[3] > 0)
             {
-                b = (int)(b + (float)(this.m_swa[2] * ms) * (double)get3DVX() * 100d);
-                a = (int)(a + (float)(-this.m_swa[2] * ms) * (double)get3DVY() * 100d);
+                dy = (int)(dy + (float)(this.m_swa[2] * ms) * (double)get3DVX() * 100d);
+                dx = (int)(dx + (float)(-this.m_swa[2] * ms) * (double)get3DVY() * 100d);
             }
-            if (b != 0 || a != 0)
+            if (dy != 0 || dx != 0)
             {
-                this.m_la[13] = this.m_la[13] + b;
-                this.m_la[14] = this.m_la[14] + a;
+                this.m_la[13] = this.m_la[13] + dy;
+                this.m_la[14] = this.m_la[14] + dx;
                 if (this.m_la[13] > Map.m_my * 100 * this.m_swMeshSize * 10)
                 {
                     this.m_la[13] = Map.m_my * 100 * this.m_swMeshSize * 10;
@@ -450,18 +449,18 @@ internal partial class MainCanvas : Canvas
         {
             if (Module1.GetKeyState(16) < 0)
             {
-                i = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 5 * 100 / this.m_iBlockSize;
-                h = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 5 * 100 / this.m_iBlockSize;
+                cy = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 5 * 100 / this.m_iBlockSize;
+                cx = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 5 * 100 / this.m_iBlockSize;
             }
             else
             {
-                i = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 100 / this.m_iBlockSize;
-                h = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 100 / this.m_iBlockSize;
+                cy = this.m_iMouseLRCY + (this.m_iMouseY - this.m_iMouseLY) * 100 / this.m_iBlockSize;
+                cx = this.m_iMouseLRCX + (this.m_iMouseLX - this.m_iMouseX) * 100 / this.m_iBlockSize;
             }
-            if (this.m_sdwa[15] != i || this.m_sdwa[16] != h)
+            if (this.m_sdwa[15] != cy || this.m_sdwa[16] != cx)
             {
-                this.m_sdwa[15] = i;
-                this.m_sdwa[16] = h;
+                this.m_sdwa[15] = cy;
+                this.m_sdwa[16] = cx;
                 repaint();
             }
         }
@@ -480,50 +479,50 @@ internal partial class MainCanvas : Canvas
         this.m_sdwa[12] = Map.getZ(this.m_swa[4], this.m_swa[5]);
         if (this.m_bRailTyp != 0)
         {
-            f = 19;
-            d = 11;
+            max = 19;
+            min = 11;
             if (isPlugin(7) != 0)
             {
-                f = 100;
-                d = 3;
+                max = 100;
+                min = 3;
             }
             if ((m_sbaKey[6] & 1) == 1)
             {
                 this.m_iRailTyp--;
-                if (this.m_iRailTyp < d)
+                if (this.m_iRailTyp < min)
                 {
-                    this.m_iRailTyp = f;
+                    this.m_iRailTyp = max;
                 }
                 repaint();
             }
             if ((m_sbaKey[7] & 1) == 1)
             {
                 this.m_iRailTyp++;
-                if (this.m_iRailTyp > f)
+                if (this.m_iRailTyp > max)
                 {
-                    this.m_iRailTyp = d;
+                    this.m_iRailTyp = min;
                 }
                 repaint();
             }
             if (isMouseClickL() != 0)
             {
-                n = TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
-                if (n == 0)
+                idx = TUWnd2.searchTextIndex(this.m_iWndRailTyp, this.m_iMouseY, this.m_iMouseX);
+                if (idx == 0)
                 {
                     this.m_iRailTyp--;
-                    if (this.m_iRailTyp < d)
+                    if (this.m_iRailTyp < min)
                     {
-                        this.m_iRailTyp = f;
+                        this.m_iRailTyp = max;
                     }
                     repaint();
                     return 0;
                 }
-                if (n == 1)
+                if (idx == 1)
                 {
                     this.m_iRailTyp++;
-                    if (this.m_iRailTyp > f)
+                    if (this.m_iRailTyp > max)
                     {
-                        this.m_iRailTyp = d;
+                        this.m_iRailTyp = min;
                     }
                     repaint();
                     return 0;
@@ -533,19 +532,19 @@ internal partial class MainCanvas : Canvas
         if (m_sbaKey[4] == 1 || isMouseClickL() != 0)
         {
             this.m_iMsgWait = 0;
-            c = 1;
+            r = 1;
         }
         else if (m_sbaKey[5] == 1 || this.m_iMouseR == 1)
         {
             this.m_iMsgWait = 0;
-            c = -1;
+            r = -1;
         }
         else
         {
             checkFunctionKey(ms);
-            c = 0;
+            r = 0;
         }
-        return c;
+        return r;
     }
     public void checkFunctionKey(int ms)
     {
@@ -626,7 +625,7 @@ internal partial class MainCanvas : Canvas
         }
         if (this.m_bDrive != 0)
         {
-            int a = pow_2(this.m_sba[17] - 1);
+            int scale = pow_2(this.m_sba[17] - 1);
             ms *= pow_2(this.m_sba[3] - 1);
             if ((m_sbaKey[0] & 1) == 1)
             {
@@ -645,38 +644,38 @@ internal partial class MainCanvas : Canvas
             if (m_sbaKey[2] > 0)
             {
                 this.m_iDriveHandle += ms * 2;
-                if (this.m_iDriveHandle > a * 2000)
+                if (this.m_iDriveHandle > scale * 2000)
                 {
-                    this.m_iDriveHandle = a * 2000;
+                    this.m_iDriveHandle = scale * 2000;
                 }
             }
             else if (m_sbaKey[3] > 0)
             {
                 this.m_iDriveHandle -= ms * 2;
-                if (this.m_iDriveHandle < a * -2000)
+                if (this.m_iDriveHandle < scale * -2000)
                 {
-                    this.m_iDriveHandle = a * -2000;
+                    this.m_iDriveHandle = scale * -2000;
                 }
             }
             else
             {
-                int i;
+                int step;
                 if (ms < abs(this.m_iDriveHandle))
                 {
-                    i = ms;
+                    step = ms;
                 }
                 else
                 {
-                    i = abs(this.m_iDriveHandle);
+                    step = abs(this.m_iDriveHandle);
                 }
-                this.m_iDriveHandle -= i * getSign(this.m_iDriveHandle);
+                this.m_iDriveHandle -= step * getSign(this.m_iDriveHandle);
             }
-            if (abs(this.m_iDriveHandle) == a * 2000 && this.m_iDriveSpeed > a * 100)
+            if (abs(this.m_iDriveHandle) == scale * 2000 && this.m_iDriveSpeed > scale * 100)
             {
                 this.m_iDriveSpeed -= ms;
-                if (this.m_iDriveSpeed < a * 100)
+                if (this.m_iDriveSpeed < scale * 100)
                 {
-                    this.m_iDriveSpeed = a * 100;
+                    this.m_iDriveSpeed = scale * 100;
                 }
             }
             if (m_sbaKey[4] > 0)
@@ -692,9 +691,9 @@ internal partial class MainCanvas : Canvas
         {
             if ((m_sbaKey[18] & 1) == 1)
             {
-                short l = this.m_swa[3];
+                short old = this.m_swa[3];
                 this.m_swa[3] = (short)(this.m_swa[3] + 1);
-                if (l >= 360)
+                if (old >= 360)
                 {
                     this.m_swa[3] = 0;
                 }
@@ -702,9 +701,9 @@ internal partial class MainCanvas : Canvas
             }
             if ((m_sbaKey[19] & 1) == 1)
             {
-                short m = this.m_swa[3];
+                short old = this.m_swa[3];
                 this.m_swa[3] = (short)(this.m_swa[3] - 1);
-                if (m == 0)
+                if (old == 0)
                 {
                     this.m_swa[3] = (short)(this.m_swa[3] + 360);
                 }
@@ -723,14 +722,14 @@ internal partial class MainCanvas : Canvas
     }
     public int checkTrainListKey()
     {
-        int a, b, c;
-        int d = Train.m_max;
+        int r, row, sx;
+        int n = Train.m_max;
         if ((m_sbaKey[0] & 1) == 1)
         {
             TUW_Text.swapColor(TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC));
-            int g = this.m_iTrainC;
+            int old = this.m_iTrainC;
             this.m_iTrainC--;
-            if (g == 0)
+            if (old == 0)
             {
                 this.m_iTrainC = 0;
                 if (this.m_iTrainS > 0)
@@ -749,7 +748,7 @@ internal partial class MainCanvas : Canvas
             if (TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC) == -1)
             {
                 this.m_iTrainC--;
-                if (this.m_iTrainS + this.m_iTrainC < d - 1)
+                if (this.m_iTrainS + this.m_iTrainC < n - 1)
                 {
                     this.m_iTrainS++;
                     putTrainList();
@@ -768,25 +767,25 @@ internal partial class MainCanvas : Canvas
         }
         if (m_sbaKey[4] == 1 || isMouseClickL() != 0)
         {
-            a = 1;
+            r = 1;
         }
         else if (m_sbaKey[5] == 1 || this.m_iMouseR == 1)
         {
-            a = -1;
+            r = -1;
         }
         else
         {
             if (this.m_bMouseMove != 0)
             {
-                int f = TUWnd.m_iaY[this.m_iWndTrainList];
-                c = TUWnd.m_iaX[this.m_iWndTrainList];
-                if (c < this.m_iMouseX && this.m_iMouseX < c + getFontSize() * 58 / 6)
+                int sy = TUWnd.m_iaY[this.m_iWndTrainList];
+                sx = TUWnd.m_iaX[this.m_iWndTrainList];
+                if (sx < this.m_iMouseX && this.m_iMouseX < sx + getFontSize() * 58 / 6)
                 {
-                    b = (this.m_iMouseY - f - getFontSize() / 6) / (getFontSize() * 13 / 12);
-                    if (TUWnd.getText(this.m_iWndTrainList, b) != -1)
+                    row = (this.m_iMouseY - sy - getFontSize() / 6) / (getFontSize() * 13 / 12);
+                    if (TUWnd.getText(this.m_iWndTrainList, row) != -1)
                     {
                         TUW_Text.swapColor(TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC));
-                        this.m_iTrainC = b;
+                        this.m_iTrainC = row;
                         TUW_Text.swapColor(TUWnd.getText(this.m_iWndTrainList, this.m_iTrainC));
                         repaint();
                     }
@@ -805,15 +804,15 @@ internal partial class MainCanvas : Canvas
             while (this.m_iMouseWheel < 0)
             {
                 this.m_iMouseWheel++;
-                if (this.m_iTrainS < d - 6)
+                if (this.m_iTrainS < n - 6)
                 {
                     this.m_iTrainS++;
                     putTrainList();
                 }
                 repaint();
             }
-            a = 0;
+            r = 0;
         }
-        return a;
+        return r;
     }
 }
