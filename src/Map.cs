@@ -59,8 +59,7 @@ class Map
 	// 交差点の最短距離を返す
 	public static int[] getCrossingShortest(int my, int mx)
 	{
-		int [] dist = null;
-		dist = new int[2];
+		int [] dist = new int[2];
 
 		dist[0] = getPrm(my, mx, 0);
 		dist[1] = getPrm(my, mx, 1);
@@ -115,9 +114,8 @@ class Map
 	// 道路マス単体の次の d4 を得る
 	public static int [] getRoadNext(int d4)
 	{
-		int[] r = null;
+		int[] r = new int[2];
 
-		r = new int[2];
 		if (d4 == 0)
 		{
 			r[0] =  64;
@@ -175,25 +173,21 @@ class Map
 	//  交差点での方向は考えず、道路の方向 or 逆順の方向を返す。
 	public static int getRoadNextD360(int my, int mx, int d)
 	{
-		int r;
 		int rd = getRoadD(my, mx);
 
-		r = rd + TUJLib.diffAngle360(d, rd) / 91 * 180;
-		return r;
+		return rd + TUJLib.diffAngle360(d, rd) / 91 * 180;
 	}
 
 	// my/mx のマスの現在地 d4 からの次の進行方向(d4)を返す
 	public static int getRoadNextD4(int my, int mx, int d4)
 	{
-		int r;
 		int nd4 = searchRoadNei4(my, mx, 0);		// 道路'から'探す
 
 		if (nd4 == ((d4 + 2) & 3))
 		{
 			nd4 = searchRoadNei4(my, mx, nd4+1);
 		}
-		r = nd4;
-		return r;
+		return nd4;
 	}
 
 	// indexに対応する交差点に接続する方向(Crossing.NIの値)が
@@ -245,9 +239,7 @@ class Map
 	// 道路マス my/mx から ty/tx への次の進行方向を得る
 	public static int[] getRoadRTYX(int my, int mx, int ty, int tx)
 	{
-		int []r=null;
-
-		r = getRoadNext(ty-my, tx-mx);
+		int []r = getRoadNext(ty-my, tx-mx);
 		r[0] += my * m_ms;
 		r[1] += mx * m_ms;
 		return r;
@@ -255,9 +247,7 @@ class Map
 
 	public static int[] getRoadRTYX(int my, int mx, int d4)
 	{
-		int []r=null;
-
-		r = getRoadNext(d4);
+		int []r = getRoadNext(d4);
 		r[0] += my * m_ms;
 		r[1] += mx * m_ms;
 		return r;
@@ -266,15 +256,13 @@ class Map
 	// my/mx のマスの現在地 d4 からの次の方向(d4)と対応する RY/RXを返す
 	public static int[] getRoadNextRYX(int my, int mx, int d4)
 	{
-		int [] r;
 		int nd4 = getRoadD4(my, mx, 0);
 
 		if (nd4 == ((d4 + 2) & 3))
 		{
 			nd4 = getRoadD4(my, mx, nd4+1);
 		}
-		r = getRoadRTYX(my, mx, nd4);
-		return r;
+		return getRoadRTYX(my, mx, nd4);
 	}
 
 	public static int getTyp(int my, int mx)
@@ -301,14 +289,12 @@ class Map
 
 	public static int getRYMax()
 	{
-		int r = (m_my) * m_ms;
-		return r;
+		return m_my * m_ms;
 	}
 
 	public static int getRXMax()
 	{
-		int r = (m_mx) * m_ms;
-		return r;
+		return m_mx * m_ms;
 	}
 
 	// gy/gx の高さレベルを返す
@@ -407,9 +393,7 @@ class Map
 
 	public static byte isHouse(int my, int mx)
 	{
-		byte r = isHouse(getTyp(my, mx));
-
-		return r;
+		return isHouse(getTyp(my, mx));
 	}
 
 	public static byte  isHouse(int type)
@@ -430,9 +414,7 @@ class Map
 
 	public static byte  isOffice(int my, int mx)
 	{
-		byte r = isOffice(getTyp(my, mx));
-
-		return r;
+		return isOffice(getTyp(my, mx));
 	}
 
 	public static byte  isOffice(int type)
@@ -496,9 +478,7 @@ class Map
 
 	public static byte isRoadCross(int my, int mx)
 	{
-		byte r;
-		r = isRoadCross(m_aTyp[my*m_mx+mx]);
-		return r;
+		return isRoadCross(m_aTyp[my*m_mx+mx]);
 	}
 
 	// my/mx から d4.. 方向に上下左右の道路があったら、その方向を返す。
@@ -551,16 +531,16 @@ class Map
 	{
 		if (ci < 0) return;
 
-		int dn4 = d4 * 90;
+		int d360 = d4 * 90;
 		do
 		{
 			my += Sub.getVY4(d4);
 			mx += Sub.getVX4(d4);
 
-			dn4 = getRoadNextD360(my, mx, dn4);
+			d360 = getRoadNextD360(my, mx, d360);
 			d4 = getRoadNextD4(my, mx, d4);
 
-			setRoadCrossing(my, mx, dn4, ci);
+			setRoadCrossing(my, mx, d360, ci);
 		}
 		while (d4 >= 0 && isRoadCross(my, mx)==0);
 	}
