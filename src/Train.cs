@@ -54,8 +54,7 @@
             clearDia(ti);
 
             m_rs[ti] = Train_rs.add(rc, -1, gym);
-            int rs;
-            for(rs = m_rs[ti]; rs != -1; rs = Train_rs.m_ac[rs * 2 + 1])
+            for(int rs = m_rs[ti]; rs != -1; rs = Train_rs.m_ac[rs * 2 + 1])
                 m_re[ti] = (short)rs;
 
             setNonPlacement(ti);
@@ -403,16 +402,14 @@
 
         public static int getAcceleration(int n)			//care lookAt
         {
-            int _t = m_timesc;
-
-            return _t * _t / 1000000;
+            return m_timesc * m_timesc / 1000000;
         }
 
         public static long getArriveDT(int n, int i)
         {
             int dt = getDiaAr(n, i) - getDiaAr(n);
             while(dt < 0)
-                dt += 86400000;
+                dt += Sub.MILLSECPERDAY;
 
             return m_lLastMS[n] + dt;
         }
@@ -497,8 +494,7 @@
 
         public static int[] getMYX(int n, int p)
         {
-            int[] yx = null;
-            yx = getRYX(n, p);
+            int[] yx = getRYX(n, p);
 
             yx[0] = yx[0] / 100;
             yx[1] = yx[1] / 100;
@@ -814,18 +810,16 @@
             m_n[ti] = -1;
         }
 
-        public static int[] searchLeaveSt(int si)
+        public static int[] searchLeaveSt(int fo)
         {
-            int[] ret = null;
-
-            ret = new int[0];
+            int[] ret = new int[0];
 
             for(int i = 0; i < size(); i++)
             {
                 if(isService(i) == 0)
                     continue;
 
-                if(si != m_NF[i])
+                if(fo != m_NF[i])
                     continue;
 
                 if(m_NP[i] <= 0 && m_SP[i] == 0)
@@ -966,9 +960,7 @@
 
         public static int[] searchIndex_syx(int sy, int sx)
         {
-            int[] rsa = null;
-
-            rsa = Train_rs.searchIndex_syx(sy, sx);
+            int[] rsa = Train_rs.searchIndex_syx(sy, sx);
 
             for(int i = 0; i < rsa.Length; i++)
                 rsa[i] = fromTRS(rsa[i]);
@@ -976,14 +968,14 @@
             return rsa;
         }
 
-        public static int searchIndex_rs(int st)
+        public static int searchIndex_rs(int rs)
         {
-            if(st < 0)
+            if(rs < 0)
                 return -1;
 
             for(int i = 0; i < size(); i++)
             {
-                if(isValid(i) != 0 && m_rs[i] == st)
+                if(isValid(i) != 0 && m_rs[i] == rs)
                     return i;
             }
 
@@ -1033,13 +1025,13 @@
 
         public static byte setRail(int n, int z, int y, int x, int w, int v)
         {
-            int r = Rail.getRB_rzyxwv(z, y, x, w, v);
-            if(r < 0)
+            int rb = Rail.getRB_rzyxwv(z, y, x, w, v);
+            if(rb < 0)
                 return 0;
-            int i = r & 16383;
+            int ri = rb & 16383;
 
-            Heisoku.setTI_Rail(i, n);
-            Train_rs.setTrain(m_rs[n], r, y, x);
+            Heisoku.setTI_Rail(ri, n);
+            Train_rs.setTrain(m_rs[n], rb, y, x);
             m_SP[n] = 0;
             m_iPassenger[n] = 0;
             searchForm(n);
@@ -1056,11 +1048,11 @@
             return m_n.Length;
         }
 
-        public static int toIndex(int a)
+        public static int toIndex(int tn)
         {
             for(int i = 0; i < size(); i++)
             {
-                if(m_n[i] == a)
+                if(m_n[i] == tn)
                     return i;
             }
 
