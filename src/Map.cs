@@ -59,12 +59,12 @@ class Map
 	// 交差点の最短距離を返す
 	public static int[] getCrossingShortest(int my, int mx)
 	{
-		int [] dist = new int[2];
+		int [] ends = new int[2];
 
-		dist[0] = getPrm(my, mx, 0);
-		dist[1] = getPrm(my, mx, 1);
+		ends[0] = getPrm(my, mx, 0);
+		ends[1] = getPrm(my, mx, 1);
 
-		return dist;
+		return ends;
 	}
 
 	// 道路マス単体の道路進行方向を0-179で返す
