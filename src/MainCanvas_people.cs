@@ -19,12 +19,12 @@ partial class MainCanvas : Canvas
                 p = Traveler.m_swNP[n];
                 yen += p * (120 + (abs(Station.m_y[s0] - Station.m_y[si]) + abs(Station.m_x[s0] - Station.m_x[si])) / 5L);
                 Train.m_iPassenger[t] -= p;
-                Traveler.getOff(n, (int)(m_la[0] % 86400000));
+                Traveler.getOff(n, (int)(m_la[0] % Sub.MILLSECPERDAY));
             }
             else if (s0 == si)
             {
                 Train.m_iPassenger[t] -= Traveler.m_swNP[n];
-                Traveler.m_sdwMS[n] = (int)(m_la[0] % 86400000);
+                Traveler.m_sdwMS[n] = (int)(m_la[0] % Sub.MILLSECPERDAY);
             }
         }
         if (yen == 0) return;
