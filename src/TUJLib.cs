@@ -8,11 +8,9 @@ class TUJLib
 
     public static int getSign(int n)
     {
-        int r;
-        if (n > 0) r = 1;
-        else if (n < 0) r = -1;
-        else r = 0;
-        return r;
+        if (n > 0) return 1;
+        else if (n < 0) return -1;
+        else return 0;
     }
 
     public static int getSign(float f)
