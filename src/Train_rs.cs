@@ -58,7 +58,7 @@ class Train_rs
     // 端が線路の終わりを越えると、前の端のいる線路へ続く方へ移る。最後の端が出た閉塞は、ほかの端がいなければ空ける
     public static int advance(int re, long l, int ti)
     {
-        int rs = getSI(re), c, e, a, i;
+        int rs = getSI(re), c, e, a, h, i;
         int[] left = new int[0];
         if (l > m_arp[rs * 2])
             l = m_arp[rs * 2];
@@ -80,10 +80,10 @@ class Train_rs
         }
         for (i = 0; i < left.Length; i++)
         {
-            a = Rail.m_iHS[left[i] & 16383];
-            for (e = rs * 2; e >= 0 && Rail.m_iHS[m_ari[e] & 16383] != a; e = (e & 1) == 0 ? e + 1 : m_ac[e] * 2)
+            h = Rail.m_iHS[left[i] & 16383];
+            for (e = rs * 2; e >= 0 && Rail.m_iHS[m_ari[e] & 16383] != h; e = (e & 1) == 0 ? e + 1 : m_ac[e] * 2)
                 ;
-            if (e < 0 && Heisoku.m_ti[a] == ti)
+            if (e < 0 && Heisoku.m_ti[h] == ti)
                 Heisoku.setTI_Rail(left[i], -1);
         }
         return m_arp[rs * 2] == 0 ? 1 : 0;
