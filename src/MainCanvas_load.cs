@@ -126,7 +126,7 @@ partial class MainCanvas : Canvas
                     continue;
                 }
                 if (a[0] == 0) {
-                    constructStation((byte)0, a[1], a[2]);
+                    constructStation(0, a[1], a[2]);
                 } else {
                     constructFoBuild((byte)(a[0] - 1), a[1], a[2], a[3], a[4], a[5], a[6]);
                 }

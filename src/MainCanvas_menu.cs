@@ -437,7 +437,7 @@ partial class MainCanvas : Canvas
             case CMD_TSELL: selectRegion(m_iFY, m_iFX, m_swa[4], m_swa[5], -2); break;
             case CMD_RREMOVE:
                 // 範囲の地上と高架、それぞれ 20。範囲にホームがあれば 1000
-                m_sqwCost = (getRailListM(0, 0, (byte)1).Length > 0 ? 20 : 0) + (getRailListM(1, 32767, (byte)1).Length > 0 ? 20 : 0);
+                m_sqwCost = (getRailListM(0, 0, 1).Length > 0 ? 20 : 0) + (getRailListM(1, 32767, 1).Length > 0 ? 20 : 0);
                 for (i = System.Math.Min(m_iFY, m_swa[4]); i <= System.Math.Max(m_iFY, m_swa[4]); i++)
                 {
                     for (j = System.Math.Min(m_iFX, m_swa[5]); j <= System.Math.Max(m_iFX, m_swa[5]); j++)
@@ -446,8 +446,8 @@ partial class MainCanvas : Canvas
                     }
                 }
                 break;
-            case CMD_FORM: renewCostForm((byte)0); break;
-            case CMD_YARD: renewCostForm((byte)1); break;
+            case CMD_FORM: renewCostForm(0); break;
+            case CMD_YARD: renewCostForm(1); break;
             case CMD_STREMOVE: renewCostRForm(); break;
             }
             return;
@@ -585,16 +585,16 @@ partial class MainCanvas : Canvas
             break;
         case CMD_RREMOVE:
             // 範囲 (始めのメッシュからカーソルのメッシュ) の地上の線路、次に高架の線路を取り除く
-            m_iaRailList = getRailListM(0, 0, (byte)1);
-            if (m_iaRailList.Length > 0) { removeRail((byte)0, (byte)1); }
-            m_iaRailList = getRailListM(1, 32767, (byte)1);
-            if (m_iaRailList.Length > 0) { removeRail((byte)1, (byte)1); }
+            m_iaRailList = getRailListM(0, 0, 1);
+            if (m_iaRailList.Length > 0) { removeRail(0, 1); }
+            m_iaRailList = getRailListM(1, 32767, 1);
+            if (m_iaRailList.Length > 0) { removeRail(1, 1); }
             m_iFY = -1;
             break;
         case CMD_RTYPE: changeRail(); break;
         case CMD_STBUILD: constructStation(); break;
-        case CMD_FORM: constructFoBuild((byte)0); m_iFY = -1; break;
-        case CMD_YARD: constructFoBuild((byte)1); m_iFY = -1; break;
+        case CMD_FORM: constructFoBuild(0); m_iFY = -1; break;
+        case CMD_YARD: constructFoBuild(1); m_iFY = -1; break;
         case CMD_STREMOVE:
             if (m_iFY == -1)
             {

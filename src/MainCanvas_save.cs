@@ -348,7 +348,7 @@ partial class MainCanvas : Canvas
             repaint();
             return;
         }
-        r = checkWndKey(m_iWndTitleLogin, (byte)0);
+        r = checkWndKey(m_iWndTitleLogin, 0);
         if (r > 0)
         {
             imeOn(toString(r == 1 ? LoginID : LoginPass), r - 1);

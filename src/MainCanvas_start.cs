@@ -114,7 +114,7 @@ partial class MainCanvas : Canvas
         }
         else
         {
-            r = checkWndKey(m_iWndTitleHajime, (byte)0);
+            r = checkWndKey(m_iWndTitleHajime, 0);
             if (r == 3)
             {
                 if (startGame_load() != 0)
@@ -210,7 +210,7 @@ partial class MainCanvas : Canvas
             }
             develop();
             renewPassenger(f);
-            renewDestination((byte)0);
+            renewDestination(0);
         }
         Calendar c = Calendar.getInstance();
         c.setTimeInMillis(m_la[0]);
