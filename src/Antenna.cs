@@ -168,8 +168,8 @@ class Antenna
 	{
 		m_t = TUJLib.arrayresize(m_t, n, (sbyte)-1);
 		m_z = TUJLib.arrayresize(m_z, n);
-		m_y = TUJLib.acd(m_y, n);
-		m_x = TUJLib.acd(m_x, n);
+		m_y = TUJLib.arrayresize(m_y, n);
+		m_x = TUJLib.arrayresize(m_x, n);
 	}
 
 	// アンテナの検索

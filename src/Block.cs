@@ -96,7 +96,7 @@ class Block
         return -1;
     }
 
-    public static void eraseDestiantion(int di)
+    public static void eraseDestination(int di)
     {
         int i;
         for (i = 0; i < m_swaDH.Length; i++)

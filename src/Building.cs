@@ -13,7 +13,7 @@ class Building
         m_type = TUJLib.arrayresize(m_type, n, (sbyte)-1);
         m_my = TUJLib.arrayresize(m_my, n);
         m_mx = TUJLib.arrayresize(m_mx, n);
-        m_id = TUJLib.acd(m_id, n);
+        m_id = TUJLib.arrayresize(m_id, n);
     }
 
     public static int size() { return m_type.Length; }

@@ -19,7 +19,7 @@ class Bunki
         m_sbaDia = TUJLib.arrayresize(m_sbaDia, n * 18);
         m_z = TUJLib.arrayresize(m_z, n);
         m_y = TUJLib.arrayresize(m_y, n, -1);
-        m_x = TUJLib.acd(m_x, n);
+        m_x = TUJLib.arrayresize(m_x, n);
         m_my = TUJLib.arrayresize(m_my, n);
         m_mx = TUJLib.arrayresize(m_mx, n);
     }

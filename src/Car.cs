@@ -323,11 +323,11 @@ class Car
         m_sbDTI = TUJLib.arrayresize(m_sbDTI, n);
         m_sbTRI = TUJLib.arrayresize(m_sbTRI, n);
         m_swNP = TUJLib.arrayresize(m_swNP, n);
-        m_fy = TUJLib.acd(m_fy, n);
-        m_fx = TUJLib.acd(m_fx, n);
-        m_ty = TUJLib.acd(m_ty, n);
-        m_tx = TUJLib.acd(m_tx, n);
-        m_SP = TUJLib.acd(m_SP, n);
+        m_fy = TUJLib.arrayresize(m_fy, n);
+        m_fx = TUJLib.arrayresize(m_fx, n);
+        m_ty = TUJLib.arrayresize(m_ty, n);
+        m_tx = TUJLib.arrayresize(m_tx, n);
+        m_SP = TUJLib.arrayresize(m_SP, n);
         m_RP = TUJLib.arrayresize(m_RP, n);
     }
 

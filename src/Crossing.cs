@@ -151,8 +151,8 @@ class Crossing
 		int[] best;
 		int i, j;
 
-		fc = Map.getCrossingShortest(fmy, fmx);
-		tc = Map.getCrossingShortest(tmy, tmx);
+		fc = Map.getRoadCrossings(fmy, fmx);
+		tc = Map.getRoadCrossings(tmy, tmx);
 
 		best = null;
 		for (i=0; i<2; i++)

@@ -20,11 +20,11 @@ class FoBuild
         m_fo = TUJLib.arrayresize(m_fo, n);
         m_ri = TUJLib.arrayresize(m_ri, n);
         m_fz = TUJLib.arrayresize(m_fz, n);
-        m_fy = TUJLib.acd(m_fy, n);
-        m_fx = TUJLib.acd(m_fx, n);
+        m_fy = TUJLib.arrayresize(m_fy, n);
+        m_fx = TUJLib.arrayresize(m_fx, n);
         m_tz = TUJLib.arrayresize(m_tz, n);
-        m_ty = TUJLib.acd(m_ty, n);
-        m_tx = TUJLib.acd(m_tx, n);
+        m_ty = TUJLib.arrayresize(m_ty, n);
+        m_tx = TUJLib.arrayresize(m_tx, n);
         m_gym = TUJLib.arrayresize(m_gym, n);
     }
 

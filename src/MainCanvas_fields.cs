@@ -337,7 +337,7 @@ internal partial class MainCanvas : Canvas {
         m_fontS = DJFont.getFont(2);
         m_fontT = DJFont.getFont(1); result = 1; } } return result; }
 
-    public int m_scanKey(int ms) {
+    public int scanKey(int ms) {
         int k, step;
         int state = getKeypadState();
         for (k = 0; k < 20; k = k + 1) {
@@ -359,7 +359,7 @@ internal partial class MainCanvas : Canvas {
                         m_sbaKey[k] = 3; } } } }
         return state; }
 
-    public int m_strlen(sbyte[] a) {
+    public int strlen(sbyte[] a) {
         int len = 0;
         while (len < a.Length) {
             if (a[len] == 0) { return len; }
@@ -494,7 +494,7 @@ internal partial class MainCanvas : Canvas {
         return (bt & mask) / mask; }
 
     public J_String toString(sbyte[] a) {
-        return new J_String(a, 0, m_strlen(a)); }
+        return new J_String(a, 0, strlen(a)); }
 
     public static unsafe int openFile(
         sbyte* fn, sbyte* filter

@@ -1025,7 +1025,7 @@ internal partial class MainCanvas : Canvas {
         }
         else {
             Destination.del(di);
-            Block.eraseDestiantion(di);
+            Block.eraseDestination(di);
             flag = 1;
         }
         return flag;

@@ -30,7 +30,7 @@ partial class MainCanvas : Canvas
     // ファイルを全部読む (0 終わり)
     public unsafe sbyte[] readFile(sbyte* fn)
     {
-        uint size = m_GetFileSize(fn);
+        uint size = getFileSize(fn);
         sbyte[] sb = new sbyte[size + 1];
         uint n = 0;
         // GENERIC_READ, OPEN_EXISTING, FILE_ATTRIBUTE_NORMAL

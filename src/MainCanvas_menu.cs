@@ -809,7 +809,7 @@ partial class MainCanvas : Canvas
             s.op_AdditionAssignment("km/h 費用");
             LongToFundString(ref a, getRailCost(100, m_iRailTyp), 1);
             s.op_AdditionAssignment(a);
-            TUWnd.acg(m_iWndRailTyp, 2, s);
+            TUWnd.setStringFit(m_iWndRailTyp, 2, s);
             TUWnd2.put(m_iWndRailTyp);
         }
         if (m_iCmdNow != 0)
@@ -910,7 +910,7 @@ partial class MainCanvas : Canvas
                 LongToFundString(ref a, (long)m_sdwa[k] - m_sdwa[k + 6], 13);
                 s.op_AdditionAssignment(a);
             }
-            TUWnd.acg(w, i + 1, s);
+            TUWnd.setStringFit(w, i + 1, s);
         }
     }
 
@@ -927,7 +927,7 @@ partial class MainCanvas : Canvas
             while (s.length() < 8) { s.op_AdditionAssignment(" "); }
             LongToFundString(ref a, Train.getPrice(t), 11);
             s.op_AdditionAssignment(a);
-            TUWnd.acg(m_iWndBuyTrainList, i, s);
+            TUWnd.setStringFit(m_iWndBuyTrainList, i, s);
         }
     }
 
@@ -950,7 +950,7 @@ partial class MainCanvas : Canvas
                 s.op_AdditionAssignment(" " + Train.m_sSpecName[Train.m_Typ[t]] + " ×" + Train.m_rc[t]);
                 if (Train.isNonPlacement(t) != 0) { s.op_AdditionAssignment(" 未配置"); }
             }
-            TUWnd.acg(m_iWndTrainList, i, s);
+            TUWnd.setStringFit(m_iWndTrainList, i, s);
         }
     }
 
@@ -962,21 +962,21 @@ partial class MainCanvas : Canvas
         J_String a = null;
         long[] v = { Train.m_IncomeD[t], Train.m_IncomeM[t], Train.m_IncomeY[t] };
         IntToString(ref a, Train.m_n[t] + 1, 2, 48);
-        TUWnd.acg(m_iWndTrainPrm, 0, new J_String("No." + a + " " + Train.m_sSpecName[Train.m_Typ[t]] + " ×" + Train.m_rc[t]));
-        TUWnd.acg(m_iWndTrainPrm, 1, new J_String("最高 " + Train.getMaxSP_km(t) / 10 + "km/h"));
-        TUWnd.acg(m_iWndTrainPrm, 2, new J_String("乗客 " + Train.getTakeP(t) + "/" + Train.getCapacity(t)));
+        TUWnd.setStringFit(m_iWndTrainPrm, 0, new J_String("No." + a + " " + Train.m_sSpecName[Train.m_Typ[t]] + " ×" + Train.m_rc[t]));
+        TUWnd.setStringFit(m_iWndTrainPrm, 1, new J_String("最高 " + Train.getMaxSP_km(t) / 10 + "km/h"));
+        TUWnd.setStringFit(m_iWndTrainPrm, 2, new J_String("乗客 " + Train.getTakeP(t) + "/" + Train.getCapacity(t)));
         for (i = 0; i < 3; i++)
         {
             s = new J_String(i == 0 ? "収入" : "    ");
             s.op_AdditionAssignment(m_saPeriod[i]);
             LongToFundString(ref a, v[i] / 300000, 12);    // 走行費 (m_la[2]) と同じ 1/300000 の単位
             s.op_AdditionAssignment(a);
-            TUWnd.acg(m_iWndTrainPrm, i + 3, s);
+            TUWnd.setStringFit(m_iWndTrainPrm, i + 3, s);
         }
         s = new J_String("");
         if (Train.isNonPlacement(t) != 0) { s = new J_String("未配置"); }
         else if (Train.m_NF[t] >= 0) { s = new J_String("次 "); s.op_AdditionAssignment(Station.getName(Form.m_st[Train.m_NF[t]])); }
-        TUWnd.acg(m_iWndTrainPrm, 6, s);
+        TUWnd.setStringFit(m_iWndTrainPrm, 6, s);
     }
 
     // ダイヤの帯: a[off..off+143] (10 分ごと) を値の色で、2 段 (0〜12 時、12〜24 時)。m_iDiaPos に枠と時刻
@@ -1008,8 +1008,8 @@ partial class MainCanvas : Canvas
     {
         J_String s = new J_String("ホーム ");
         s.op_AdditionAssignment(FoBuild.getFormTotalLength(m_iIdx) / 200 + "両");
-        TUWnd.acg(w, 0, s);
-        TUWnd.acg(w, 1, new J_String(m_saDD[Form.m_DD[m_iIdx * 144 + m_iDiaPos]]));
+        TUWnd.setStringFit(w, 0, s);
+        TUWnd.setStringFit(w, 1, new J_String(m_saDD[Form.m_DD[m_iIdx * 144 + m_iDiaPos]]));
     }
 
     // 駅の名前を窓 w に、乗客 (今月、先月) を利用の頁に、住宅と事業所の伸びを発展の頁に
@@ -1018,18 +1018,18 @@ partial class MainCanvas : Canvas
         J_String a = null;
         if (Station.isValid(si) == 0)
         {
-            TUWnd.acg(w, 0, new J_String(""));
+            TUWnd.setStringFit(w, 0, new J_String(""));
             return;
         }
-        TUWnd.acg(w, 0, Station.getName(si));
+        TUWnd.setStringFit(w, 0, Station.getName(si));
         IntToString(ref a, Station.m_PTM[si], 7, 32);
-        TUWnd.acg(m_iWndStationWait, 0, new J_String("今月 " + a + "人"));
+        TUWnd.setStringFit(m_iWndStationWait, 0, new J_String("今月 " + a + "人"));
         IntToString(ref a, Station.m_PLM[si], 7, 32);
-        TUWnd.acg(m_iWndStationWait, 1, new J_String("先月 " + a + "人"));
+        TUWnd.setStringFit(m_iWndStationWait, 1, new J_String("先月 " + a + "人"));
         IntToString(ref a, Station.m_PDH[si], 7, 32);
-        TUWnd.acg(m_iWndStationState, 0, new J_String("住宅  " + a));
+        TUWnd.setStringFit(m_iWndStationState, 0, new J_String("住宅  " + a));
         IntToString(ref a, Station.m_PDO[si], 7, 32);
-        TUWnd.acg(m_iWndStationState, 1, new J_String("事業所" + a));
+        TUWnd.setStringFit(m_iWndStationState, 1, new J_String("事業所" + a));
     }
 
     // 行き先 di の出発と行先 (メッシュの Y, X)

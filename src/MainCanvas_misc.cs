@@ -228,7 +228,7 @@ internal partial class MainCanvas : Canvas
 		m_sXML.op_Assign( sXML );
 	}
 
-	public unsafe uint m_GetFileSize( sbyte* fn )
+	public unsafe uint getFileSize( sbyte* fn )
 	{
 		// GENERIC_READ, OPEN_EXISTING, FILE_ATTRIBUTE_NORMAL
 		void* h = Module1.CreateFileA( fn, 0x80000000u, 0u, null, 3u, 0x80u, null );

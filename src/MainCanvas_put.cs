@@ -1092,10 +1092,10 @@ partial class MainCanvas : Canvas
             return;
         }
         IntToString(ref s, Traveler.m_swNP[n], 1, 48);
-        TUWnd.acg(m_iWndTravelerPrm, 0, new J_String("歩行者 " + s + "人"));
-        TUWnd.acg(m_iWndTravelerPrm, 1, getDestinationString(Traveler.m_swDI[n], 0));
-        TUWnd.acg(m_iWndTravelerPrm, 2, getDestinationString(Traveler.m_swDI[n], 1));
-        TUWnd.acg(m_iWndTravelerPrm, 3, new J_String(Destination.isTrain(Traveler.m_swDI[n]) != 0 ? "電車で行く" : "歩いて行く"));
+        TUWnd.setStringFit(m_iWndTravelerPrm, 0, new J_String("歩行者 " + s + "人"));
+        TUWnd.setStringFit(m_iWndTravelerPrm, 1, getDestinationString(Traveler.m_swDI[n], 0));
+        TUWnd.setStringFit(m_iWndTravelerPrm, 2, getDestinationString(Traveler.m_swDI[n], 1));
+        TUWnd.setStringFit(m_iWndTravelerPrm, 3, new J_String(Destination.isTrain(Traveler.m_swDI[n]) != 0 ? "電車で行く" : "歩いて行く"));
     }
 
     public void putCarPrm()
@@ -1107,9 +1107,9 @@ partial class MainCanvas : Canvas
             return;
         }
         IntToString(ref s, Car.m_swNP[n], 1, 48);
-        TUWnd.acg(m_iWndCarPrm, 0, new J_String("車 " + s + "人"));
-        TUWnd.acg(m_iWndCarPrm, 1, getDestinationString(Car.m_swDI[n], 0));
-        TUWnd.acg(m_iWndCarPrm, 2, getDestinationString(Car.m_swDI[n], 1));
+        TUWnd.setStringFit(m_iWndCarPrm, 0, new J_String("車 " + s + "人"));
+        TUWnd.setStringFit(m_iWndCarPrm, 1, getDestinationString(Car.m_swDI[n], 0));
+        TUWnd.setStringFit(m_iWndCarPrm, 2, getDestinationString(Car.m_swDI[n], 1));
     }
 
     public int getMainHeight()

@@ -315,7 +315,7 @@ partial class MainCanvas : Canvas
         }
         if (r == 3)
         {
-            if (m_strlen(LoginID) == 0)
+            if (strlen(LoginID) == 0)
             {
                 s = new J_String("タイトルでログインしてください");
             }
@@ -366,13 +366,13 @@ partial class MainCanvas : Canvas
         int i;
         J_String s = new J_String("ID         ");
         s.op_AdditionAssignment(toString(LoginID));
-        TUWnd.acg(m_iWndTitleLogin, 0, s);
+        TUWnd.setStringFit(m_iWndTitleLogin, 0, s);
         s = new J_String("パスワード ");
-        for (i = m_strlen(LoginPass); i > 0; i--)
+        for (i = strlen(LoginPass); i > 0; i--)
         {
             s.op_AdditionAssignment("*");
         }
-        TUWnd.acg(m_iWndTitleLogin, 1, s);
+        TUWnd.setStringFit(m_iWndTitleLogin, 1, s);
     }
 
     // ホストの文字入力 (processIMEEvent) で来た文字を n 0 ログイン ID、1 パスワードへ

@@ -939,7 +939,7 @@ partial class MainCanvas : Canvas
         m_bPutTrainStC = 1;
         m_iPutTrainStC = fo;
         name = Station.getName(Form.m_st[fo]);
-        TUWnd.acg(m_iWndTrainStateC, 0, name);
+        TUWnd.setStringFit(m_iWndTrainStateC, 0, name);
         TUWnd.m_iaX[m_iWndTrainStateC] = getWidth() - 2 - getFontSize() * name.getBytes().Length / 2;
         TUWnd.m_iaY[m_iWndTrainStateC] = getHeight() - getFontSize() * ((m_sba[4] & 3) * 13 + 6) / 6;
     }

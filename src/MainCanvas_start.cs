@@ -91,7 +91,7 @@ partial class MainCanvas : Canvas
     public void nextTimer(int ms)
     {
         int r;
-        m_scanKey(ms);
+        scanKey(ms);
         if (m_iState == 13)
         {
             newGameState();
@@ -123,7 +123,7 @@ partial class MainCanvas : Canvas
                 }
                 else
                 {
-                    TUWnd.acg(m_iWndTitleHajime, 2, new J_String("続きから始める (セーブがありません)"));
+                    TUWnd.setStringFit(m_iWndTitleHajime, 2, new J_String("続きから始める (セーブがありません)"));
                     repaint();
                 }
             }

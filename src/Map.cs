@@ -56,8 +56,8 @@ class Map
 		System.GC.Collect();
 	}
 
-	// 交差点の最短距離を返す
-	public static int[] getCrossingShortest(int my, int mx)
+	// 道路マスの両端の交差点を返す
+	public static int[] getRoadCrossings(int my, int mx)
 	{
 		int [] ends = new int[2];
 

@@ -17,11 +17,11 @@ class Rail
     {
         m_typ = TUJLib.arrayresize(m_typ, n, (sbyte)-1);
         m_iFZ = TUJLib.arrayresize(m_iFZ, n);
-        m_iFY = TUJLib.acd(m_iFY, n);
-        m_iFX = TUJLib.acd(m_iFX, n);
+        m_iFY = TUJLib.arrayresize(m_iFY, n);
+        m_iFX = TUJLib.arrayresize(m_iFX, n);
         m_iTZ = TUJLib.arrayresize(m_iTZ, n);
-        m_iTY = TUJLib.acd(m_iTY, n);
-        m_iTX = TUJLib.acd(m_iTX, n);
+        m_iTY = TUJLib.arrayresize(m_iTY, n);
+        m_iTX = TUJLib.arrayresize(m_iTX, n);
         m_iHS = TUJLib.arrayresize(m_iHS, n, (short)-1);
         m_iSS = TUJLib.arrayresize(m_iSS, n, (short)-1);
         m_iSE = TUJLib.arrayresize(m_iSE, n, (short)-1);

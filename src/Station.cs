@@ -14,10 +14,10 @@ class Station
     {
         m_y = TUJLib.arrayresize(m_y, n, (short)-1);
         m_x = TUJLib.arrayresize(m_x, n);
-        m_PDH = TUJLib.acd(m_PDH, n);
-        m_PDO = TUJLib.acd(m_PDO, n);
-        m_PLM = TUJLib.acd(m_PLM, n);
-        m_PTM = TUJLib.acd(m_PTM, n);
+        m_PDH = TUJLib.arrayresize(m_PDH, n);
+        m_PDO = TUJLib.arrayresize(m_PDO, n);
+        m_PLM = TUJLib.arrayresize(m_PLM, n);
+        m_PTM = TUJLib.arrayresize(m_PTM, n);
         m_sName = TUJLib.arrayresize(m_sName, n * 16);
     }
 

@@ -19,16 +19,11 @@ class TUJLib
     }
 
     // 配列の長さを変える(増えた所は 0)
-    public static int[] acd(int[] a, int n)
+    public static int[] arrayresize(int[] a, int n)
     {
         int[] r = new int[n];
         if (a != null) System.Array.Copy(a, r, a.Length < n ? a.Length : n);
         return r;
-    }
-
-    public static int[] arrayresize(int[] a, int n)
-    {
-        return acd(a, n);
     }
 
     public static long[] arrayresize(long[] a, int n)
@@ -72,7 +67,7 @@ class TUJLib
     public static int[] arrayresize(int[] a, int n, int v)
     {
         int l = a == null ? 0 : a.Length;
-        int[] r = acd(a, n);
+        int[] r = arrayresize(a, n);
         for (int i = l; i < n; i++) r[i] = v;
         return r;
     }
@@ -80,7 +75,7 @@ class TUJLib
     public static int[] arrayadd(int[] a, int v)
     {
         int l = a == null ? 0 : a.Length;
-        int[] r = acd(a, l + 1);
+        int[] r = arrayresize(a, l + 1);
         r[l] = v;
         return r;
     }
@@ -96,8 +91,8 @@ class TUJLib
     public static int[] arrayadd(int[] a, int[] b)
     {
         int l = a == null ? 0 : a.Length;
-        if (b == null) return acd(a, l);
-        int[] r = acd(a, l + b.Length);
+        if (b == null) return arrayresize(a, l);
+        int[] r = arrayresize(a, l + b.Length);
         System.Array.Copy(b, 0, r, l, b.Length);
         return r;
     }

@@ -63,7 +63,7 @@ class TUWnd
     }
 
     // 文字列を替え、窓の大きさを合わせる
-    public static void acg(int w, int i, J_String s)
+    public static void setStringFit(int w, int i, J_String s)
     {
         setString(w, i, s);
         TUWnd2._wm_size_main(w, m_iaFH[w]);

@@ -698,18 +698,18 @@
             m_NF = TUJLib.arrayresize(m_NF, i);
             m_NP = TUJLib.arrayresize(m_NP, i);
 
-            m_SP = TUJLib.acd(m_SP, i);
+            m_SP = TUJLib.arrayresize(m_SP, i);
             m_lLastMS = TUJLib.arrayresize(m_lLastMS, i);
 
             m_Typ = TUJLib.arrayresize(m_Typ, i);
-            m_Clr = TUJLib.acd(m_Clr, i);
+            m_Clr = TUJLib.arrayresize(m_Clr, i);
             m_IncomeD = TUJLib.arrayresize(m_IncomeD, i);
             m_IncomeM = TUJLib.arrayresize(m_IncomeM, i);
             m_IncomeY = TUJLib.arrayresize(m_IncomeY, i);
             m_DiaIdx = TUJLib.arrayresize(m_DiaIdx, i);
             m_aDiaFo = TUJLib.arrayresize(m_aDiaFo, i * 512);
-            m_aDiaAr = TUJLib.acd(m_aDiaAr, i * 512);
-            m_aDiaLe = TUJLib.acd(m_aDiaLe, i * 512);
+            m_aDiaAr = TUJLib.arrayresize(m_aDiaAr, i * 512);
+            m_aDiaLe = TUJLib.arrayresize(m_aDiaLe, i * 512);
             m_iPassenger = TUJLib.arrayresize(m_iPassenger, i);
         }
 

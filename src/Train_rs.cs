@@ -21,10 +21,10 @@ class Train_rs
         m_ari = TUJLib.arrayresize(m_ari, n * 2, (short)-1);
         m_arp = TUJLib.arrayresize(m_arp, n * 2);
         m_gym = TUJLib.arrayresize(m_gym, n, (short)-1);
-        m_az = TUJLib.acd(m_az, n * 2);
-        m_ay = TUJLib.acd(m_ay, n * 2);
-        m_ax = TUJLib.acd(m_ax, n * 2);
-        m_iaAS4 = TUJLib.acd(m_iaAS4, n * 8);
+        m_az = TUJLib.arrayresize(m_az, n * 2);
+        m_ay = TUJLib.arrayresize(m_ay, n * 2);
+        m_ax = TUJLib.arrayresize(m_ax, n * 2);
+        m_iaAS4 = TUJLib.arrayresize(m_iaAS4, n * 8);
     }
 
     public static int size() { return m_gym.Length; }
@@ -443,7 +443,7 @@ class Train_rs
     public static void setAS4(int rs, int n, int[] syx)
     {
         if (m_iaAS4.Length < size() * 8)
-            m_iaAS4 = TUJLib.acd(m_iaAS4, size() * 8);
+            m_iaAS4 = TUJLib.arrayresize(m_iaAS4, size() * 8);
         System.Array.Copy(syx, 0, m_iaAS4, getRSIndex(rs, n) * 8, 8);
     }
 

@@ -20,7 +20,7 @@ class Traveler
         m_swDI = TUJLib.arrayresize(m_swDI, n, (short)-1);
         m_sbDTI = TUJLib.arrayresize(m_sbDTI, n);
         m_sbTRI = TUJLib.arrayresize(m_sbTRI, n);
-        m_sdwMS = TUJLib.acd(m_sdwMS, n);
+        m_sdwMS = TUJLib.arrayresize(m_sdwMS, n);
         m_swNP = TUJLib.arrayresize(m_swNP, n);
     }
 
@@ -246,7 +246,7 @@ class Traveler
                 remove(n);
             }
             Destination.del(di);
-            Block.eraseDestiantion(di);
+            Block.eraseDestination(di);
         }
     }
 

@@ -187,9 +187,9 @@ public class CityTests
         Block.setDestinationO(3, 9);
         Assert.Equal(7, Block.getDestination(1, 0));
         Assert.Equal(-1, Block.getDestination(1, 1));
-        Block.eraseDestiantion(9);
+        Block.eraseDestination(9);
         Assert.Equal(-1, Block.getDestination(3, 1));
-        Block.eraseDestiantion(7);
+        Block.eraseDestination(7);
         Assert.Equal(-1, Block.getDestination(1, 0));
     }
 
